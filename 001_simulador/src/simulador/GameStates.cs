@@ -17,6 +17,16 @@ namespace simulador
         public const int STATE_WAITING_RIVAL = 4;
         public const int STATE_ORDERS_MOVE = 5;
 
+        // The game states of SceneGame.game_state under the names the AI and Team use.
+        public const int STATE_PLAYING = SceneGame.GAME_PLAYING;
+        public const int STATE_FREEKICK = SceneGame.GAME_FREEKICK;
+        public const int STATE_THROW_IN = SceneGame.GAME_THROWIN;
+        public const int STATE_GOALKICK = SceneGame.GAME_GOALKICK;
+        public const int STATE_CORNER = SceneGame.GAME_CORNER;
+        public const int STATE_PENALTY = SceneGame.GAME_PENALTY;
+        public const int GAME_STATE_PLAY = SceneGame.GAME_PLAYING;
+        public const int GAME_STATE_PENAL_START = SceneGame.GAME_FREEKICK;
+
         public const int SIZEX = 1000;
         public const int SIZEY = 1380;
         public const int GOAL_MINX = 422;

@@ -115,7 +115,7 @@ namespace simulador {
         private System.Random r = RandomNumber.Random;
 
         public Keeper(int equipo, PlayerPreferences pprefs) : base(0, 0) {
-            instanceType = INSTANCE_TYPE.KEEPER;
+            instanceType = INSTANCE_KEEPER;
             prefs = pprefs;
             // Capture speed threshold scales with the stop skill: paradas 99 gives 20, paradas 50
             // gives about 10.1. A skill of 0 would make it 0 and no ball could ever be caught, so

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The match viewer's data, on the Globals object beside webVisualizer.
+/// </summary>
+public class Datos {
+
+	public static int maxTurn;
+}
