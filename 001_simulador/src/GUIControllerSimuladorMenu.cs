@@ -59,7 +59,7 @@ public class GUIControllerSimuladorMenu : BravinexGUIController {
 			// The simulation is tracked even when the menu is disabled and nothing opens.
 			Tracker.trackPartido("Pantalla Pre-partido", "Simulacion", 1);
 			if(isMenuEnabled) {
-				GlobalReferences gr = StrikerChangingSingleton.GetInstance().gameObject.GetComponent<GlobalReferences>();
+				GlobalReferences gr = MyUnitySingleton.GetInstance().gameObject.GetComponent<GlobalReferences>();
 				Slog.Log("StartLoadingSimulador");
 				// The loading screen is shown first. The scene change is delayed 0.2 seconds
 				// through Invoke so the overlay can draw before loading starts.

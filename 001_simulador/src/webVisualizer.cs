@@ -177,7 +177,7 @@ public class webVisualizer : MonoBehaviour {
 	 */
 	void hideLoadingView()
 	{
-		GlobalReferences referencias = StrikerChangingSingleton.GetInstance().gameObject.GetComponent<GlobalReferences>();
+		GlobalReferences referencias = MyUnitySingleton.GetInstance().gameObject.GetComponent<GlobalReferences>();
 		Slog.Log("EndLoadingSimulador");
 		// Si lo ha encontrado...
 		if(referencias != null)

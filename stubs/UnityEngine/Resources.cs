@@ -1,6 +1,7 @@
-// Stand-in for Unity's UnityEngine.Resources: loads text assets from 001_simulador/Resources.
+// Stand-in for Unity's Resources: text assets from 001_simulador/Resources, a blank placeholder for art.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,6 +13,7 @@ namespace UnityEngine
 
 	public static class Resources
 	{
+		/// <summary>The Resources folder: GAME_RESOURCES, or 001_simulador/Resources above the program.</summary>
 		public static string Folder = FindFolder();
 
 		static string FindFolder()
@@ -26,15 +28,28 @@ namespace UnityEngine
 			return Path.Combine(AppContext.BaseDirectory, "Resources");
 		}
 
+		/// <summary>A file of the folder whatever its extension, as a TextAsset; anything else is art,
+		/// which is not shipped: a blank 64x64 texture stands in for it.</summary>
+		public static Object Load(string path)
+		{
+			string full = Path.Combine(Folder, path);
+			string dir = Path.GetDirectoryName(full);
+			string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(full) + ".*").FirstOrDefault() : null;
+			if (file != null) return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file), bytes = File.ReadAllBytes(file) };
+			return new Texture2D(64, 64) { name = Path.GetFileName(path) };
+		}
+
 		public static Object Load(string path, Type type)
 		{
-			if (type == typeof(TextAsset))
-			{
-				foreach (string f in Directory.Exists(Folder) ? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(Folder, path)) ?? Folder, Path.GetFileName(path) + ".*") : new string[0])
-					return new TextAsset { text = File.ReadAllText(f), bytes = File.ReadAllBytes(f) };
-				return null;
-			}
-			return null;
+			Object o = Load(path);
+			return type.IsInstanceOfType(o) ? o : null;
+		}
+
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			if (typeof(T) == typeof(Sprite))
+				return new T[] { (T)(Object)Sprite.Create(new Texture2D(64, 64) { name = Path.GetFileName(path) }, new Rect(0, 0, 64, 64), Vector2.zero) };
+			return new T[0];
 		}
 	}
 }
