@@ -112,7 +112,7 @@ public class GlobalData : MonoBehaviour
     
 
     // Tactica
-    public static Tactic[] tactics = null;
+    public static simulador.Tactic[] tactics = null;
 	
 	
 	/// <summary>

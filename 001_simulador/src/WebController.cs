@@ -240,16 +240,16 @@ public class WebController : MonoBehaviour {
             webView.autoShowWhenLoadComplete = false;
             if(message.args.ContainsKey("edificio")) {
                 switch(message.args["edificio"]) {
-                    case "tenda": App.main.createEdificio((int)App.tenda);break;
-                    case "restaurant": App.main.createEdificio((int)App.restaurant);break;
-                    case "hospital": App.main.createEdificio((int)App.hospital);break;
-                    case "entreno": App.main.createEdificio((int)App.entreno);break;
-                    case "masia": App.main.createEdificio((int)App.masia);break;
-                    case "gym": App.main.createEdificio((int)App.gimnas);break;
-                    case "oficina": App.main.createEdificio((int)App.oficina);break;
-                    case "estadi": App.main.createEdificio((int)App.estadi);break;
-                    case "estacio": App.main.createEdificio((int)App.estacio);break;
-                    case "parking": App.main.createEdificio((int)App.parking);break;
+                    case "tenda": App.main.createEdificio(App.tenda);break;
+                    case "restaurant": App.main.createEdificio(App.restaurant);break;
+                    case "hospital": App.main.createEdificio(App.hospital);break;
+                    case "entreno": App.main.createEdificio(App.entreno);break;
+                    case "masia": App.main.createEdificio(App.masia);break;
+                    case "gym": App.main.createEdificio(App.gimnas);break;
+                    case "oficina": App.main.createEdificio(App.oficina);break;
+                    case "estadi": App.main.createEdificio(App.estadi);break;
+                    case "estacio": App.main.createEdificio(App.estacio);break;
+                    case "parking": App.main.createEdificio(App.parking);break;
                 }
                 App.myCamera.setReadyClick(false);
             }

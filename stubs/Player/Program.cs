@@ -30,6 +30,7 @@ namespace Player
 		public static void Run(string scene, TextReader commands, TextWriter output)
 		{
 			PlayerLoop.SceneBuilder = Scenes.Build;
+			BillingBridge.Install();
 			PlayerLoop.LoadScene(scene);
 			PlayerLoop.Frame();
 			string line;
@@ -65,8 +66,19 @@ namespace Player
 					button.onClick.Invoke();
 					PlayerLoop.Frame();
 					break;
+				case "tap":
+					Tap(w[1], w[2], w.Length > 3 ? int.Parse(w[3]) : 0, output);
+					break;
+				case "type":
+					Type(w[1], w[2], line.Substring(line.IndexOf(w[2], line.IndexOf(w[1]) + w[1].Length) + w[2].Length).Trim(), output);
+					break;
 				case "back":
-					Input.SetKeyUp(KeyCode.Escape);
+					if (App.webview == null || !App.webview.PressBack()) Input.SetKeyUp(KeyCode.Escape);
+					PlayerLoop.Frame();
+					break;
+				case "web":
+					if (App.webview == null) { output.WriteLine("! no web view in this scene"); break; }
+					App.webview.ReceivePageMessage(w[1]);
 					PlayerLoop.Frame();
 					break;
 				case "quit":
@@ -78,19 +90,74 @@ namespace Player
 			}
 		}
 
+		static BravinexGUI.GUIObject Element(string panel, string element, TextWriter output)
+		{
+			GameObject go = GameObject.Find(panel);
+			BravinexGUI gui = go == null ? null : go.GetComponent<BravinexGUI>();
+			BravinexGUI.GUIObject o = gui == null ? null : gui.FindElement(element);
+			if (gui == null) output.WriteLine("! no active panel " + panel);
+			else if (o == null) output.WriteLine("! no element " + element + " in " + panel);
+			return o;
+		}
+
+		/// <summary>A touch at the centre of the element's rect: a press, then a release a frame later;
+		/// the GUI framework hit-tests it.</summary>
+		public static void Tap(string panel, string element, int index, TextWriter output)
+		{
+			BravinexGUI.GUIObject o = Element(panel, element, output);
+			if (o == null) return;
+			Rect r = o.getRect();
+			r = o.itemRect(index);
+			Vector3 at = new Vector3(r.x + r.width / 2, Screen.height - (r.y + r.height / 2), 0);
+			Input.SetMouse(at, true, false);
+			PlayerLoop.Frame();
+			Input.SetMouse(at, false, true);
+			PlayerLoop.Frame();
+		}
+
+		/// <summary>Typing into a text field of a panel.</summary>
+		public static void Type(string panel, string element, string text, TextWriter output)
+		{
+			BravinexGUI.GUIObject o = Element(panel, element, output);
+			if (o == null) return;
+			if (!o.isTextField) { output.WriteLine("! " + element + " is not a text field"); return; }
+			o.text = o.textfieldText = text;
+			PlayerLoop.Frame();
+		}
+
 		/// <summary>Runs that much game time, a frame each 1/30 s.</summary>
 		public static void Wait(float seconds)
 		{
 			int frames = (int)Math.Round(seconds / Time.deltaTime);
-			for (int i = 0; i < frames && !PlayerLoop.quit; i++) PlayerLoop.Frame();
+			for (int i = 0; i < frames && !PlayerLoop.quit; i++)
+			{
+				// Game time runs ahead of the clock, but not past an answer that is on its way.
+				for (int ms = 0; WWW.InFlight > 0 && ms < 10000; ms += 5) System.Threading.Thread.Sleep(5);
+				PlayerLoop.Frame();
+			}
 		}
 
 		/// <summary>The scene as a person would read it: each active object, its position and its texts.</summary>
 		public static void Show(TextWriter output)
 		{
 			output.WriteLine("scene " + Application.loadedLevelName + " at " + Time.time.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + " s");
+			ScreenManager screen = PlayerLoop.Objects.Select(o => o.GetComponent<ScreenManager>()).FirstOrDefault(s => s != null);
+			if (screen != null) output.WriteLine("actualScreen " + screen.actualScreen);
+			bool panels = PlayerLoop.Objects.Any(o => o.GetComponent<BravinexGUI>() != null);
 			foreach (GameObject go in PlayerLoop.Objects.Where(o => o.transform.parent == null && o.activeInHierarchy))
-				Show(go.transform, "  ", output);
+				Show(go.transform, "  ", panels, output);
+		}
+
+		static void ShowPanel(BravinexGUI gui, string indent, TextWriter output)
+		{
+			foreach (BravinexGUI.GUIObject o in gui.scene_objects)
+			{
+				if (!gui.isShown(o)) continue;
+				Rect r = o.getRect();
+				string items = string.Join(" | ", o.array_data.Where(d => d.visible).Select(d => d.text));
+				output.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}[{1}] ({2:F0},{3:F0} {4:F0}x{5:F0}){6}{7}{8}", indent, o.name, r.x, r.y, r.width, r.height,
+					o.enabled ? "" : " disabled", string.IsNullOrEmpty(o.text) ? "" : " \"" + o.text + "\"", items.Trim(' ', '|').Length == 0 ? "" : " {" + items + "}"));
+			}
 		}
 
 		static string Format(Vector3 v)
@@ -98,12 +165,21 @@ namespace Player
 			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", v.x, v.y, v.z);
 		}
 
-		static void Show(Transform t, string indent, TextWriter output)
+		/// <summary>Panels with their shown elements; other objects where they show a text, or all of
+		/// them in a scene without panels.</summary>
+		static void Show(Transform t, string indent, bool panels, TextWriter output)
 		{
-			string text = t.GetComponent<GUIText>() != null ? t.GetComponent<GUIText>().text : t.GetComponent<UnityEngine.UI.Text>() != null ? t.GetComponent<UnityEngine.UI.Text>().text : null;
-			output.WriteLine(indent + t.name + " position " + Format(t.position) + " scale " + Format(t.localScale) + (text == null ? "" : " text \"" + text + "\""));
+			string text = t.GetComponent<GUIText>() != null ? t.GetComponent<GUIText>().text : t.GetComponent<UnityEngine.UI.Text>() != null ? t.GetComponent<UnityEngine.UI.Text>().text : t.GetComponent<TextMesh>() != null ? t.GetComponent<TextMesh>().text : null;
+			BravinexGUI gui = t.GetComponent<BravinexGUI>();
+			if (gui != null)
+			{
+				output.WriteLine(indent + t.name + " (panel)");
+				ShowPanel(gui, indent + "  ", output);
+			}
+			else if (!panels || !string.IsNullOrEmpty(text))
+				output.WriteLine(indent + t.name + " position " + Format(t.position) + " scale " + Format(t.localScale) + (text == null ? "" : " text \"" + text + "\""));
 			foreach (Transform c in t)
-				if (c.gameObject.activeSelf) Show(c, indent + "  ", output);
+				if (c.gameObject.activeSelf) Show(c, indent + "  ", panels, output);
 		}
 	}
 }

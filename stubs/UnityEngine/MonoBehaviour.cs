@@ -23,7 +23,7 @@ namespace UnityEngine
 		{
 			Coroutine c = new Coroutine(routine);
 			coroutines.Add(c);
-			c.Step();
+			c.SafeStep();
 			return c;
 		}
 
@@ -88,7 +88,20 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal void Step()
+		internal void SafeStep()
+		{
+			try
+			{
+				Step();
+			}
+			catch (System.Exception e)
+			{
+				done = true;
+				PlayerLoop.LogException(e);
+			}
+		}
+
+		void Step()
 		{
 			while (!done && Ready())
 			{

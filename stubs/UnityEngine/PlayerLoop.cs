@@ -62,7 +62,7 @@ namespace UnityEngine
 				}
 			foreach (MonoBehaviour b in Live())
 			{
-				foreach (Coroutine c in b.coroutines.ToArray()) c.Step();
+				foreach (Coroutine c in b.coroutines.ToArray()) c.SafeStep();
 				b.coroutines.RemoveAll(c => c.done);
 			}
 			foreach (MonoBehaviour b in Live()) if (b.started && b.enabled) Send(b, "LateUpdate");
@@ -91,8 +91,21 @@ namespace UnityEngine
 			if (b.destroyed) return;
 			MethodInfo m = Find(b.GetType(), message);
 			if (m == null) return;
-			object r = m.Invoke(b, null);
-			if (r is System.Collections.IEnumerator) b.StartCoroutine((System.Collections.IEnumerator)r);
+			try
+			{
+				object r = m.Invoke(b, null);
+				if (r is System.Collections.IEnumerator) b.StartCoroutine((System.Collections.IEnumerator)r);
+			}
+			catch (TargetInvocationException e)
+			{
+				LogException(e.InnerException);
+			}
+		}
+
+		/// <summary>As in Unity, a script's exception is logged and the loop goes on.</summary>
+		internal static void LogException(Exception e)
+		{
+			Console.WriteLine("[Exception] " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 		}
 
 		static MethodInfo Find(Type type, string message)

@@ -10,6 +10,10 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		volatile bool done;
+		static int inFlight;
+
+		/// <summary>How many requests are on their way.</summary>
+		public static int InFlight { get { return inFlight; } }
 		byte[] data = new byte[0];
 		public string url;
 		public string error;
@@ -40,6 +44,7 @@ namespace UnityEngine
 				foreach (KeyValuePair<string, string> h in headers)
 					if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
 						request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+			System.Threading.Interlocked.Increment(ref inFlight);
 			client.SendAsync(request).ContinueWith(t =>
 			{
 				try
@@ -55,6 +60,7 @@ namespace UnityEngine
 					error = (e.InnerException ?? e).Message;
 				}
 				done = true;
+				System.Threading.Interlocked.Decrement(ref inFlight);
 			});
 		}
 

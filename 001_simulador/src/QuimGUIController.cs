@@ -1,0 +1,6 @@
+
+/// <summary>
+/// The controller of a QuimGUI panel.
+/// </summary>
+public class QuimGUIController : BravinexGUIController {
+}
