@@ -45,8 +45,8 @@ public class SBT : MonoBehaviour {
 	public Partido proximo_partido;
 	public Constructor[] constructores;
 	public ArrayList misiones;
-	public ArrayList pending_misiones;
-	public ArrayList socials;
+	public ArrayList pending_misiones = new ArrayList();
+	public ArrayList socials = new ArrayList();
 	public Dictionary<string,bool> requisitos;
 	public Dictionary<string,int[]> tier_buildings;
 	

@@ -8,27 +8,36 @@ namespace Player
 {
 	public static class Program
 	{
-		/// <summary>dotnet run --project stubs/Player -- [--data DIR] &lt;scene&gt;, then commands on standard input.</summary>
+		/// <summary>dotnet run --project stubs/Player -- [--data DIR] [--server PORT] &lt;scene&gt;, then commands on standard input.</summary>
 		public static int Main(string[] args)
 		{
 			string scene = null;
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--data" && i + 1 < args.Length) Application.persistentDataPath = Path.GetFullPath(args[++i]);
+				else if (args[i] == "--server" && i + 1 < args.Length) StartServer(int.Parse(args[++i]));
 				else scene = args[i];
 			}
 			if (scene == null || !Scenes.Known(scene))
 			{
-				Console.Error.WriteLine("usage: Player [--data DIR] <scene>; scenes: " + string.Join(", ", Scenes.Names));
+				Console.Error.WriteLine("usage: Player [--data DIR] [--server PORT] <scene>; scenes: " + string.Join(", ", Scenes.Names));
 				return 2;
 			}
 			Run(scene, Console.In, Console.Out);
 			return 0;
 		}
 
+		/// <summary>Starts the server stand-in here on that port and points the game at it.</summary>
+		public static void StartServer(int port)
+		{
+			Server.Program.Arrancar(port);
+			UserConnection.StrikerUrl = "http://127.0.0.1:" + port + "/";
+		}
+
 		/// <summary>Builds the scene, runs its first frame, then one command a line until quit or the end of input.</summary>
 		public static void Run(string scene, TextReader commands, TextWriter output)
 		{
+			PlayerLoop.Reset();
 			PlayerLoop.SceneBuilder = Scenes.Build;
 			BillingBridge.Install();
 			PlayerLoop.LoadScene(scene);

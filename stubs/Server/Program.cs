@@ -5,6 +5,7 @@ using System.Text;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 namespace Server
@@ -13,9 +14,17 @@ namespace Server
 	{
 		public static void Main(string[] args)
 		{
-			int puerto = args.Length > 0 ? int.Parse(args[0]) : 8080;
+			Arrancar(args.Length > 0 ? int.Parse(args[0]) : 8080).WaitForShutdown();
+		}
+
+		/// <summary>The game the last started server keeps.</summary>
+		public static Juego Actual;
+
+		/// <summary>Starts listening on 127.0.0.1 at the port and returns the running server.</summary>
+		public static WebApplication Arrancar(int puerto)
+		{
 			string carpeta = Path.Combine(AppContext.BaseDirectory, "data");
-			Juego juego = new Juego(carpeta);
+			Juego juego = Actual = new Juego(carpeta);
 
 			WebApplicationBuilder builder = WebApplication.CreateBuilder(new string[0]);
 			builder.WebHost.UseUrls("http://127.0.0.1:" + puerto);
@@ -101,8 +110,9 @@ namespace Server
 				return Results.File(ruta, Tipo(ruta));
 			});
 
+			app.Start();
 			Console.WriteLine("Server stand-in on http://127.0.0.1:" + puerto + "/");
-			app.Run();
+			return app;
 		}
 
 		static IResult Entrar(HttpContext ctx, Juego juego, Usuario u)

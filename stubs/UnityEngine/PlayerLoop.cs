@@ -44,6 +44,17 @@ namespace UnityEngine
 				if (go.transform.parent == null && go.activeInHierarchy) Activate(go);
 		}
 
+		/// <summary>The player stops: every object goes, kept ones too, and the next run starts afresh.</summary>
+		public static void Reset()
+		{
+			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
+			toDestroy.Clear();
+			pendingLevel = null;
+			quit = false;
+			Time.time = Time.levelLoadTime = 0;
+			Time.frameCount = 0;
+		}
+
 		/// <summary>One frame: Start, Update, Invoke, coroutines, LateUpdate, OnGUI, then a pending scene load.</summary>
 		public static void Frame()
 		{
@@ -165,20 +176,25 @@ namespace UnityEngine
 		{
 			if (!o) return;
 			GameObject go = o as GameObject;
-			if (go != null)
+			if (go == null)
 			{
-				foreach (Transform t in go.transform) DestroyNow(t.gameObject);
-				foreach (Component c in go.components) DestroyNow(c);
-				go.destroyed = true;
-				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
-				objects.Remove(go);
+				DestroyComponent((Component)o);
+				if (!(o is Transform)) ((Component)o).owner.components.Remove((Component)o);
 				return;
 			}
-			MonoBehaviour b = o as MonoBehaviour;
+			foreach (Transform t in go.transform) DestroyNow(t.gameObject);
+			foreach (Component c in go.components.ToArray()) DestroyComponent(c);
+			go.destroyed = true;
+			if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
+			objects.Remove(go);
+		}
+
+		static void DestroyComponent(Component c)
+		{
+			MonoBehaviour b = c as MonoBehaviour;
 			if (b != null && b.awoken) Send(b, "OnDestroy");
-			o.destroyed = true;
+			c.destroyed = true;
 			if (b != null) behaviours.Remove(b);
-			if (o is Component && !(o is Transform)) ((Component)o).owner.components.Remove((Component)o);
 		}
 	}
 }

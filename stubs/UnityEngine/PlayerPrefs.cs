@@ -8,6 +8,7 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		static Dictionary<string, string> values;
+		static string loadedFrom;
 
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
 
@@ -15,8 +16,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (values == null)
+				if (values == null || loadedFrom != FilePath)
+				{
+					loadedFrom = FilePath;
 					values = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
+				}
 				return values;
 			}
 		}

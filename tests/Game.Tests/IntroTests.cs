@@ -1,0 +1,100 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The intro scene from the player's start, against the server stand-in.</summary>
+	public class IntroTests
+	{
+		static bool serverStarted;
+
+		/// <summary>A start of the player on a data folder of its own (a device), fed these commands.</summary>
+		internal static string Start(string device, string commands)
+		{
+			if (!serverStarted)
+			{
+				Player.Program.StartServer(18731);
+				serverStarted = true;
+			}
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", device);
+			StringWriter output = new StringWriter();
+			Player.Program.Run("intro", new StringReader(commands), output);
+			return output.ToString();
+		}
+
+		internal static string NewDevice(string name)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "game-tests", name);
+			if (Directory.Exists(dir)) Directory.Delete(dir, true);
+			return name;
+		}
+
+		/// <summary>The tutorial, played on the device, lets a guest choose an alias.</summary>
+		internal static string SignedInGuest(string name, string alias)
+		{
+			string device = NewDevice(name);
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", device);
+			PlayerPrefsEncrypted.SetBool("tutorialFakefinished", true);
+			Start(device, "wait 2\ntap GUILogin Btn_Entrar\nwait 2\ntype GUILogin alias_field " + alias + "\ntap GUILogin Btn_Entrar\nwait 3\n");
+			return device;
+		}
+
+		[Fact]
+		public void FirstStartShowsLoginAndSecondStartGoesStraightIn()
+		{
+			Start(NewDevice("j2-first"), "wait 2\n");
+			Assert.Equal(ScreenManager.guiLogin, App.screen.actualScreen);
+			Assert.True(App.main.guiLogin.gameObject.activeSelf);
+			Assert.False(App.connection.logged);
+
+			string device = SignedInGuest("j2-second", "Segunda");
+			Start(device, "wait 3\n");
+			Assert.True(App.connection.logged);
+			Assert.False(App.main.guiLogin.gameObject.activeSelf);
+			Assert.Equal("Segunda", App.sbt.usuario_alias);
+		}
+
+		[Fact]
+		public void GuestSignsInWithAnAliasAndEmptyAliasIsRefused()
+		{
+			string device = NewDevice("j3");
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", device);
+			PlayerPrefsEncrypted.SetBool("tutorialFakefinished", true);
+			string output = Start(device, "wait 2\ntap GUILogin Btn_Facebook\nwait 1\nshow\ntap GUIPopupInfo btn_cancel\nwait 1\ntap GUIBlock btn_close\nwait 2\n"
+				+ "tap GUILogin Btn_Google\nwait 1\ntap GUILogin Btn_Entrar\nwait 2\n"
+				+ "type GUILogin alias_field \ntap GUILogin Btn_Entrar\nwait 2\nshow\n"
+				+ "type GUILogin alias_field Pepa\ntap GUILogin Btn_Entrar\nwait 3\nshow\n");
+			string[] screens = output.Split("scene intro");
+			Assert.Contains("\"Could not log in with Facebook.\"", screens[1]);
+			Assert.Contains("[error_text]", screens[2]);
+			Assert.False(mobileIntegration.isLoggedGames());
+			Assert.True(string.IsNullOrEmpty(App.connection.userFacebook));
+			Assert.True(App.connection.logged);
+			Assert.Equal("Pepa", App.main.guiHeaderPest.FindElement("text_user").text);
+			Assert.Contains("[text_money] (780,15 240x60) \" 1.500.000 €\"", output);
+			Assert.Contains("[text_balls] (1040,15 220x60) \"100\"", output);
+		}
+
+		[Fact]
+		public void HomeShowsTheSessionAndMenusOpenTheirPanels()
+		{
+			string device = SignedInGuest("j4", "Casa");
+			string output = Start(device, "wait 3\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\n"
+				+ "wait 1\ntap GUIMenu button_01\nwait 1\nshow\n");
+			Assert.Contains("liga position", output);
+			Assert.Contains("text \"Atletico Ribera\"", output);
+			Assert.True(App.main.guiMenuCompeticion.gameObject.activeInHierarchy);
+		}
+
+		[Fact]
+		public void PushIdsReachTheServer()
+		{
+			string device = SignedInGuest("j14", "Push");
+			Server.Usuario user = Server.Program.Actual.Buscar(PlayerPrefsEncrypted.GetString("userId", ""), PlayerPrefsEncrypted.GetString("userSession", ""));
+			Assert.False(string.IsNullOrEmpty(user.notId));
+			Assert.False(string.IsNullOrEmpty(user.pushToken));
+		}
+	}
+}
