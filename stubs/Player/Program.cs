@@ -76,7 +76,8 @@ namespace Player
 					PlayerLoop.Frame();
 					break;
 				case "tap":
-					Tap(w[1], w[2], w.Length > 3 ? int.Parse(w[3]) : 0, output);
+					if (w.Length == 2) TapObject(w[1], output);
+					else Tap(w[1], w[2], w.Length > 3 ? int.Parse(w[3]) : 0, output);
 					break;
 				case "type":
 					Type(w[1], w[2], line.Substring(line.IndexOf(w[2], line.IndexOf(w[1]) + w[1].Length) + w[2].Length).Trim(), output);
@@ -118,6 +119,20 @@ namespace Player
 			Rect r = o.getRect();
 			r = o.itemRect(index);
 			Vector3 at = new Vector3(r.x + r.width / 2, Screen.height - (r.y + r.height / 2), 0);
+			Input.SetMouse(at, true, false);
+			PlayerLoop.Frame();
+			Input.SetMouse(at, false, true);
+			PlayerLoop.Frame();
+		}
+
+		/// <summary>A touch on an object of the world (a building): at the point where the main
+		/// camera shows it.</summary>
+		public static void TapObject(string name, TextWriter output)
+		{
+			GameObject go = GameObject.Find(name);
+			if (go == null || Camera.main == null) { output.WriteLine("! no active object " + name + " in view"); return; }
+			Vector3 at = Camera.main.WorldToScreenPoint(go.transform.position);
+			at.z = 0;
 			Input.SetMouse(at, true, false);
 			PlayerLoop.Frame();
 			Input.SetMouse(at, false, true);

@@ -101,6 +101,8 @@ namespace Server
 					? Imagen(carpeta, "img/empleados/fotos2/" + Path.GetFileName(cara))
 					: Imagen(carpeta, "img/empleados/fotos2/empleado.png"));
 
+			// The pages of each part of the game.
+
 			// Any other path is a file of data/ (match files, pages), or 404.
 			app.MapFallback("{*ruta}", (HttpContext ctx) =>
 			{
