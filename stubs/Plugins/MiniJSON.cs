@@ -14,13 +14,20 @@ public class MiniJSON
 	/// </summary>
 	public static object jsonDecode(string json)
 	{
+		return decode(json, () => new Hashtable(), () => new ArrayList());
+	}
+
+	/// <summary>The JSON text with objects and arrays in the kinds of table and list given; null
+	/// when it is not JSON. The other JSON helpers decode through it too.</summary>
+	internal static object decode(string json, Func<IDictionary> newTable, Func<IList> newList)
+	{
 		if (string.IsNullOrEmpty(json))
 			return null;
 		try
 		{
-			using (JsonDocument doc = JsonDocument.Parse(json.TrimStart('\uFEFF'), new JsonDocumentOptions { AllowTrailingCommas = true }))
+			using (JsonDocument doc = JsonDocument.Parse(json.TrimStart('\uFEFF'), new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
 			{
-				return toObject(doc.RootElement);
+				return toObject(doc.RootElement, newTable, newList);
 			}
 		}
 		catch (JsonException)
@@ -29,19 +36,19 @@ public class MiniJSON
 		}
 	}
 
-	static object toObject(JsonElement e)
+	static object toObject(JsonElement e, Func<IDictionary> newTable, Func<IList> newList)
 	{
 		switch (e.ValueKind)
 		{
 		case JsonValueKind.Object:
-			Hashtable table = new Hashtable();
+			IDictionary table = newTable();
 			foreach (JsonProperty p in e.EnumerateObject())
-				table[p.Name] = toObject(p.Value);
+				table[p.Name] = toObject(p.Value, newTable, newList);
 			return table;
 		case JsonValueKind.Array:
-			ArrayList list = new ArrayList();
+			IList list = newList();
 			foreach (JsonElement item in e.EnumerateArray())
-				list.Add(toObject(item));
+				list.Add(toObject(item, newTable, newList));
 			return list;
 		case JsonValueKind.String:
 			return e.GetString();
