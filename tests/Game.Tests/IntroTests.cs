@@ -15,7 +15,11 @@ namespace Game.Tests
 		{
 			if (!serverStarted)
 			{
-				Player.Program.StartServer(18731);
+				System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+				free.Start();
+				int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+				free.Stop();
+				Player.Program.StartServer(port);
 				serverStarted = true;
 			}
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", device);
