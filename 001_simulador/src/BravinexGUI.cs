@@ -57,6 +57,10 @@ public class BravinexGUI : MonoBehaviour {
 		public Color color_tint = Color.white;
 		public Color text_color = Color.white;
 		public Texture2D tex;
+		public Texture2D tex_pressed;
+		public bool clickable = true;
+		public float sliderValue;
+		public GUIStyle sliderThumbStyle;
 		public string[] textures = new string[0];
 		public string text = string.Empty;
 		public string textfieldText = string.Empty;
@@ -268,7 +272,7 @@ public class BravinexGUI : MonoBehaviour {
 			g.Recalculate();
 			for (int i = g.scene_objects.Count - 1; i >= 0; i--) {
 				GUIObject o = g.scene_objects[i];
-				if (!o.enabled || !g.isShown(o)) continue;
+				if (!o.enabled || !o.clickable || !g.isShown(o)) continue;
 				int items = System.Math.Max(1, o.array_data.Count);
 				for (int n = 0; n < items; n++) {
 					if (o.array_data.Count > 0 && (!o.array_data[n].visible || !o.array_data[n].enabled)) continue;

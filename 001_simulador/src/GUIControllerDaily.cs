@@ -171,10 +171,11 @@ public class GUIControllerDaily : QuimGUIController
     }
 
     /// <summary>
-    /// Runs whether or not the gold spend worked; the screen is reshown and a new rival is always
-    /// requested.
+    /// Only a paid change reshows the screen and requests a new rival; an unpaid one leaves what
+    /// the store showed (the ball shop when gold is short).
     /// </summary>
     void cambiarConOrosCallback(string data, bool success){
+        if(!success) return;
         App.screen.showGUI(29);
         App.screen.showLoading();
         startFetchingMatch(false);

@@ -32,7 +32,7 @@ public class GUIControllerPopupInfoEdificio : BravinexGUIController {
 	/// </summary>
 	public void createEdificioInfo(Edifici edifici) {
 		App.sound.playSound("popup_info");
-		App.main.guiInfoEdificio.FindElement("text_name_edificio").setText(edifici.name);	
+		App.main.guiInfoEdificio.FindElement("text_name_edificio").setText(edifici.nombre);	
 		
 		App.main.setStars5(edifici.nivel, App.main.guiInfoEdificio.FindElement("stars_full"));			
 		

@@ -294,9 +294,7 @@ public class GUIControllerSimuladorAlineacion : BravinexGUIController
         if (jug.semanaslesion > 0) {
             ic_lesionado.visible = true;
         }
-        // The first row turns green at 65, but cloned rows turn green at 75; a rating from 65 to
-        // 74 is coloured differently depending on the row.
-        if (jug.valoracion >= 65) {
+        if (jug.valoracion >= 75) {
             val.tex = valGreen;
         } else if (jug.valoracion >= 30) {
             val.tex = valOrange;

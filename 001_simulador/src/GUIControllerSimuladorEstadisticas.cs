@@ -114,6 +114,10 @@ public class GUIControllerSimuladorEstadisticas : BravinexGUIController
 		gui.FindElement ("local_ingresos").text = string.Empty;
 		gui.FindElement ("vist_assist").text = string.Empty;
 		gui.FindElement ("vist_ingresos").text = string.Empty;
+		// Set before showSuspendido, which reads it to show "-" instead of the scores.
+		noJugado = true;
+		// showSuspendido hides every bonus button, so it runs before they are enabled below.
+		showSuspendido ();
 		if(idEquipo1 == App.sbt.id_equipo || idEquipo2 == App.sbt.id_equipo) {
 			gui.FindElement("btnPrimarDetail").visible = true;
 			if(primas_a > 0 || primas_b > 0)
@@ -121,11 +125,6 @@ public class GUIControllerSimuladorEstadisticas : BravinexGUIController
 			else
 				gui.FindElement("btnPrimarVideo").visible = true;
 		}
-		// Set before showSuspendido, which reads it to show "-" instead of the scores.
-		noJugado = true;
-		// showSuspendido hides every bonus button again, including the ones just enabled above.
-		// setPrimasValue can show them again later because noJugado is now true.
-		showSuspendido ();
 	}
 
 	/// <summary>

@@ -603,7 +603,7 @@ public class webVisualizer : MonoBehaviour {
 						animations [i].setState (datos.getAnim (i));
 						animations [i].setLookat (new Vector3 (datos.getBallXPlayer (), 0, datos.getBallZPlayer ()), interpolatedBetweenPairTurns, 0);
 					}
-					else if(animations[i].actualAnimation == AnimationController.Anim.BAND)
+					else if(animations[i].actualAnimation == AnimationController.BAND)
 					{
 						if(datos.getAnim(i) != 8)
 						{

@@ -142,6 +142,14 @@ namespace Player
 		/// <summary>Typing into a text field of a panel.</summary>
 		public static void Type(string panel, string element, string text, TextWriter output)
 		{
+			// A uGUI input field: the object at panel/element.
+			GameObject field = GameObject.Find(panel + "/" + element);
+			if (field != null && field.GetComponent<UnityEngine.UI.InputField>() != null)
+			{
+				field.GetComponent<UnityEngine.UI.InputField>().text = text;
+				PlayerLoop.Frame();
+				return;
+			}
 			BravinexGUI.GUIObject o = Element(panel, element, output);
 			if (o == null) return;
 			if (!o.isTextField) { output.WriteLine("! " + element + " is not a text field"); return; }
@@ -167,6 +175,8 @@ namespace Player
 			output.WriteLine("scene " + Application.loadedLevelName + " at " + Time.time.ToString("F2", System.Globalization.CultureInfo.InvariantCulture) + " s");
 			ScreenManager screen = PlayerLoop.Objects.Select(o => o.GetComponent<ScreenManager>()).FirstOrDefault(s => s != null);
 			if (screen != null) output.WriteLine("actualScreen " + screen.actualScreen);
+			if (screen != null && App.webview != null && !App.webview.isHidden())
+				output.WriteLine("webview " + App.webview.currentUrl + " \"" + System.Text.RegularExpressions.Regex.Match(App.webview.pageText, "<title>(.*?)</title>").Groups[1].Value + "\"");
 			bool panels = PlayerLoop.Objects.Any(o => o.GetComponent<BravinexGUI>() != null);
 			foreach (GameObject go in PlayerLoop.Objects.Where(o => o.transform.parent == null && o.activeInHierarchy))
 				Show(go.transform, "  ", panels, output);
@@ -179,8 +189,9 @@ namespace Player
 				if (!gui.isShown(o)) continue;
 				Rect r = o.getRect();
 				string items = string.Join(" | ", o.array_data.Where(d => d.visible).Select(d => d.text));
-				output.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}[{1}] ({2:F0},{3:F0} {4:F0}x{5:F0}){6}{7}{8}", indent, o.name, r.x, r.y, r.width, r.height,
-					o.enabled ? "" : " disabled", string.IsNullOrEmpty(o.text) ? "" : " \"" + o.text + "\"", items.Trim(' ', '|').Length == 0 ? "" : " {" + items + "}"));
+				output.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}[{1}] ({2:F0},{3:F0} {4:F0}x{5:F0}){6}{7}{8}{9}", indent, o.name, r.x, r.y, r.width, r.height,
+					o.enabled ? "" : " disabled", string.IsNullOrEmpty(o.text) ? "" : " \"" + o.text + "\"", items.Trim(' ', '|').Length == 0 ? "" : " {" + items + "}",
+					o.tex == null || string.IsNullOrEmpty(o.tex.name) ? "" : " <" + o.tex.name + ">"));
 			}
 		}
 
@@ -189,8 +200,8 @@ namespace Player
 			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", v.x, v.y, v.z);
 		}
 
-		/// <summary>Panels with their shown elements; other objects where they show a text, or all of
-		/// them in a scene without panels.</summary>
+		/// <summary>Panels with their shown elements; other objects where they show a text or carry a
+		/// tag (the ball, the players), or all of them in a scene without panels.</summary>
 		static void Show(Transform t, string indent, bool panels, TextWriter output)
 		{
 			string text = t.GetComponent<GUIText>() != null ? t.GetComponent<GUIText>().text : t.GetComponent<UnityEngine.UI.Text>() != null ? t.GetComponent<UnityEngine.UI.Text>().text : t.GetComponent<TextMesh>() != null ? t.GetComponent<TextMesh>().text : null;
@@ -200,7 +211,7 @@ namespace Player
 				output.WriteLine(indent + t.name + " (panel)");
 				ShowPanel(gui, indent + "  ", output);
 			}
-			else if (!panels || !string.IsNullOrEmpty(text))
+			else if (!panels || !string.IsNullOrEmpty(text) || t.tag != "Untagged")
 				output.WriteLine(indent + t.name + " position " + Format(t.position) + " scale " + Format(t.localScale) + (text == null ? "" : " text \"" + text + "\""));
 			foreach (Transform c in t)
 				if (c.gameObject.activeSelf) Show(c, indent + "  ", panels, output);

@@ -5,7 +5,7 @@ using System.Text.Json;
 using UnityEngine;
 
 /// <summary>
-/// Answers InAppAndroid's JNI calls. A purchase fails (state 3, "not purchased") unless a test
+/// Answers InAppAndroid's JNI calls. A purchase is cancelled (state 2: nobody pays) unless a test
 /// called PayNextPurchase first, which makes that one purchase complete (state 0). The state and
 /// SKU stay until the game reads them and calls unityMessageReadIAB. Restore gives back the
 /// permanent products paid before (state 4 with a JSON array of SKUs).
@@ -17,7 +17,7 @@ public static class BillingBridge
 
 	const int STATE_COMPLETE_OK = 0;
 	const int STATE_PENDING = 1;
-	const int STATE_COMPLETE_FAIL = 3;
+	const int STATE_COMPLETE_CANCEL = 2;
 	const int STATE_COMPLETE_RESTORE = 4;
 
 	/// <summary>Prices by SKU that the store answers; a SKU not here gets no price.</summary>
@@ -101,7 +101,7 @@ public static class BillingBridge
 		sku = productSku;
 		if (!payNext)
 		{
-			state = STATE_COMPLETE_FAIL;
+			state = STATE_COMPLETE_CANCEL;
 			return;
 		}
 		payNext = false;

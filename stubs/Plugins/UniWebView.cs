@@ -61,9 +61,10 @@ public class UniWebView : MonoBehaviour
 		loading = StartCoroutine(loadPage(url));
 	}
 
+	/// <summary>The view shares the game's session cookie, as the device's web view shares its cookies.</summary>
 	IEnumerator loadPage(string pageUrl)
 	{
-		WWW www = new WWW(pageUrl);
+		WWW www = new WWW(pageUrl, null, UserConnection.headers);
 		yield return www;
 		loading = null;
 		bool success = string.IsNullOrEmpty(www.error);

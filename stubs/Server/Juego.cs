@@ -21,7 +21,8 @@ namespace Server
 		public static readonly JsonSerializerOptions JSON = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 		readonly JsonObject plantilla;
-		readonly JsonObject lista;
+		/// <summary>The price list of data/lista.json (a test may set its promo, or an h of its own).</summary>
+		public readonly JsonObject lista;
 		readonly List<Usuario> usuarios = new List<Usuario>();
 		readonly Dictionary<string, Usuario> sesiones = new Dictionary<string, Usuario>();
 		long siguienteId = 1001;
@@ -55,7 +56,7 @@ namespace Server
 			lock (usuarios)
 			{
 				foreach (Usuario u in usuarios)
-					if (u.tipo == tipo && u.uid == uid) return u;
+					if ((u.tipo == tipo && u.uid == uid) || (u.enlaces.ContainsKey(tipo) && u.enlaces[tipo] == uid)) return u;
 				return null;
 			}
 		}
@@ -164,7 +165,8 @@ namespace Server
 			string t = lista["t"].ToJsonString(JSON);
 			string v = lista["v"].ToJsonString(JSON);
 			JsonObject o = new JsonObject();
-			o["h"] = Md5(t + v + SECRETO);
+			// A list that carries an h of its own (a tampered list) is served with it.
+			o["h"] = lista.ContainsKey("h") ? lista["h"].DeepClone() : Md5(t + v + SECRETO);
 			o["t"] = t;
 			o["v"] = v;
 			o["it"] = lista["it"].DeepClone();

@@ -102,6 +102,10 @@ namespace Server
 					: Imagen(carpeta, "img/empleados/fotos2/empleado.png"));
 
 			// The pages of each part of the game.
+			Partidos.Mapear(app, juego);
+			Social.Mapear(app, juego);
+			Ciudad.Mapear(app, juego);
+			Tienda.Mapear(app, juego);
 
 			// Any other path is a file of data/ (match files, pages), or 404.
 			app.MapFallback("{*ruta}", (HttpContext ctx) =>

@@ -15,6 +15,8 @@ namespace Server
 		public string cookie;
 		public string notId;
 		public string pushToken;
+		/// <summary>Facebook ("fb") and Google ("gg") ids linked to the account (asociarMobile.php).</summary>
+		public readonly Dictionary<string, string> enlaces = new Dictionary<string, string>();
 		/// <summary>The session's "valores": money, balls, buildings... as the next session answer shows them.</summary>
 		public readonly JsonObject valores;
 

@@ -147,6 +147,16 @@ namespace UnityEngine
 						Object mapped;
 						if (!ReferenceEquals(v, null) && map.TryGetValue(v, out mapped)) f.SetValue(o, mapped);
 					}
+				// A copied button's listeners on components of the hierarchy call the copies (Unity's persistent listeners).
+				UnityEngine.UI.Button b = o as UnityEngine.UI.Button;
+				if (b == null) continue;
+				List<UnityEngine.Events.UnityAction> ls = b.onClick.listeners;
+				for (int i = 0; i < ls.Count; i++)
+				{
+					Object to;
+					if (ls[i].Target is Object && map.TryGetValue((Object)ls[i].Target, out to))
+						ls[i] = (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), to, ls[i].Method);
+				}
 			}
 			return copy;
 		}

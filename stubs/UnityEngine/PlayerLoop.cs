@@ -52,7 +52,7 @@ namespace UnityEngine
 			pendingLevel = null;
 			quit = false;
 			Time.time = Time.levelLoadTime = 0;
-			Time.frameCount = 0;
+			// The frame count goes on: a static that remembers a frame (BravinexGUI's touch) must not match a frame of the next run.
 		}
 
 		/// <summary>One frame: Start, Update, Invoke, coroutines, LateUpdate, OnGUI, then a pending scene load.</summary>
