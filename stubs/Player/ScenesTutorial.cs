@@ -32,16 +32,8 @@ namespace Player
 			main.guiHeader.gameObject.SetActive(true);
 			main.guiMenu.gameObject.SetActive(true);
 
-			GameObject cam = Add("Main Camera", null);
-			cam.tag = "MainCamera";
-			cam.transform.position = new Vector3(0, 0, -500);
-			Camera camera = cam.AddComponent<Camera>();
-			camera.orthographic = true;
-			camera.orthographicSize = 360;
-			main.cameraControl = cam.AddComponent<AppCameraControl>();
+			main.cameraControl = CityCamera();
 			main.cameraControl.mainController = main;
-			main.cameraControl.colliderHeader = With<BoxCollider>("colliderHeader", cam.transform);
-			main.cameraControl.colliderFooter = With<BoxCollider>("colliderFooter", cam.transform);
 
 			GameObject pasos = Add("GUIPasosTutorial", mainObj.transform);
 			pasos.AddComponent<GUIControllerPasosTutorial>();
