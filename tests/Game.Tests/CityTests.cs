@@ -14,11 +14,6 @@ namespace Game.Tests
 		const string CIUDAD = "wait 3\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\n"
 			+ "tap GUIPopupReviewApp btn_cancel\nwait 1\ntap GUIHeader button_stadium\nwait 1\n";
 
-		static Server.Usuario Usuario()
-		{
-			return Server.Program.Actual.Buscar(PlayerPrefsEncrypted.GetString("userId", ""), PlayerPrefsEncrypted.GetString("userSession", ""));
-		}
-
 		/// <summary>Commands typed by a person who waits a few real seconds at each "#pausa" line.</summary>
 		class Teclado : TextReader
 		{
@@ -41,7 +36,7 @@ namespace Game.Tests
 			Assert.Equal(0, App.restaurant.dinero);
 			Assert.False(App.restaurant.transform.FindChild("globo").gameObject.activeSelf);
 			Assert.Contains("[text_money] (780,15 240x60) \" 1.501.200 €\"", output);
-			Assert.Equal("0", Usuario().valores["home_restaurant"]["dinero"].ToString());
+			Assert.Equal("0", IntroTests.User().valores["home_restaurant"]["dinero"].ToString());
 		}
 
 		[Fact]
@@ -58,12 +53,12 @@ namespace Game.Tests
 			Assert.Contains("\"The physio asks for a new massage table.\"", screens[2]);
 			Assert.Equal(18, App.screen.actualScreen);
 			Assert.EndsWith("inicio2_avisos.php?id=8103&accion=redirect", App.webview.currentUrl);
-			Assert.Single((JsonArray)Usuario().valores["home_hospital"]["empleado1"]["avisos"]);
+			Assert.Single((JsonArray)IntroTests.User().valores["home_hospital"]["empleado1"]["avisos"]);
 
 			// The home's notice box deletes its own notice (a copy of the box prefab).
 			IntroTests.Start(device, "wait 3\ntap GUIPopupReviewApp btn_cancel\ntap GUIHeader button_home\nwait 1\npress MainController/GUINewHome/messagesContainer/messagePrefab(Clone)/borrar\nwait 1\n");
-			Assert.Empty((JsonArray)Usuario().valores["home_hospital"]["empleado1"]["avisos"]);
-			Assert.Single((JsonArray)Usuario().valores["home_entreno"]["empleado1"]["avisos"]);
+			Assert.Empty((JsonArray)IntroTests.User().valores["home_hospital"]["empleado1"]["avisos"]);
+			Assert.Single((JsonArray)IntroTests.User().valores["home_entreno"]["empleado1"]["avisos"]);
 		}
 
 		[Fact]
@@ -79,7 +74,7 @@ namespace Game.Tests
 			Assert.Matches("construct_time .* text \"00:0[1-3]\"", screens[2]);
 			Assert.Equal(1, App.estacio.nivel);
 			Assert.False(App.sbt.constructores[0].en_obras);
-			Server.Usuario u = Usuario();
+			Server.Usuario u = IntroTests.User();
 			Assert.Equal("1", u.valores["home_17_parking"]["nivel"].ToString());
 			Assert.Equal("1490000", u.valores["dinero"].ToString());
 		}
@@ -95,20 +90,20 @@ namespace Game.Tests
 			Assert.Equal(2, App.hospital.nivel);
 			Assert.False(App.hospital.isEnConstruccion());
 			Assert.Matches("\\[text_balls\\] \\S+ \\S+ \"5[01]\"", output);
-			Assert.Equal("2", Usuario().valores["home_hospital"]["nivel"].ToString());
+			Assert.Equal("2", IntroTests.User().valores["home_hospital"]["nivel"].ToString());
 		}
 
 		[Fact]
 		public void TheSecondBuilderWithoutEnoughBallsIsRefused()
 		{
 			string device = IntroTests.SignedInGuest("city-constructor2", "Pobre");
-			Usuario().Cambiar("oros", 20);
+			IntroTests.User().Cambiar("oros", 20);
 			string output = IntroTests.Start(device, CIUDAD + "tap zona_entreno\nwait 1\ntap GUITutorial bg\ntap GUIBackground btn_upgrade\nwait 1\ntap GUIAmpliar btn_ampliar\nwait 6\n"
 				+ "tap zona_gimnas\nwait 1\ntap GUITutorial bg\ntap GUIBackground btn_upgrade\nwait 1\nshow\ntap GUIAmpliar btn_ampliar_balones\nwait 1\ntap GUIPopupGold btn_accept\nwait 2\n");
 			Assert.Contains("[text_aviso_balones]", output);
 			Assert.Equal(22, App.screen.actualScreen);
 			Assert.False(App.gimnas.isEnConstruccion());
-			Server.Usuario u = Usuario();
+			Server.Usuario u = IntroTests.User();
 			Assert.Equal("20", u.valores["oros"].ToString());
 			Assert.Equal("0", u.valores["home_gym"]["fin_construccion"].ToString());
 		}
@@ -139,10 +134,10 @@ namespace Game.Tests
 			Assert.Contains("\"You do not have enough money for these works\"", screens[1]);
 			Assert.Contains("[total_price] (1080,570 140x50) \" 970.000 €\"", screens[2]);
 			Assert.Equal(19, App.screen.actualScreen);
-			JsonNode niveles = Usuario().valores["cLevels"];
+			JsonNode niveles = IntroTests.User().valores["cLevels"];
 			Assert.Equal("1,1,1,1,1,0,0,0", (string)niveles["grada1"]);
 			Assert.Equal("0,0,0,0,1,0,0,0", (string)niveles["inc1"]);
-			Assert.Equal("530000", Usuario().valores["dinero"].ToString());
+			Assert.Equal("530000", IntroTests.User().valores["dinero"].ToString());
 
 			// The next session loads the stand under works.
 			IntroTests.Start(device, "wait 3\n");
@@ -161,7 +156,7 @@ namespace Game.Tests
 			Assert.Contains("[title_01] (120,155 700x40) \"Visit the store\"", screens[1]);
 			Assert.Contains("[reward_money_02] (900,370 140x40) \" 50.000 €\"", screens[1]);
 			Assert.DoesNotContain("Watch a match", screens[2]);
-			Assert.Single((JsonArray)Usuario().valores["misiones"]);
+			Assert.Single((JsonArray)IntroTests.User().valores["misiones"]);
 			Assert.EndsWith("/tienda.php", App.webview.currentUrl);
 		}
 
@@ -175,7 +170,7 @@ namespace Game.Tests
 			Assert.Contains("[text_title] (310,150 660x50) \"Visit the store\"", screens[1]);
 			Assert.Contains("[box_reward_ball] (770,410 180x60) \"5\"", screens[1]);
 			Assert.Contains("[text_balls] (1040,15 220x60) \"105\"", screens[2]);
-			Server.Usuario u = Usuario();
+			Server.Usuario u = IntroTests.User();
 			Assert.Equal("105", u.valores["oros"].ToString());
 			Assert.Empty((JsonArray)u.valores["p_missions"]);
 		}

@@ -45,6 +45,12 @@ namespace Game.Tests
 			return device;
 		}
 
+		/// <summary>The server's account of the device whose data folder is in use.</summary>
+		internal static Server.Usuario User()
+		{
+			return Server.Program.Actual.Buscar(PlayerPrefsEncrypted.GetString("userId", ""), PlayerPrefsEncrypted.GetString("userSession", ""));
+		}
+
 		[Fact]
 		public void FirstStartShowsLoginAndSecondStartGoesStraightIn()
 		{
@@ -96,7 +102,7 @@ namespace Game.Tests
 		public void PushIdsReachTheServer()
 		{
 			string device = SignedInGuest("j14", "Push");
-			Server.Usuario user = Server.Program.Actual.Buscar(PlayerPrefsEncrypted.GetString("userId", ""), PlayerPrefsEncrypted.GetString("userSession", ""));
+			Server.Usuario user = User();
 			Assert.False(string.IsNullOrEmpty(user.notId));
 			Assert.False(string.IsNullOrEmpty(user.pushToken));
 		}

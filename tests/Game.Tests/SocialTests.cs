@@ -9,11 +9,6 @@ namespace Game.Tests
 	{
 		const string HOME = "wait 3\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\nwait 1\n";
 
-		static Server.Usuario User()
-		{
-			return Server.Program.Actual.Buscar(PlayerPrefsEncrypted.GetString("userId", ""), PlayerPrefsEncrypted.GetString("userSession", ""));
-		}
-
 		[Fact]
 		public void SectionsOfThreeMenusLoadAndTheBackKeyClosesThem()
 		{
@@ -74,7 +69,7 @@ namespace Game.Tests
 			string device = IntroTests.SignedInGuest("w7-social", "Social");
 			PlayerPrefsEncrypted.SetBool("tutorialPostfinished", true);
 			PlayerPrefsEncrypted.SetBool("SM2-userHasReviewedApp", true);
-			Server.Usuario user = User();
+			Server.Usuario user = IntroTests.User();
 			user.valores["socials"] = JsonNode.Parse("[{\"uid\":\"s1\",\"tipo\":2,\"title\":\"New gym!\",\"text\":\"Your gym is built.\",\"fb_title\":\"Gym\",\"fb_text\":\"Built\","
 				+ "\"fb_image_url\":\"\",\"balones\":3,\"dinero\":0,\"extra\":\"\",\"payload\":\"[]\"}]");
 			string shared = IntroTests.Start(device, "wait 3\nshow\ntap GUIPopupSocialConstruct btnSocial\nwait 1\nshow\n");
@@ -97,7 +92,7 @@ namespace Game.Tests
 			PlayerPrefsEncrypted.SetBool("SM2-userHasReviewedApp", true);
 			int loads = PlayerPrefsEncrypted.GetInt("SM2-getNumTriesToReview", 0);
 			IntroTests.Start(device, HOME + "web uniwebview://asociarPopup\nwait 3\n");
-			Assert.Same(User(), Server.Program.Actual.BuscarSocial("gg", "g-enlace-1"));
+			Assert.Same(IntroTests.User(), Server.Program.Actual.BuscarSocial("gg", "g-enlace-1"));
 			// The start's own session load, then the reload after the answer "1".
 			Assert.Equal(loads + 2, PlayerPrefsEncrypted.GetInt("SM2-getNumTriesToReview", 0));
 			Assert.True(App.connection.logged);
@@ -122,7 +117,7 @@ namespace Game.Tests
 		public void SessionAnswerInMaintenanceShowsTheMaintenanceScreen()
 		{
 			string device = IntroTests.SignedInGuest("w7-maint", "Mantenido");
-			User().valores["mantenimiento"] = 1;
+			IntroTests.User().valores["mantenimiento"] = 1;
 			string output = IntroTests.Start(device, "wait 3\nshow\n");
 			Assert.Equal(ScreenManager.guiMantenimiento, App.screen.actualScreen);
 			Assert.Contains("\"The game is under maintenance. Please come back in a few minutes.\"", output);

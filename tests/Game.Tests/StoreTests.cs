@@ -20,14 +20,9 @@ namespace Game.Tests
 			return device;
 		}
 
-		static Server.Usuario User()
-		{
-			return Server.Program.Actual.Buscar(PlayerPrefsEncrypted.GetString("userId", ""), PlayerPrefsEncrypted.GetString("userSession", ""));
-		}
-
 		static int Balls()
 		{
-			return (int)User().valores["oros"];
+			return (int)IntroTests.User().valores["oros"];
 		}
 
 		static string Header()
@@ -125,7 +120,7 @@ namespace Game.Tests
 			Assert.Contains("[btnPlay]", screens[1]);
 			Assert.Contains("[btnDetailChangeRival] (380,570 90x70) disabled \"10\"", screens[1]);
 			Assert.NotEqual(Rival(screens[1]), Rival(screens[2]));
-			JsonArray partidos = (JsonArray)User().valores["dailyChallenge"];
+			JsonArray partidos = (JsonArray)IntroTests.User().valores["dailyChallenge"];
 			Assert.Equal(5, partidos.Count);
 			Assert.Contains("GUIChallengeReward (panel)", screens[3]);
 			int wins = 0;
@@ -133,7 +128,7 @@ namespace Game.Tests
 			Assert.Contains("[btnOroReward] (180,310 280x160) \"" + (3 + 2 * wins) + "\"", screens[3]);
 			// 100 balls, 10 for the change of rival, then the reward.
 			Assert.Equal(90 + 3 + 2 * wins, Balls());
-			Assert.Equal("1", User().valores["dailyPay"].ToString());
+			Assert.Equal("1", IntroTests.User().valores["dailyPay"].ToString());
 			Assert.Equal(1, App.sbt.daily_reward_paid);
 			Assert.Equal((90 + 3 + 2 * wins).ToString(), Header());
 		}
@@ -148,7 +143,7 @@ namespace Game.Tests
 		public void ChangingRivalWithoutEnoughBallsOpensTheBallShop()
 		{
 			string device = Device("j10-short");
-			User().Cambiar("oros", 0);
+			IntroTests.User().Cambiar("oros", 0);
 			string output = IntroTests.Start(device, "wait 3\ntap GUIHeader button_stadium\nwait 1\npress MainController/GUIHomeLayer/dailyButton\nwait 2\n"
 				+ "tap GUIChallengePartido btnChangeRival\nwait 1\ntap GUIPopupGold btn_accept\nwait 3\n");
 			Assert.Equal((int)GUIStore.ID_SCREEN.MENU, App.screen.actualScreen);
