@@ -206,13 +206,15 @@ namespace Player
 		{
 			string text = t.GetComponent<GUIText>() != null ? t.GetComponent<GUIText>().text : t.GetComponent<UnityEngine.UI.Text>() != null ? t.GetComponent<UnityEngine.UI.Text>().text : t.GetComponent<TextMesh>() != null ? t.GetComponent<TextMesh>().text : null;
 			BravinexGUI gui = t.GetComponent<BravinexGUI>();
+			Porteria goal = t.GetComponent<Porteria>();
+			InteractiveCloth net = goal == null ? null : goal.clothObj.GetComponent<InteractiveCloth>();
 			if (gui != null)
 			{
 				output.WriteLine(indent + t.name + " (panel)");
 				ShowPanel(gui, indent + "  ", output);
 			}
-			else if (!panels || !string.IsNullOrEmpty(text) || t.tag != "Untagged")
-				output.WriteLine(indent + t.name + " position " + Format(t.position) + " scale " + Format(t.localScale) + (text == null ? "" : " text \"" + text + "\""));
+			else if (!panels || !string.IsNullOrEmpty(text) || t.tag != "Untagged" || net != null)
+				output.WriteLine(indent + t.name + " position " + Format(t.position) + " scale " + Format(t.localScale) + (text == null ? "" : " text \"" + text + "\"") + (net == null ? "" : " net " + (net.enabled ? "on" : "off")));
 			foreach (Transform c in t)
 				if (c.gameObject.activeSelf) Show(c, indent + "  ", panels, output);
 		}

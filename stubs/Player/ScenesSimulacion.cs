@@ -28,12 +28,17 @@ namespace Player
 			GameObject shadow = Add("shadow_ball", campo);
 			shadow.AddComponent<Renderer>();
 			shadow.AddComponent<ShadowFollow>().ball = ball;
+			// Each goal's trigger is where the simulator counts a goal (SceneGame: the ball's centre at
+			// x 422..576, under 44, past the line y 0 or MAXY; GameStates: 25 deep), in the viewer's frame
+			// (Snapshot: x - 500, z + 7.5, y - 690) and less the ball's radius 6.1, which the ball's
+			// collider adds: so a ball touches it when its centre is in the goal, and a shot wide does not.
 			for (int i = 0; i < 2; i++)
 			{
 				GameObject goal = Add(i == 0 ? "porteria_local" : "porteria_visitante", campo);
-				goal.transform.position = new Vector3(0, 0, i == 0 ? -700 : 700);
+				goal.transform.position = new Vector3(-1, 0, i == 0 ? -705.55f : 704.55f);
 				BoxCollider trigger = goal.AddComponent<BoxCollider>();
-				trigger.size = new Vector3(80, 30, 20);
+				trigger.center = new Vector3(0, 22.7f, 0);
+				trigger.size = new Vector3(141.8f, 45.4f, 18.9f);
 				trigger.isTrigger = true;
 				GameObject net = Add("red", goal.transform);
 				net.AddComponent<InteractiveCloth>();

@@ -143,7 +143,8 @@ namespace UnityEngine
 		public float distance;
 	}
 
-	/// <summary>Rays against the enabled box colliders (axis-aligned, unrotated) and sphere colliders of active objects.</summary>
+	/// <summary>Rays against the enabled box colliders (axis-aligned, unrotated) and sphere colliders of active objects;
+	/// the same shapes tell which colliders overlap, for trigger messages.</summary>
 	public static class Physics
 	{
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity); }
@@ -154,30 +155,59 @@ namespace UnityEngine
 			Vector3 o = ray.origin, d = ray.direction.normalized;
 			float best = maxDistance;
 			bool found = false;
-			foreach (GameObject go in new List<GameObject>(PlayerLoop.Objects))
+			foreach (Collider c in Colliders())
 			{
-				if (!go.activeInHierarchy) continue;
-				Vector3 p = go.transform.position, s = go.transform.localScale;
-				foreach (Collider c in go.GetComponents<Collider>())
-				{
-					if (!c.enabled) continue;
-					float t = -1f;
-					BoxCollider box = c as BoxCollider;
-					SphereCollider sphere = c as SphereCollider;
-					if (box != null)
-					{
-						Vector3 z = box.size;
-						t = HitBox(o, d, p + box.center, new Vector3(Mathf.Abs(z.x * s.x), Mathf.Abs(z.y * s.y), Mathf.Abs(z.z * s.z)) * 0.5f);
-					}
-					else if (sphere != null)
-						t = HitSphere(o, d, p + sphere.center, sphere.radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))));
-					if (t < 0f || t > best) continue;
-					best = t;
-					found = true;
-					hit = new RaycastHit { collider = c, point = o + d * t, distance = t };
-				}
+				Vector3 centre, half;
+				float t = Shape(c, out centre, out half) ? HitBox(o, d, centre, half) : HitSphere(o, d, centre, half.x);
+				if (t < 0f || t > best) continue;
+				best = t;
+				found = true;
+				hit = new RaycastHit { collider = c, point = o + d * t, distance = t };
 			}
 			return found;
+		}
+
+		/// <summary>The enabled box and sphere colliders of active objects.</summary>
+		internal static List<Collider> Colliders()
+		{
+			List<Collider> all = new List<Collider>();
+			foreach (GameObject go in new List<GameObject>(PlayerLoop.Objects))
+				if (go.activeInHierarchy)
+					foreach (Collider c in go.GetComponents<Collider>())
+						if (c.enabled && (c is BoxCollider || c is SphereCollider)) all.Add(c);
+			return all;
+		}
+
+		/// <summary>True for a box, with its world centre and half size; for a sphere, its centre and radius in half.x.</summary>
+		static bool Shape(Collider c, out Vector3 centre, out Vector3 half)
+		{
+			Vector3 p = c.transform.position, s = c.transform.localScale;
+			BoxCollider box = c as BoxCollider;
+			if (box != null)
+			{
+				Vector3 z = box.size;
+				centre = p + box.center;
+				half = new Vector3(Mathf.Abs(z.x * s.x), Mathf.Abs(z.y * s.y), Mathf.Abs(z.z * s.z)) * 0.5f;
+				return true;
+			}
+			SphereCollider sphere = (SphereCollider)c;
+			centre = p + sphere.center;
+			float r = sphere.radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			half = new Vector3(r, r, r);
+			return false;
+		}
+
+		/// <summary>Whether two colliders touch: the nearest point of one's box to the other's centre, or two boxes' extents.</summary>
+		internal static bool Overlap(Collider a, Collider b)
+		{
+			Vector3 ca, ha, cb, hb;
+			bool boxA = Shape(a, out ca, out ha), boxB = Shape(b, out cb, out hb);
+			if (boxA && boxB)
+				return Mathf.Abs(ca.x - cb.x) <= ha.x + hb.x && Mathf.Abs(ca.y - cb.y) <= ha.y + hb.y && Mathf.Abs(ca.z - cb.z) <= ha.z + hb.z;
+			if (!boxA && !boxB) return (ca - cb).magnitude <= ha.x + hb.x;
+			if (!boxA) { Vector3 t = ca; ca = cb; cb = t; t = ha; ha = hb; hb = t; }
+			Vector3 near = new Vector3(Mathf.Clamp(cb.x, ca.x - ha.x, ca.x + ha.x), Mathf.Clamp(cb.y, ca.y - ha.y, ca.y + ha.y), Mathf.Clamp(cb.z, ca.z - ha.z, ca.z + ha.z));
+			return (near - cb).magnitude <= hb.x;
 		}
 
 		// Distance along d to where the ray enters the box, or -1; a ray starting inside does not hit it.
@@ -284,18 +314,17 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Draws nothing; every Label's text is added to Drawn, which the host clears each frame.</summary>
+	/// <summary>Draws nothing.</summary>
 	public static class GUI
 	{
-		public static readonly List<string> Drawn = new List<string>();
 		public static Color color = Color.white;
 		public static int depth;
 
 		public static void BeginGroup(Rect position) { }
 		public static void EndGroup() { }
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void Label(Rect position, string text) { Drawn.Add(text); }
-		public static void Label(Rect position, string text, GUIStyle style) { Drawn.Add(text); }
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void Label(Rect position, Texture image) { }
 		public static bool Button(Rect position, string text) { return false; }
 		public static bool Button(Rect position, Texture image) { return false; }

@@ -19,6 +19,8 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Object> toDestroy = new List<Object>();
 		static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
+		// Each trigger collider with the colliders that overlap it.
+		static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
 		static bool building;
 
 		/// <summary>Builds a scene by name; set by the host.</summary>
@@ -49,13 +51,14 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray()) DestroyNow(go);
 			toDestroy.Clear();
+			touching.Clear();
 			pendingLevel = null;
 			quit = false;
 			Time.time = Time.levelLoadTime = 0;
 			// The frame count goes on: a static that remembers a frame (BravinexGUI's touch) must not match a frame of the next run.
 		}
 
-		/// <summary>One frame: Start, Update, Invoke, coroutines, LateUpdate, OnGUI, then a pending scene load.</summary>
+		/// <summary>One frame: Start, Update, trigger messages, Invoke, coroutines, LateUpdate, OnGUI, then a pending scene load.</summary>
 		public static void Frame()
 		{
 			foreach (MonoBehaviour b in Live())
@@ -65,6 +68,7 @@ namespace UnityEngine
 					Send(b, "Start");
 				}
 			foreach (MonoBehaviour b in Live()) if (b.started && b.enabled) Send(b, "Update");
+			Triggers();
 			foreach (MonoBehaviour b in Live())
 				foreach (Invocation i in b.invokes.Where(i => i.at <= Time.time + 1e-4f).ToArray())
 				{
@@ -91,20 +95,39 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>OnTriggerEnter(Collider) to the scripts of a trigger collider's object when another collider
+		/// starts to overlap it, OnTriggerExit(Collider) when it stops.</summary>
+		static void Triggers()
+		{
+			List<Collider> all = Physics.Colliders();
+			touching.RemoveWhere(p => !all.Contains(p.Key) || !all.Contains(p.Value));
+			foreach (Collider trigger in all.Where(c => c.isTrigger))
+				foreach (Collider other in all)
+				{
+					if (other.owner == trigger.owner) continue;
+					KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(trigger, other);
+					bool now = Physics.Overlap(trigger, other);
+					if (now == touching.Contains(pair)) continue;
+					if (now) touching.Add(pair); else touching.Remove(pair);
+					foreach (MonoBehaviour b in trigger.owner.GetComponents<MonoBehaviour>())
+						if (b.awoken) Send(b, now ? "OnTriggerEnter" : "OnTriggerExit", other);
+				}
+		}
+
 		static IEnumerable<MonoBehaviour> Live()
 		{
 			return behaviours.Where(b => !b.destroyed && b.owner.activeInHierarchy).ToArray();
 		}
 
 		/// <summary>Calls a message (Awake, Start, Update...) if the script declares it; a coroutine is started.</summary>
-		internal static void Send(MonoBehaviour b, string message)
+		internal static void Send(MonoBehaviour b, string message, Collider other = null)
 		{
 			if (b.destroyed) return;
-			MethodInfo m = Find(b.GetType(), message);
+			MethodInfo m = Find(b.GetType(), message, other != null);
 			if (m == null) return;
 			try
 			{
-				object r = m.Invoke(b, null);
+				object r = m.Invoke(b, other == null ? null : new object[] { other });
 				if (r is System.Collections.IEnumerator) b.StartCoroutine((System.Collections.IEnumerator)r);
 			}
 			catch (TargetInvocationException e)
@@ -119,14 +142,14 @@ namespace UnityEngine
 			Console.WriteLine("[Exception] " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 		}
 
-		static MethodInfo Find(Type type, string message)
+		static MethodInfo Find(Type type, string message, bool collider)
 		{
-			string key = type.FullName + ":" + message;
+			string key = type.FullName + ":" + message + (collider ? "(Collider)" : "");
 			MethodInfo m;
 			if (!messages.TryGetValue(key, out m))
 			{
 				for (Type t = type; m == null && t != typeof(MonoBehaviour); t = t.BaseType)
-					m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+					m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, collider ? new[] { typeof(Collider) } : Type.EmptyTypes, null);
 				messages[key] = m;
 			}
 			return m;

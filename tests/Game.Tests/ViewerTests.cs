@@ -44,6 +44,7 @@ namespace Game.Tests
 		[Fact]
 		public void WatchingAPlayedMatchPlaysItAndEachControlDoesItsPart()
 		{
+			StringWriter output = Ver(7);
 			// The simulator's own run of the served match: the local keeper early in each half, the first goal.
 			string xml = new System.Net.Http.HttpClient().GetStringAsync(UserConnection.StrikerUrl + "ficheros/partidos/000/009/000/input.xml").Result;
 			simuladordev.Program.Main(xml, 7);
@@ -58,7 +59,6 @@ namespace Game.Tests
 			InputData.load(xml);
 			bool golLocal = !InputData.getTeamWithId(gol.equipoID).visitor;
 
-			StringWriter output = Ver(7);
 			Assert.Equal("simulacion", Application.loadedLevelName);
 			Assert.True(GlobalData.bMatchLoaded);
 			Datos datos = GameObject.Find("Globals").GetComponent<Datos>();
@@ -68,6 +68,8 @@ namespace Game.Tests
 				datos.irTurno(t);
 				Assert.Equal(portero[t], new Vector3(datos.getXPlayer(0), 0, datos.getZPlayer(0)));
 			}
+			InteractiveCloth[] redes = { GameObject.Find("campo/porteria_local/red").GetComponent<InteractiveCloth>(), GameObject.Find("campo/porteria_visitante/red").GetComponent<InteractiveCloth>() };
+			Assert.DoesNotContain(redes, r => r.enabled);
 			Assert.Equal("Striker FC", Hud("nombre_local").text);
 			Assert.Equal("Union Costa", Hud("nombre_visitant").text);
 
@@ -80,6 +82,7 @@ namespace Game.Tests
 			Player.Program.Wait(((gol.turno + 30) / 30f - visor.currentTime) / 8);
 			Assert.Equal("1", Hud(golLocal ? "marcador_local" : "marcador_visitant").text);
 			Assert.True(visor.goal_plane_object.activeSelf);
+			Assert.True(redes[visor.ball.transform.position.z > 0 ? 1 : 0].enabled);
 			Assert.NotEqual("00:00", Hud("time").text);
 			datos.irTurno(datos.turnoTotal - datos.turnoTotal % 2 + 2);
 			Assert.Equal(datos.getXPlayer(5), visor.players[5].transform.position.x, 0);
