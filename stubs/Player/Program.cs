@@ -116,8 +116,7 @@ namespace Player
 		{
 			BravinexGUI.GUIObject o = Element(panel, element, output);
 			if (o == null) return;
-			Rect r = o.getRect();
-			r = o.itemRect(index);
+			Rect r = o.itemRect(index);
 			Vector3 at = new Vector3(r.x + r.width / 2, Screen.height - (r.y + r.height / 2), 0);
 			Input.SetMouse(at, true, false);
 			PlayerLoop.Frame();

@@ -8,7 +8,7 @@ namespace Player
 	public static partial class Scenes
 	{
 		/// <summary>The floating buttons over the city, the home's league, match and notice boxes and
-		/// the carousels' arrows; a button with no inspector field of its own is a child named after
+		/// the carousels with their arrows; a button with no inspector field of its own is a child named after
 		/// its method (e.g. MainController/GUINewHome/ButtonInfoLiga).</summary>
 		static void HomeButtons(Main main)
 		{
@@ -20,8 +20,12 @@ namespace Player
 			Button(home.transform, "ButtonInfoLiga", home.ButtonInfoLiga);
 			Button(home.transform, "ButtonInfoCopa", home.ButtonInfoCopa);
 			Button(home.transform, "ButtonInfoPrivada", home.ButtonInfoPrivada);
+			// The carousels page through the notice boxes that the home puts in messagesContainer and
+			// through the two match boxes, which sit in the match carousel's container.
+			home.messagesScrollSnap.ScreensContainer = (RectTransform)home.messagesContainer;
 			foreach (GUINewHomeMatchBox box in new[] { home.previousMatchBox, home.nextMatchBox })
 			{
+				box.transform.SetParent(home.matchScrollSnap.ScreensContainer, false);
 				Button(box.transform, "ButtonMatch", box.ButtonMatch);
 				Button(box.transform, "ButtonTeam1", box.ButtonTeam1);
 				Button(box.transform, "ButtonTeam2", box.ButtonTeam2);

@@ -43,7 +43,7 @@ namespace Game.Tests
 		public void BuildingPanelShowsStaffAndNoticesThatAreDeletedAndFollowed()
 		{
 			string device = IntroTests.SignedInGuest("city-avisos", "Avisos");
-			string output = IntroTests.Start(device, CIUDAD + "tap zona_hospital\nwait 1\ntap GUITutorial bg\ntap GUIEmpleado1 icon_mail\nwait 1\nshow\n"
+			string output = IntroTests.Start(device, CIUDAD + "tap zona_hospital\nwait 1\ntap GUIEmpleado1 icon_mail\nwait 1\nshow\n"
 				+ "tap GUIMensajes1 btn_delete\nwait 1\nshow\ntap GUIMensajes1 btn_accion\nwait 2\n");
 			string[] screens = output.Split("scene intro");
 			Assert.Contains("[text_name_edificio] (110,80 700x50) \"Hospital\"", screens[1]);
@@ -66,14 +66,16 @@ namespace Game.Tests
 		{
 			string device = IntroTests.SignedInGuest("city-construir", "Obras");
 			StringWriter output = new StringWriter();
-			Player.Program.Run("intro", new Teclado(CIUDAD + "tap zona_estacio\nwait 1\ntap GUITutorial bg\ntap GUIBackground btn_upgrade\nwait 1\nshow\n"
-				+ "tap GUIAmpliar btn_ampliar\nwait 1\nshow\n#pausa\nwait 3\n"), output);
+			Player.Program.Run("intro", new Teclado(CIUDAD + "tap zona_estacio\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\nshow\n"
+				+ "tap GUIAmpliar btn_ampliar\nwait 1\nshow\n#pausa\nwait 3\nback\nwait 1\ntap zona_estacio\nwait 1\n"), output);
 			string[] screens = output.ToString().Split("scene intro");
 			Assert.Contains("[money] (260,470 300x40) \" 10.000 €\"", screens[1]);
 			Assert.Contains("[next_text_name] (780,315 300x40) \"Level 1\"", screens[1]);
 			Assert.Matches("construct_time .* text \"00:0[1-3]\"", screens[2]);
 			Assert.Equal(1, App.estacio.nivel);
 			Assert.False(App.sbt.constructores[0].en_obras);
+			// Its first visit at level 1, with no employee, shows the hint.
+			Assert.True(App.main.guiEdificio.transform.FindChild("GUITutorial").gameObject.activeSelf);
 			Server.Usuario u = IntroTests.User();
 			Assert.Equal("1", u.valores["home_17_parking"]["nivel"].ToString());
 			Assert.Equal("1490000", u.valores["dinero"].ToString());
@@ -83,7 +85,7 @@ namespace Game.Tests
 		public void SpeedingUpWithBallsEndsTheWorks()
 		{
 			string device = IntroTests.SignedInGuest("city-agilizar", "Prisa");
-			string output = IntroTests.Start(device, CIUDAD + "tap zona_hospital\nwait 1\ntap GUITutorial bg\ntap GUIBackground btn_upgrade\nwait 1\ntap GUIAmpliar btn_ampliar\nwait 2\n"
+			string output = IntroTests.Start(device, CIUDAD + "tap zona_hospital\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\ntap GUIAmpliar btn_ampliar\nwait 2\n"
 				+ "tap zona_hospital\nwait 1\ntap GUIBackground btn_agilizar\nwait 1\nshow\ntap GUIPopupGold btn_accept\nwait 7\nshow\n");
 			// The price of the hour left (50 balls, 49 a second later): the popup's, and what the server takes by its clock.
 			Assert.Matches("\\[info_ball\\] \\S+ \\S+ \"(49|50)\"", output);
@@ -98,8 +100,8 @@ namespace Game.Tests
 		{
 			string device = IntroTests.SignedInGuest("city-constructor2", "Pobre");
 			IntroTests.User().Cambiar("oros", 20);
-			string output = IntroTests.Start(device, CIUDAD + "tap zona_entreno\nwait 1\ntap GUITutorial bg\ntap GUIBackground btn_upgrade\nwait 1\ntap GUIAmpliar btn_ampliar\nwait 6\n"
-				+ "tap zona_gimnas\nwait 1\ntap GUITutorial bg\ntap GUIBackground btn_upgrade\nwait 1\nshow\ntap GUIAmpliar btn_ampliar_balones\nwait 1\ntap GUIPopupGold btn_accept\nwait 2\n");
+			string output = IntroTests.Start(device, CIUDAD + "tap zona_entreno\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\ntap GUIAmpliar btn_ampliar\nwait 6\n"
+				+ "tap zona_gimnas\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\nshow\ntap GUIAmpliar btn_ampliar_balones\nwait 1\ntap GUIPopupGold btn_accept\nwait 2\n");
 			Assert.Contains("[text_aviso_balones]", output);
 			Assert.Equal(22, App.screen.actualScreen);
 			Assert.False(App.gimnas.isEnConstruccion());
@@ -112,8 +114,8 @@ namespace Game.Tests
 		public void RequirementsAndInfoPopupsShowTheBuildingsToUpgradeFirst()
 		{
 			string device = IntroTests.SignedInGuest("city-requisitos", "Requisitos");
-			string output = IntroTests.Start(device, CIUDAD + "tap zona_masia\nwait 1\ntap GUITutorial bg\ntap GUIBackground btn_upgrade\nwait 1\nshow\n"
-				+ "tap GUIRequisitosPopup image2\nwait 1\ntap GUITutorial bg\ntap GUIBackground imgEdificio\nwait 1\nshow\n");
+			string output = IntroTests.Start(device, CIUDAD + "tap zona_masia\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\nshow\n"
+				+ "tap GUIRequisitosPopup image2\nwait 1\ntap GUIBackground imgEdificio\nwait 1\nshow\n");
 			string[] screens = output.Split("scene intro");
 			Assert.Contains("[text1] (340,140 760x50) \"Upgrade Office to level 2\"", screens[1]);
 			Assert.Contains("[text2] (340,250 760x50) \"Upgrade Station to level 1\"", screens[1]);
@@ -127,7 +129,7 @@ namespace Game.Tests
 		public void StadiumRemodelSendsItsPlanAndTheServersAnswerShows()
 		{
 			string device = IntroTests.SignedInGuest("city-estadio", "Estadio");
-			string output = IntroTests.Start(device, CIUDAD + "tap zona_estadi\nwait 1\ntap GUITutorial bg\ntap GUIBackground btn_upgrade\nwait 1\n"
+			string output = IntroTests.Start(device, CIUDAD + "tap zona_estadi\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\n"
 				+ "tap GUIRemodelar btn_pie\ntap GUIRemodelar btn_pie\ntap GUIRemodelar btn_ampliar\nwait 1\nshow\n"
 				+ "tap GUIPopupInfo btn_cancel\nwait 1\ntap GUIRemodelar btn_pie\nwait 1\nshow\ntap GUIRemodelar btn_ampliar\nwait 1\n");
 			string[] screens = output.Split("scene intro");

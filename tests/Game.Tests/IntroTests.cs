@@ -92,10 +92,12 @@ namespace Game.Tests
 		{
 			string device = SignedInGuest("j4", "Casa");
 			string output = Start(device, "wait 3\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\n"
-				+ "wait 1\ntap GUIMenu button_01\nwait 1\nshow\n");
+				+ "wait 1\npress MainController/GUINewHome/messagesScrollSnap/arowButtonRight\nwait 1\ntap GUIMenu button_01\nwait 1\nshow\n");
 			Assert.Contains("liga position", output);
 			Assert.Contains("text \"Atletico Ribera\"", output);
 			Assert.True(App.main.guiMenuCompeticion.gameObject.activeInHierarchy);
+			// The notice carousel pages through the session's three notices.
+			Assert.Equal("2/3", GameObject.Find("MainController/GUINewHome/messagesScrollSnap/numMensajes").GetComponent<UnityEngine.UI.Text>().text);
 		}
 
 		[Fact]
