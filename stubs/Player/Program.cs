@@ -91,11 +91,18 @@ namespace Player
 					App.webview.ReceivePageMessage(w[1]);
 					PlayerLoop.Frame();
 					break;
+				case "pick":
+					// The device's photo picker hands over this image the next time a user picks one.
+					Texture2D image = new Texture2D(2, 2);
+					if (!image.LoadImage(File.ReadAllBytes(line.Trim().Substring(5).Trim()))) { output.WriteLine("! not a PNG or JPEG image"); break; }
+					image.name = Path.GetFileName(line.Trim().Substring(5).Trim());
+					mobileIntegration.imageToPick = image;
+					break;
 				case "quit":
 					PlayerLoop.quit = true;
 					break;
 				default:
-					output.WriteLine("! unknown command " + w[0] + " (wait, show, tap, press, type, back, web, quit)");
+					output.WriteLine("! unknown command " + w[0] + " (wait, show, tap, press, type, back, web, pick, quit)");
 					break;
 			}
 		}

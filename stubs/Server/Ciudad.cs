@@ -183,7 +183,7 @@ namespace Server
 			return Json(res.ToJsonString(Juego.JSON));
 		}
 
-		/// <summary>Ended works: the next level, the price and time of the one after, the builder free.</summary>
+		/// <summary>Ended works: the next level, the price and time of the one after, the builder free, and the construct popup.</summary>
 		static IResult Terminar(Usuario u, string tipo)
 		{
 			JsonObject e = Edificio(u, tipo);
@@ -201,6 +201,7 @@ namespace Server
 			libre["en_obras"] = false;
 			libre["fin"] = "0000-00-00";
 			u.Cambiar("constructor" + numero, libre);
+			u.DarSocial(2, "New building: " + e["nombre"], "Your " + e["nombre"] + " has reached level " + nivel + ".", 2, "[]");
 			JsonObject res = new JsonObject();
 			res["error"] = 0;
 			res["build_total"] = Num(e["build_total"]);

@@ -101,7 +101,35 @@ namespace Server
 					foreach (JsonNode m in (JsonArray)valores["misiones"]) m["fecha"] = ahora;
 				Usuario u = new Usuario(id, Aleatorio(), tipo, uid, alias, valores);
 				usuarios.Add(u);
+				u.nuevo = 2;
 				return u;
+			}
+		}
+
+		/// <summary>
+		/// A new user's polls: the tutorial was played before the registration (a guest registers once
+		/// it is), so the first poll pushes its popup, after the first screens, and the client shows it
+		/// on the next home or city screen; once it is answered, the last match's, if the team won it.
+		/// </summary>
+		public void Bienvenida(Usuario u)
+		{
+			lock (u)
+			{
+				if (u.nuevo == 2)
+				{
+					u.nuevo = 1;
+					u.DarSocial(3, "Tutorial completed", "You are ready to manage " + u.valores["nombre_equipo"] + ".", 5, "[]");
+					return;
+				}
+				if (u.nuevo != 1 || ((JsonArray)u.valores["socials"]).Count > 0) return;
+				u.nuevo = 0;
+				JsonObject ultimo = u.valores["ultimo_partido"] as JsonObject;
+				if (ultimo == null) return;
+				bool local = ultimo["id_equipo_a"].ToString() == u.valores["id_equipo"].ToString();
+				int a = int.Parse(ultimo["goles_equipo_a"].ToString()), b = int.Parse(ultimo["goles_equipo_b"].ToString());
+				if (local ? a <= b : b <= a) return;
+				JsonArray payload = new JsonArray(ultimo[local ? "nombre_equipo_b" : "nombre_equipo_a"].ToString(), a + "-" + b, "", "", ultimo["id_equipo_a"].ToString(), ultimo["id_equipo_b"].ToString());
+				u.DarSocial(1, "Victory!", ultimo["nombre_equipo_a"] + " " + a + "-" + b + " " + ultimo["nombre_equipo_b"], 0, payload.ToJsonString(JSON));
 			}
 		}
 

@@ -73,6 +73,7 @@ namespace Server
 				if (u == null) return Results.StatusCode(401);
 				long ultimo;
 				long.TryParse(ctx.Request.Query["ultimo"], out ultimo);
+				juego.Bienvenida(u);
 				return Results.Text(u.Mensajes(ultimo), "application/json");
 			});
 

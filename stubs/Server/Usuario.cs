@@ -15,6 +15,8 @@ namespace Server
 		public string cookie;
 		public string notId;
 		public string pushToken;
+		/// <summary>Popups that Juego.Bienvenida has still to push to a new user: 2 both, 1 the match's, 0 none.</summary>
+		public int nuevo;
 		/// <summary>Facebook ("fb") and Google ("gg") ids linked to the account (asociarMobile.php).</summary>
 		public readonly Dictionary<string, string> enlaces = new Dictionary<string, string>();
 		/// <summary>The session's "valores": money, balls, buildings... as the next session answer shows them.</summary>
@@ -22,6 +24,7 @@ namespace Server
 
 		readonly List<JsonObject> mensajes = new List<JsonObject>();
 		long siguienteMensaje = 1;
+		long siguienteSocial = 1;
 
 		public Usuario(long id, string ses, string tipo, string uid, string alias, JsonObject valores)
 		{
@@ -51,6 +54,32 @@ namespace Server
 				valores[clave] = valor;
 				if (clave == "usuario_alias") alias = valor.ToString();
 				Enviar("update", clave, valor == null ? null : valor.DeepClone());
+			}
+		}
+
+		/// <summary>
+		/// A social popup (SocialPop's fields) added to the session's socials and pushed: the client
+		/// shows it on the home or the city, then reports it (home_acciones.php dar_social).
+		/// </summary>
+		public void DarSocial(int tipo, string titulo, string texto, int balones, string payload)
+		{
+			lock (this)
+			{
+				JsonObject s = new JsonObject();
+				s["uid"] = id + "-" + siguienteSocial++;
+				s["tipo"] = tipo;
+				s["title"] = titulo;
+				s["text"] = texto;
+				s["fb_title"] = titulo;
+				s["fb_text"] = texto;
+				s["fb_image_url"] = "";
+				s["balones"] = balones;
+				s["dinero"] = 0;
+				s["extra"] = "";
+				s["payload"] = payload;
+				JsonArray socials = valores["socials"] is JsonArray ? (JsonArray)valores["socials"].DeepClone() : new JsonArray();
+				socials.Add(s);
+				Cambiar("socials", socials);
 			}
 		}
 

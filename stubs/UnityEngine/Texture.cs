@@ -65,13 +65,19 @@ namespace UnityEngine
 		{
 		}
 
-		/// <summary>Takes the size of a PNG or JPEG image; the pixels stay blank.</summary>
+		/// <summary>Takes the size of a PNG or JPEG image, and a PNG's title (its tEXt "Title") as the
+		/// name; the pixels stay blank.</summary>
 		public bool LoadImage(byte[] data)
 		{
 			if (data == null || data.Length < 24) return false;
 			if (data[0] == 0x89 && data[1] == 'P')
 			{
 				Resize(Big(data, 16, 4), Big(data, 20, 4));
+				for (int i = 8; i + 8 <= data.Length; i += 12 + Big(data, i, 4))
+				{
+					string text = System.Text.Encoding.Latin1.GetString(data, i + 8, Math.Min(Big(data, i, 4), data.Length - i - 8));
+					if (System.Text.Encoding.ASCII.GetString(data, i + 4, 4) == "tEXt" && text.StartsWith("Title\0")) name = text.Substring(6);
+				}
 				return true;
 			}
 			for (int i = 2; data[0] == 0xFF && data[1] == 0xD8 && i + 9 < data.Length; i += 2 + Big(data, i + 2, 2))
@@ -94,7 +100,7 @@ namespace UnityEngine
 			return v;
 		}
 
-		/// <summary>A real PNG of the texture's pixels.</summary>
+		/// <summary>A real PNG of the texture's pixels, with its name as the title.</summary>
 		public byte[] EncodeToPNG()
 		{
 			MemoryStream raw = new MemoryStream();
@@ -112,6 +118,7 @@ namespace UnityEngine
 			MemoryStream png = new MemoryStream();
 			png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
 			Chunk(png, "IHDR", new byte[] { (byte)(width >> 24), (byte)(width >> 16), (byte)(width >> 8), (byte)width, (byte)(height >> 24), (byte)(height >> 16), (byte)(height >> 8), (byte)height, 8, 6, 0, 0, 0 });
+			if (!string.IsNullOrEmpty(name)) Chunk(png, "tEXt", System.Text.Encoding.Latin1.GetBytes("Title\0" + name));
 			Chunk(png, "IDAT", z.ToArray());
 			Chunk(png, "IEND", new byte[0]);
 			return png.ToArray();

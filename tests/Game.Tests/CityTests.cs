@@ -15,7 +15,7 @@ namespace Game.Tests
 			+ "tap GUIPopupReviewApp btn_cancel\nwait 1\ntap GUIHeader button_stadium\nwait 1\n";
 
 		/// <summary>Commands typed by a person who waits a few real seconds at each "#pausa" line.</summary>
-		class Teclado : TextReader
+		internal class Teclado : TextReader
 		{
 			readonly Queue<string> lineas;
 			public Teclado(string comandos) { lineas = new Queue<string>(comandos.Split('\n')); }

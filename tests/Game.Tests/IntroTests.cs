@@ -42,6 +42,8 @@ namespace Game.Tests
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", device);
 			PlayerPrefsEncrypted.SetBool("tutorialFakefinished", true);
 			Start(device, "wait 2\ntap GUILogin Btn_Entrar\nwait 2\ntype GUILogin alias_field " + alias + "\ntap GUILogin Btn_Entrar\nwait 3\n");
+			// An account in use: its welcome popups (SocialTests has them) are behind it.
+			User().nuevo = 0;
 			return device;
 		}
 

@@ -64,22 +64,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SessionSocialShowsItsPopupShareTakesTheNotSignedInPathAndCloseIsReported()
+		public void FinishedBuildingsPopupShowsShareTakesTheNotSignedInPathAndCloseIsReported()
 		{
 			string device = IntroTests.SignedInGuest("w7-social", "Social");
 			PlayerPrefsEncrypted.SetBool("tutorialPostfinished", true);
 			PlayerPrefsEncrypted.SetBool("SM2-userHasReviewedApp", true);
 			Server.Usuario user = IntroTests.User();
-			user.valores["socials"] = JsonNode.Parse("[{\"uid\":\"s1\",\"tipo\":2,\"title\":\"New gym!\",\"text\":\"Your gym is built.\",\"fb_title\":\"Gym\",\"fb_text\":\"Built\","
-				+ "\"fb_image_url\":\"\",\"balones\":3,\"dinero\":0,\"extra\":\"\",\"payload\":\"[]\"}]");
-			string shared = IntroTests.Start(device, "wait 3\nshow\ntap GUIPopupSocialConstruct btnSocial\nwait 1\nshow\n");
-			string[] screens = shared.Split("scene intro");
-			Assert.Contains("[title] (310,150 600x50) \"New gym!\"", screens[1]);
-			Assert.Contains("[bgSocialOro] (490,390 300x60) \"3\"", screens[1]);
+			// The station builds in 3 s of the machine's clock; its popup comes with a poll and shows on the home.
+			System.IO.StringWriter output = new System.IO.StringWriter();
+			Player.Program.Run("intro", new CityTests.Teclado("wait 3\ntap GUIHeader button_stadium\nwait 1\ntap zona_estacio\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\n"
+				+ "tap GUIAmpliar btn_ampliar\nwait 1\n#pausa\nwait 6\ntap GUIHeader button_home\nwait 1\nshow\ntap GUIPopupSocialConstruct btnSocial\nwait 1\nshow\n"), output);
+			string[] screens = output.ToString().Split("scene intro");
+			Assert.Contains("[title] (310,150 600x50) \"New building: Station\"", screens[1]);
+			Assert.Contains("[bgSocialOro] (490,390 300x60) \"2\"", screens[1]);
 			Assert.Contains("\"Could not log in with Facebook.\"", screens[2]);
 			// The share reported nothing: the next session offers it again; closing it is reported.
 			string closed = IntroTests.Start(device, "wait 3\nshow\ntap GUIPopupSocialConstruct btn_close\nwait 1\n");
-			Assert.Contains("\"New gym!\"", closed);
+			Assert.Contains("\"New building: Station\"", closed);
 			Assert.Empty(user.valores["socials"].AsArray());
 			Assert.Equal(100, (int)user.valores["oros"]);
 		}
