@@ -201,6 +201,7 @@ public class GUIControllerEdificio : BravinexGUIController
 
     public void agilizarEdificioBalonesCallback(string data, bool success)
     {
+        if (!success) return;
         mobileIntegration.createNotification(LocaleManager.getLiteral(edificiActiu.nombre.ToUpper() + "_FINALIZADO"),
                                 LocaleManager.getLiteral(edificiActiu.nombre.ToUpper() + "_FINALIZADO_TEXTO"),
                                 -1000,

@@ -646,6 +646,7 @@ public class GUIControllerSimuladorEstadisticas : BravinexGUIController
 	/// by one right away, e.g. "2" becomes "3"; the label must hold an integer.
 	/// </summary>
 	void primarCallback(string data, bool success) {
+		if(!success) return;
 		StartCoroutine (GUIControllerSimuladorDatos.getUrlAsynk (UserConnection.StrikerUrl+"doprimar.php?p="+idPartido+"&id="+App.sbt.id_equipo, null));
 		if(idEquipo1 == App.sbt.id_equipo) 
 			gui.FindElement("prima_local").setFullText(string.Empty+(int.Parse(gui.FindElement("prima_local").text)+1));

@@ -1,4 +1,5 @@
 // Stand-in for the Unity scene file of "partido" (the match screens): its objects, components and field wiring.
+using System.Linq;
 using UnityEngine;
 
 namespace Player
@@ -56,6 +57,14 @@ namespace Player
 			GUIControllerMvp mvp = (GUIControllerMvp)mvpGui.gui_controller;
 			mvp.datosPartido = datos;
 			mvp.gui = mvpGui;
+
+			// What the code reaches here through App.main and App.screen: the gold popup of the bonus
+			// (Store.gastaOros), over this scene's loading overlay, and the screens ScreenManager closes.
+			Main main = MainController(loading);
+			foreach (GameObject go in PlayerLoop.Objects.Where(o => o.transform.root == main.transform).ToArray())
+				foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) Wire(c, c is BravinexGUIController);
+			App.main = main;
+			App.screen = main.GetComponent<ScreenManager>();
 		}
 	}
 }

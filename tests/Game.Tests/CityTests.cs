@@ -96,6 +96,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SpeedingUpWithoutEnoughBallsOpensTheBallShopAndTheWorksGoOn()
+		{
+			string device = IntroTests.SignedInGuest("city-agilizar-pobre", "Lento");
+			IntroTests.User().Cambiar("oros", 20);
+			IntroTests.Start(device, CIUDAD + "tap zona_hospital\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\ntap GUIAmpliar btn_ampliar\nwait 2\n"
+				+ "tap zona_hospital\nwait 1\ntap GUIBackground btn_agilizar\nwait 1\ntap GUIPopupGold btn_accept\nwait 3\n");
+			Assert.Equal(ScreenManager.guiStore, App.screen.actualScreen);
+			Assert.False(App.main.guiPopupInfo.gameObject.activeSelf);
+			Assert.True(App.hospital.isEnConstruccion());
+			Assert.NotEqual("0", IntroTests.User().valores["home_hospital"]["fin_construccion"].ToString());
+		}
+
+		[Fact]
 		public void TheSecondBuilderWithoutEnoughBallsIsRefused()
 		{
 			string device = IntroTests.SignedInGuest("city-constructor2", "Pobre");

@@ -55,7 +55,8 @@ namespace Game.Tests
 		{
 			string device = IntroTests.SignedInGuest("j15-bonus", "Prima");
 			string output = IntroTests.Start(device, "wait 3\nweb uniwebview://partido?id=9001\nwait 2\nshow\ntap GUISimuladorEstadisticas btnPrimarVideo\nwait 1\n"
-				+ "tap GUISimuladorMenu btn_back\nwait 3\nweb uniwebview://partido?id=9001\nwait 2\nshow\n");
+				+ "tap GUISimuladorMenu btn_back\nwait 3\nweb uniwebview://partido?id=9001\nwait 2\nshow\ntap GUISimuladorEstadisticas btnPrimarGold\nwait 1\nshow\n"
+				+ "tap GUIPopupGold btn_accept\nwait 2\ntap GUISimuladorMenu btn_back\nwait 3\nweb uniwebview://partido?id=9001\nwait 2\n");
 			string[] s = ("\n" + output).Split("\nscene ");
 			Assert.StartsWith("partido", s[1]);
 			Assert.EndsWith("\"-\"", Line(s[1], "result_local"));
@@ -67,6 +68,22 @@ namespace Game.Tests
 			Assert.StartsWith("partido", s[2]);
 			Assert.EndsWith("\"Bonus with gold balls\"", Line(s[2], "btnPrimarGold"));
 			Assert.Equal("", Line(s[2], "btnPrimarVideo"));
+			// The gold bonus: the price list's price, paid, and a second bonus the server counts.
+			Assert.EndsWith("\"50\"", Line(s[3], "info_ball"));
+			Assert.Equal(50, (int)IntroTests.User().valores["oros"]);
+			Assert.Equal("2", GameObject.Find("GUISimuladorEstadisticas").GetComponent<BravinexGUI>().FindElement("prima_local").text);
+		}
+
+		[Fact]
+		public void GoldBonusWithoutEnoughBallsOpensTheBallShopAndGivesNoBonus()
+		{
+			string device = IntroTests.SignedInGuest("j15-pobre", "SinOro");
+			IntroTests.User().Cambiar("oros", 20);
+			IntroTests.Start(device, "wait 3\nweb uniwebview://partido?id=9001\nwait 2\ntap GUISimuladorEstadisticas btnPrimarVideo\nwait 1\n"
+				+ "tap GUISimuladorEstadisticas btnPrimarGold\nwait 1\ntap GUIPopupGold btn_accept\nwait 2\n");
+			Assert.Equal(ScreenManager.guiStore, App.screen.actualScreen);
+			Assert.Equal("1", GameObject.Find("GUISimuladorEstadisticas").GetComponent<BravinexGUI>().FindElement("prima_local").text);
+			Assert.Equal(20, (int)IntroTests.User().valores["oros"]);
 		}
 
 		[Fact]
