@@ -68,7 +68,8 @@ namespace Game.Tests
 			Assert.StartsWith("partido", s[2]);
 			Assert.EndsWith("\"Bonus with gold balls\"", Line(s[2], "btnPrimarGold"));
 			Assert.Equal("", Line(s[2], "btnPrimarVideo"));
-			// The gold bonus: the price list's price, paid, and a second bonus the server counts.
+			// The gold bonus: the price list's name and price, paid, and a second bonus the server counts.
+			Assert.EndsWith("\"Team bonus\"", Line(s[3], "text_title"));
 			Assert.EndsWith("\"50\"", Line(s[3], "info_ball"));
 			Assert.Equal(50, (int)IntroTests.User().valores["oros"]);
 			Assert.Equal("2", GameObject.Find("GUISimuladorEstadisticas").GetComponent<BravinexGUI>().FindElement("prima_local").text);

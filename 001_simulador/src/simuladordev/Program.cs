@@ -6,7 +6,7 @@ using simulador;
 
 namespace simuladordev
 {
-    class Program
+    public class Program
     {
 		public static MatchData md;
 		public static TeamPreferences t0;
