@@ -59,10 +59,17 @@ namespace Player
 			mvp.gui = mvpGui;
 
 			// What the code reaches here through App.main and App.screen: the gold popup of the bonus
-			// (Store.gastaOros), over this scene's loading overlay, and the screens ScreenManager closes.
+			// (Store.gastaOros) with its alert and ball shop, this scene's loading overlay, and the
+			// screens ScreenManager closes.
 			Main main = MainController(loading);
 			foreach (GameObject go in PlayerLoop.Objects.Where(o => o.transform.root == main.transform).ToArray())
 				foreach (MonoBehaviour c in go.GetComponents<MonoBehaviour>()) Wire(c, c is BravinexGUIController);
+			// Of those, the city's screens that ScreenManager switches and closes are out of sight here.
+			Transform ciudad = Add("ciudad", main.transform).transform;
+			ciudad.gameObject.SetActive(false);
+			BravinexGUI[] aqui = { main.guiPopupGold, main.guiPopupInfo, main.guiStore, main.guiPack };
+			foreach (Transform t in main.transform.Cast<Transform>().ToArray())
+				if (t != ciudad && !aqui.Contains(t.GetComponent<BravinexGUI>())) t.SetParent(ciudad, false);
 			App.main = main;
 			App.screen = main.GetComponent<ScreenManager>();
 		}

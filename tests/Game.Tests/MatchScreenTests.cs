@@ -55,7 +55,8 @@ namespace Game.Tests
 		{
 			string device = IntroTests.SignedInGuest("j15-bonus", "Prima");
 			string output = IntroTests.Start(device, "wait 3\nweb uniwebview://partido?id=9001\nwait 2\nshow\ntap GUISimuladorEstadisticas btnPrimarVideo\nwait 1\n"
-				+ "tap GUISimuladorMenu btn_back\nwait 3\nweb uniwebview://partido?id=9001\nwait 2\nshow\ntap GUISimuladorEstadisticas btnPrimarGold\nwait 1\nshow\n"
+				+ "tap GUISimuladorMenu btn_back\nwait 3\nweb uniwebview://partido?id=9001\nwait 2\nshow\ntap GUISimuladorEstadisticas btnPrimarGold\nwait 1\ntap GUIPopupGold btn_cancel\nwait 1\n"
+				+ "tap GUISimuladorEstadisticas btnPrimarGold\nwait 1\nshow\n"
 				+ "tap GUIPopupGold btn_accept\nwait 2\ntap GUISimuladorMenu btn_back\nwait 3\nweb uniwebview://partido?id=9001\nwait 2\n");
 			string[] s = ("\n" + output).Split("\nscene ");
 			Assert.StartsWith("partido", s[1]);
@@ -68,7 +69,7 @@ namespace Game.Tests
 			Assert.StartsWith("partido", s[2]);
 			Assert.EndsWith("\"Bonus with gold balls\"", Line(s[2], "btnPrimarGold"));
 			Assert.Equal("", Line(s[2], "btnPrimarVideo"));
-			// The gold bonus: the price list's name and price, paid, and a second bonus the server counts.
+			// The gold bonus: a cancel leaves the screen as it was; the price list's name and price, paid, and a second bonus the server counts.
 			Assert.EndsWith("\"Team bonus\"", Line(s[3], "text_title"));
 			Assert.EndsWith("\"50\"", Line(s[3], "info_ball"));
 			Assert.Equal(50, (int)IntroTests.User().valores["oros"]);
