@@ -93,9 +93,10 @@ namespace Player
 					break;
 				case "pick":
 					// The device's photo picker hands over this image the next time a user picks one.
+					string file = line.Trim().Substring(5).Trim();
 					Texture2D image = new Texture2D(2, 2);
-					if (!image.LoadImage(File.ReadAllBytes(line.Trim().Substring(5).Trim()))) { output.WriteLine("! not a PNG or JPEG image"); break; }
-					image.name = Path.GetFileName(line.Trim().Substring(5).Trim());
+					if (!image.LoadImage(File.ReadAllBytes(file))) { output.WriteLine("! not a PNG or JPEG image"); break; }
+					image.name = Path.GetFileName(file);
 					mobileIntegration.imageToPick = image;
 					break;
 				case "quit":

@@ -77,7 +77,7 @@ namespace Server
 				s["dinero"] = 0;
 				s["extra"] = "";
 				s["payload"] = payload;
-				JsonArray socials = valores["socials"] is JsonArray ? (JsonArray)valores["socials"].DeepClone() : new JsonArray();
+				JsonArray socials = (JsonArray)valores["socials"].DeepClone();
 				socials.Add(s);
 				Cambiar("socials", socials);
 			}

@@ -75,8 +75,9 @@ namespace UnityEngine
 				Resize(Big(data, 16, 4), Big(data, 20, 4));
 				for (int i = 8; i + 8 <= data.Length; i += 12 + Big(data, i, 4))
 				{
+					if (System.Text.Encoding.ASCII.GetString(data, i + 4, 4) != "tEXt") continue;
 					string text = System.Text.Encoding.Latin1.GetString(data, i + 8, Math.Min(Big(data, i, 4), data.Length - i - 8));
-					if (System.Text.Encoding.ASCII.GetString(data, i + 4, 4) == "tEXt" && text.StartsWith("Title\0")) name = text.Substring(6);
+					if (text.StartsWith("Title\0")) name = text.Substring(6);
 				}
 				return true;
 			}
