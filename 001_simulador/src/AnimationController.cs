@@ -12,10 +12,10 @@ public class AnimationController : MonoBehaviour {
 	public static int SOUTHEAST = 6;
 	public static int SOUTHWEST = 7;
 	/// <summary>
-	/// Indexed by the direction constants above, so the order must match them: WEST maps to 270 and
-	/// EAST to 90, and SOUTH and NORTH also map to 90 and 270.
+	/// Indexed by the direction constants above, so the order must match them: WEST maps to 270,
+	/// EAST to 90, SOUTH to 180 and NORTH to 0.
 	/// </summary>
-	public static int[] dirs_to_angle = {270,90,90,270,45,315,135,225};
+	public static int[] dirs_to_angle = {270,90,180,0,45,315,135,225};
 
 	// Player's animations
 	public const int STOPPED = 0;
@@ -121,6 +121,7 @@ public class AnimationController : MonoBehaviour {
 			return;
 		}		
 		
+		anim.SetInteger("State", id);
 		actualAnimation = id;
 	}
 	
@@ -164,9 +165,7 @@ public class AnimationController : MonoBehaviour {
 	public IEnumerator PlayOneShot(string paramName)
 	{
 		anim.SetBool(paramName , true);
-		// Yielding a float waits only one frame, not 0.6 seconds, so the bool is cleared on the
-		// next frame.
-		yield return 0.6f;
+		yield return new WaitForSeconds(0.6f);
 		anim.SetBool(paramName , false);
 	}
 

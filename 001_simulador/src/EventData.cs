@@ -129,7 +129,7 @@ public class EventData {
 		
 		try {
 			WebClient client = new WebClient ();
-			client.Credentials = new NetworkCredential("admin","PASSWORD_PLACEHOLDER");
+			client.Credentials = new NetworkCredential(Environment.GetEnvironmentVariable("GAME_EVENTS_USER"), Environment.GetEnvironmentVariable("GAME_EVENTS_PASSWORD"));
 			Uri uri = new Uri(url);
 			
 			client.DownloadProgressChanged += progressChanged;
@@ -165,34 +165,32 @@ public class EventData {
 		if (substrings == null) 								return false;
 		if (substrings.Length == 0) 							return false;
 		
-		// The array holds one slot per non-empty line, assuming a single trailing empty entry
-		// after the last separator; a line with several ';' events writes them all into the same
-		// slot, so only the last survives.
-		events = new CDEventData[substrings.Length - 1];
+		// Every event is a piece between '/' and ';', so there are never more events than pieces;
+		// the array is cut to the events read at the end.
+		events = new CDEventData[text.Split('/', ';').Length];
 		
 		int i = 0;
 		
 		foreach (string s in substrings){
 			if (s == string.Empty) continue;
 			string[] sturno = s.Split('#');
-			if (sturno[0] == null || sturno[1] == null) continue;
+			if (sturno.Length < 2) continue;
 			int turno = int.Parse ( sturno[0] );
 			string secondLevel = sturno[1];
 			string[] substrings2 = secondLevel.Split(';');
 			if (substrings2.Length > 0){
 				foreach (string s2 in substrings2){
 					string[] sparams = s2.Split(',');
-					if (!addEvent(sparams, turno, i)) return false;
+					if (!addEvent(sparams, turno, i++)) return false;
 				}
 			} else if (substrings2.Length == 0) {
 				string[] sparams = secondLevel.Split(',');
-				if (!addEvent(sparams, turno, i)) return false;
+				if (!addEvent(sparams, turno, i++)) return false;
 			}
-
-			i++;
 					
 		}
 		
+		Array.Resize(ref events, i);
 		eventsLoaded = true;
 		
 		return eventsLoaded;
@@ -213,7 +211,7 @@ public class EventData {
 		// Only incoming substitutions carry the second player and both shirt numbers; all other
 		// events keep -1 for these.
 		if (events[i].eventTipo == CDEventData.EVENT_TYPE.SUBSTITUCIO_IN 
-				&& s_params[3] != null && s_params[4] != null && s_params[5] != null) {
+				&& s_params.Length > 5) {
 			events[i].jugadorID2 = int.Parse ( s_params[3]);
 			events[i].dorsal1 = int.Parse ( s_params[4]);
 			events[i].dorsal2 = int.Parse ( s_params[5]);

@@ -178,8 +178,7 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
         }
         else
         {
-            // Only a failed input file shows the old-match screen; a failed output leaves
-            // loadedOutput false, so loadData never runs.
+            // A failed input or output file shows the old-match screen instead of the data.
             guiEst.showViejo();
             GameObject.Find("GUI_GLOBAL/GUILoading").SetActive(false);
         }
@@ -194,6 +193,11 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
 			xmldoc.LoadXml(_data);
 			partidosim.outputXml = xmldoc;
 			loadedOutput = true;
+		}
+		else
+		{
+			guiEst.showViejo();
+			GameObject.Find("GUI_GLOBAL/GUILoading").SetActive(false);
 		}
 	}
 

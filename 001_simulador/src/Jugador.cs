@@ -73,7 +73,7 @@ public class Jugador {
 		} else {
 			dorsal = (int)float.Parse(inputData.Attributes["id"].Value);
 		}
-		is_captain = inputData.Attributes["capitan"].Value == "0";
+		is_captain = inputData.Attributes["capitan"].Value == "1";
 		lineup = (int)float.Parse(inputData.Attributes["lineup"].Value);
 		defaultpos = (int)float.Parse(inputData.Attributes["defaultpos"].Value);
 

@@ -259,7 +259,7 @@ public class VisualizerGUI : MonoBehaviour
         }
         else
         {
-            lastGameSpeed = 1.0f;
+            visualizer.GameSpeed = 1.0f;
             speeder.text = "x1";
         }
 

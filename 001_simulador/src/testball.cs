@@ -24,8 +24,9 @@ public class testball : MonoBehaviour
         Vector3 pos = new Vector3(datos[index,0] - 500, datos[index,2] + 3, datos[index,1]-680);
         time+=Time.deltaTime;
 
-        // Samples are spaced at 40 per second, so 0.5 s of play selects row 20.
-        index = (int)Mathf.Floor(time * 40);
+        // Samples are spaced at 40 per second, so 0.5 s of play selects row 20; past the last row
+        // the ball stays on it.
+        index = Mathf.Min((int)Mathf.Floor(time * 40), datos.GetLength(0) - 1);
 
         transform.position = pos;
     }

@@ -105,7 +105,7 @@ public class Ball : MonoBehaviour {
 		shadow.transform.localScale = new Vector3(shadow.transform.localScale.x, sep, shadow.transform.localScale.z);
 		
 		//Ball rotating
-		transform.Rotate((-Time.realtimeSinceStartup),(0.0F),(-45*Mathf.Deg2Rad));
+		transform.Rotate((-Time.deltaTime),(0.0F),(-45*Time.deltaTime));
 	
 		shadow.rotation= Quaternion.EulerRotation(0,0, 0);
 		txt.text = string.Empty + transform.position.z;

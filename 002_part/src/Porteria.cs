@@ -41,6 +41,7 @@ public class Porteria : MonoBehaviour {
 		if(other.name == "ball")
 		{
 			ballc=(SphereCollider)other;
+			saliendo=false;
 			
 			// The enlarged collider keeps the ball in contact with the net while it is inside.
 			ballc.radius=20.0F;

@@ -7,6 +7,14 @@ namespace Game.Tests
 {
 	public class BallTests
 	{
+		static float Giro(Transform ball)
+		{
+			Quaternion a = ball.rotation;
+			Player.Program.Wait(Time.deltaTime);
+			Quaternion b = ball.rotation;
+			return Mathf.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w);
+		}
+
 		[Fact]
 		public void BallBouncesLowerThenSlidesWithItsShadowAndLabel()
 		{
@@ -15,6 +23,8 @@ namespace Game.Tests
 			Transform ball = GameObject.Find("ball").transform;
 			Transform shadow = ball.FindChild("shadow_01");
 			Assert.Contains("text \"" + ball.position.z + "\"", output.ToString());
+			// The spin of a frame, which stays the same.
+			float giro = Giro(ball);
 
 			List<float> peaks = new List<float>();
 			float previous = ball.position.z, climbing = 1;
@@ -38,6 +48,7 @@ namespace Game.Tests
 			Assert.NotEqual(x, ball.position.x);
 			Assert.True(highScale < shadow.localScale.x, "the shadow is not smaller when the ball is high");
 			Assert.Equal(ball.position.z.ToString(), GameObject.Find("label").GetComponent<GUIText>().text);
+			Assert.Equal(giro, Giro(ball), 4);
 		}
 	}
 }

@@ -51,6 +51,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PlayedMatchWhoseOutputFileFailsIsNotLeftLoading()
+		{
+			string device = IntroTests.SignedInGuest("j15-old", "Viejo");
+			string fichero = System.IO.Path.Combine(System.AppContext.BaseDirectory, "data", "ficheros", "partidos", "000", "009", "000", "output.xml");
+			System.IO.File.Move(fichero, fichero + ".aparte");
+			try
+			{
+				string output = IntroTests.Start(device, "wait 3\nweb uniwebview://partido?id=9000\nwait 3\nshow\n");
+				string partido = output.Substring(output.LastIndexOf("scene "));
+				Assert.StartsWith("scene partido", partido);
+				Assert.DoesNotContain("GUILoading", partido);
+			}
+			finally
+			{
+				System.IO.File.Move(fichero + ".aparte", fichero);
+			}
+		}
+
+		[Fact]
 		public void MatchNotPlayedOffersTheBonusAndTheVideoGivesIt()
 		{
 			string device = IntroTests.SignedInGuest("j15-bonus", "Prima");

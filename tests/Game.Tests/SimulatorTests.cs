@@ -57,6 +57,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EventTextKeepsEveryEventOfATurn()
+		{
+			Assert.True(EventData.parseText("\n3#1,5,100,0;3,7,200,0\n9#8,6,100\n12#40,0,100,0\n\r\n"));
+			Assert.Equal(4, EventData.getEvents().Length);
+			Assert.Equal(2, EventData.getEvents(3).Length);
+			Assert.Equal(12, EventData.getEventWithType(EventData.CDEventData.EVENT_TYPE.FINA_FINAL).turno);
+			Assert.Null(EventData.getEventWithType(EventData.CDEventData.EVENT_TYPE.CORNER));
+		}
+
+		[Fact]
 		public void UnknownFormationAndTacticFallBackToSlotZero()
 		{
 			string xml = Match("match_77.xml").Replace("default_formation=\"1\" default_tactic=\"1\"", "default_formation=\"9\" default_tactic=\"8\"");

@@ -42,6 +42,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BallBackInTheGoalKeepsItsNetOn()
+		{
+			PlayerLoop.Reset();
+			GameObject goal = new GameObject("porteria_local");
+			goal.AddComponent<BoxCollider>().size = new Vector3(100, 40, 20);
+			goal.GetComponent<BoxCollider>().isTrigger = true;
+			GameObject net = new GameObject("red");
+			InteractiveCloth cloth = net.AddComponent<InteractiveCloth>();
+			goal.AddComponent<Porteria>().clothObj = net;
+			GameObject ball = new GameObject("ball");
+			ball.AddComponent<SphereCollider>().radius = 6.1f;
+			ball.transform.position = new Vector3(0, 0, 100);
+			Player.Program.Wait(0.5f);
+			ball.transform.position = Vector3.zero;
+			Player.Program.Wait(1);
+			ball.transform.position = new Vector3(0, 0, 100);
+			Player.Program.Wait(3);
+			ball.transform.position = Vector3.zero;
+			Player.Program.Wait(4);
+			Assert.True(cloth.enabled);
+			Assert.Equal(20, ball.GetComponent<SphereCollider>().radius);
+		}
+
+		[Fact]
 		public void WatchingAPlayedMatchPlaysItAndEachControlDoesItsPart()
 		{
 			StringWriter output = Ver(7);
@@ -95,6 +119,9 @@ namespace Game.Tests
 			Tap("bg_play_pause", output);
 			Tap("bg_speed", output);
 			Assert.Equal("x1", Hud("speed").text);
+			// From the fine speed button's x1.5 too.
+			Tap("bg_rapid", output);
+			Tap("bg_speed", output);
 			float antes = visor.currentTime;
 			Player.Program.Wait(1);
 			Assert.Equal(antes + 1, visor.currentTime, 1);
