@@ -82,9 +82,8 @@ public class AppCameraControl : MonoBehaviour {
 			if(!dragged){
 				if(readyToClick && App.screen.actualScreen == GUIS.GUI_NEW_HOME){
 					RaycastHit hit;
-					// Uses the touch position, so on platforms without touches Input.GetTouch(0)
-					// has no touch to read.
-					Ray ray = Camera.main.ScreenPointToRay(Input.GetTouch(0).position);
+					// Uses the mouse position, which Unity also sets from the first touch.
+					Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 					if (Physics.Raycast(ray, out hit) && hit.collider.gameObject.name.StartsWith("zona")) {
 						edificiHit = hit.collider.gameObject;
 

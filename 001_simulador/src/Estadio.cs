@@ -119,7 +119,7 @@ public class Estadio : MonoBehaviour {
 			}
 		}
 		
-		nivel_completo = Mathf.Min(num_gradas, nivel_completo);
+		nivel_completo = Mathf.Min(MAX_GRADA, nivel_completo);
 		int iterator = nivel_completo == 0 ? 0 : nivel_completo + 1;
 		
 		for(int i=0; i<= MAX_GRADA; ++i) {

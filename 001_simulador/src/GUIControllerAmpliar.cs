@@ -44,8 +44,8 @@ public class GUIControllerAmpliar : BravinexGUIController
 	/// <summary>
 	/// Builder 1 goes straight to the build request. A higher builder is first paid with premium
 	/// currency under the key CONSTRUCTOR plus (numero - 1), and the build request is sent only if
-	/// that purchase succeeds. With no free builder nothing is requested and the loading screen
-	/// stays up.
+	/// that purchase succeeds. With no free builder seleccionarConstructor disables the button, as
+	/// nothing could be requested.
 	/// </summary>
 	public void acceptaAmpliacio()
 	{
@@ -213,7 +213,7 @@ public class GUIControllerAmpliar : BravinexGUIController
 
 		if (constructor == null)
 		{
-			gui.FindElement("btn_ampliar").enabled = true;
+			gui.FindElement("btn_ampliar").enabled = false;
 			gui.FindElement("btn_ampliar").visible = true;
             gui.FindElement("btn_ampliar_balones").visible = false;
             gui.FindElement("icon_ampliar_balones").visible = false;

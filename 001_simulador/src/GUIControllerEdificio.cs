@@ -229,7 +229,7 @@ public class GUIControllerEdificio : BravinexGUIController
         {
             App.main.createInfoPopup("ALERT", (string)jsonResponse["error"]);
         }
-        else
+        else if (jsonResponse != null)
         {
             edificiActiu.fin_construccion = -1;
         }
@@ -460,9 +460,9 @@ public class GUIControllerEdificio : BravinexGUIController
                         gui2.FindElement("btn_icon_01").visible = false;
                     }
 
-                    // Only the middle price label is hidden here. The other two keep whatever
-                    // state they had before.
+                    gui2.FindElement("text_balls_01").visible = false;
                     gui2.FindElement("text_balls_02").visible = false;
+                    gui2.FindElement("text_balls_03").visible = false;
                 }
                 else
                 {
@@ -738,9 +738,15 @@ public class GUIControllerEdificio : BravinexGUIController
         BravinexGUI guiempleat = transform.FindChild("GUIEmpleado1").GetComponent<BravinexGUI>();
         BravinexGUI guimensajes = transform.FindChild("GUIMensajes1").GetComponent<BravinexGUI>();
         guimensajes.gameObject.SetActive(activate);
-        // Action buttons of both employees are hidden while a message panel is open and shown
-        // again when it closes.
+        // Action buttons of both employees are hidden while a message panel is open, and the
+        // selected employee's shown again when it closes.
         changeActionButonsEnabled(!activate);
+        if (activate)
+        {
+            // The index is shared with the other employee's panel, so each panel opens at message 1.
+            indexMissatge = 1;
+            setUpAvisos(guimensajes, edificiActiu.empleado1.avisos);
+        }
         updateEmpleadoMailcount(guiempleat, edificiActiu.empleado1.avisos);
         Tracker.trackCity(edificiActiu.nombre, "Avisos empleado 1", 1);
     }
@@ -751,6 +757,12 @@ public class GUIControllerEdificio : BravinexGUIController
         BravinexGUI guimensajes = transform.FindChild("GUIMensajes2").GetComponent<BravinexGUI>();
         guimensajes.gameObject.SetActive(activate);
         changeActionButonsEnabled(!activate);
+        if (activate)
+        {
+            // The index is shared with the other employee's panel, so each panel opens at message 1.
+            indexMissatge = 1;
+            setUpAvisos(guimensajes, edificiActiu.empleado2.avisos);
+        }
         updateEmpleadoMailcount(guiempleat, edificiActiu.empleado2.avisos);
         Tracker.trackCity(edificiActiu.nombre, "Avisos empleado 2", 1);
     }
@@ -759,17 +771,23 @@ public class GUIControllerEdificio : BravinexGUIController
     {
         BravinexGUI gui1 = transform.FindChild("GUIEmpleado1").GetComponent<BravinexGUI>();
         BravinexGUI gui2 = transform.FindChild("GUIEmpleado2").GetComponent<BravinexGUI>();
+        // Shown again only for the selected employee, as showEmpleado1 and showEmpleado2 do: a
+        // built building, and for a vacant employee only the first (hiring) slot.
+        bool ver1 = newState && numempleat == 1 && (edificiActiu.tipo == "campo" || edificiActiu.nivel > 0);
+        bool ver2 = newState && numempleat == 2 && edificiActiu.nivel > 0;
+        bool vacante1 = edificiActiu.empleado1 == null || edificiActiu.empleado1.id_empleado < 1;
+        bool vacante2 = edificiActiu.empleado2 == null || edificiActiu.empleado2.id_empleado < 1;
         for (int i = 1; i <= 3; i++)
         {
             if (edificiActiu.botones1.Length >= i)
             {
-                gui1.FindElement("btn_0" + i).visible = newState;
-                gui1.FindElement("btn_icon_0" + i).visible = newState;
+                gui1.FindElement("btn_0" + i).visible = ver1 && (i == 1 || !vacante1);
+                gui1.FindElement("btn_icon_0" + i).visible = ver1 && (i == 1 || !vacante1);
             }
             if (edificiActiu.botones2.Length >= i)
             {
-                gui2.FindElement("btn_0" + i).visible = newState;
-                gui2.FindElement("btn_icon_0" + i).visible = newState;
+                gui2.FindElement("btn_0" + i).visible = ver2 && (i == 1 || !vacante2);
+                gui2.FindElement("btn_icon_0" + i).visible = ver2 && (i == 1 || !vacante2);
             }
         }
     }

@@ -145,6 +145,7 @@ public class GUIControllerFooter : BravinexGUIController {
         {
             inTransition = true;
             isPanelOpen = !isPanelOpen;
+            base.Invoke("repositionBlocker", 0.25f);
         }
     }
 	override public void goBack(){

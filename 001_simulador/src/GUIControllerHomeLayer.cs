@@ -65,8 +65,6 @@ public class GUIControllerHomeLayer : BravinexGUIController
     {
         App.sound.playSound("click");
         this.showMostAppropiateMatch();
-        Tracker.trackCity("Botones flotantes", "Ver partido", 1L);
-        Application.LoadLevel("partido");
     }
 
     public void showBotonPartido()
@@ -99,8 +97,6 @@ public class GUIControllerHomeLayer : BravinexGUIController
         }
         this.hideBotonPartido();
         Tracker.trackCity("Botones flotantes", "Ver partido", 1L);
-        // The scene is loaded here, and ButtonPartido loads it again after this call and tracks
-        // the click a second time.
         Application.LoadLevel("partido");
     }
     

@@ -39,7 +39,8 @@ public class GUIControllerMenu : BravinexGUIController
 	}
 
 	/// <summary>
-	/// Restores the home layer and camera clicks; used when a footer button toggles its panel shut.
+	/// Restores the home layer and camera clicks; used when a footer button or a panel's tab closes
+	/// its panel.
 	/// </summary>
 	void showBackScreen(){
 		App.main.guiHomeLayer.gameObject.SetActive(true);
@@ -142,6 +143,7 @@ public class GUIControllerMenu : BravinexGUIController
 		else if (element == "pestanya") {
 			hideAllMenus();
 			menuActual = string.Empty;
+			showBackScreen();
 
 			App.sound.playSound ("click");
 			Tracker.trackGUI("Footer","Close",1);

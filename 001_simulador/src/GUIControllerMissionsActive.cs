@@ -110,9 +110,8 @@ public class GUIControllerMissionsActive : BravinexGUIController {
 					GUI.FindElement("btn_01").visible = false;
 				} else {
 					
-					// This branch runs for fecha at or below zero, while updateTiempoDisplay
-					// counts down only when fecha is above zero.
-					if (mision.fecha <= 0) {
+					// Counts down only when fecha is above zero, as updateTiempoDisplay does.
+					if (mision.fecha > 0) {
 						
 						
 						// Deadline is one day after the fecha Unix timestamp; for example fecha

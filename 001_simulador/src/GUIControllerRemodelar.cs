@@ -202,10 +202,12 @@ public class GUIControllerRemodelar : BravinexGUIController
 				else
 					buttons_down[i+1].enabled = false;
 				
-				// Shown count = start + added into this type - moved up out of it; vip (i = 3) is
-				// not redrawn here.
+				// Shown count = start + added into this type - moved up out of it; vip (i = 3)
+				// has no type above it.
 				boxes[i].setFullText ( inicio_gradas[anilloSel,i] + obras[anilloSel,i] - obras[anilloSel,i+1] + "" );
 			}
+			else
+				boxes[i].setFullText ( inicio_gradas[anilloSel,i] + obras[anilloSel,i] + "" );
 			
 			int total_gradas = 0;
 			int price = 0;

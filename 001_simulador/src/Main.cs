@@ -182,10 +182,12 @@ public class Main : MonoBehaviour {
 			return;
 		}
 
-		// A cancel delegate returns early and skips the reset below, leaving nextScreen, the
-		// stored urls and the camera click state as they were.
+		// A cancel delegate returns early and skips the screen choice below, leaving nextScreen
+		// as it was.
 		if(cancelCallback!=null){
 			cancelCallback();
+			clearCallbacks();
+			App.myCamera.setReadyClick(true);
 			return;
 		}
 
@@ -226,9 +228,8 @@ public class Main : MonoBehaviour {
 	//método para ajustar el número máximo al número de estrellas (empezando por 0)
 	public void setStars100(int num, BravinexGUI.GUIObject stars)
 	{
-		// num/10 is integer division, so it is already truncated before Round; for example 57
-		// becomes 5, which is two full stars and a half star.
-		num=(int)Mathf.Round (num/10); //como son un máximo de 10 estrellas, dividimos en el método set10(); por 10.
+		// Rounded to the nearest half star; for example 57 becomes 6, which is three full stars.
+		num=(int)Mathf.Round (num/10f); //como son un máximo de 10 estrellas, dividimos en el método set10(); por 10.
 
 		// Each two half-star units make one full star; an odd num adds a half star at index
 		// fullStars.

@@ -94,8 +94,11 @@ public class Mision {
 			}
 			
 			if((m1 != null && m1.id == idm) || (m2 != null && m2.id == idm) || (m3 != null && m3.id == idm)) {
-				completingMission = idm;
-				App.connection.getUrl(UserConnection.StrikerUrl+"home_acciones.php?acc=complete_logro&idm="+idm, sendMissionCallback);
+				// Each reply is paired with its own mission, even when a second one completes first.
+				App.connection.getUrl(UserConnection.StrikerUrl+"home_acciones.php?acc=complete_logro&idm="+idm, delegate(string data, bool success) {
+					completingMission = idm;
+					sendMissionCallback(data, success);
+				});
 			}
 		}
 	}	

@@ -161,15 +161,72 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void NoticesAndActionButtonsFollowTheSelectedEmployee()
+		{
+			string device = IntroTests.SignedInGuest("city-empleados", "Plantilla");
+			JsonNode entreno = IntroTests.User().valores["home_entreno"];
+			entreno["empleado1"]["avisos"].AsArray().Add(JsonNode.Parse("{\"id\":\"8104\",\"t\":\"Second notice.\",\"b\":\"\",\"uf\":\"\"}"));
+			entreno["empleado2"]["avisos"].AsArray().Add(JsonNode.Parse("{\"id\":\"8105\",\"t\":\"Ana's notice.\",\"b\":\"\",\"uf\":\"\"}"));
+			IntroTests.Start(device, CIUDAD + "tap zona_entreno\nwait 1\ntap GUIEmpleado1 icon_mail\nwait 1\ntap GUIMensajes1 detail_cross\nwait 1\n");
+			// Closing the first employee's notices leaves the second one's action hidden.
+			BravinexGUI empleado2 = App.main.guiEdificio.transform.FindChild("GUIEmpleado2").GetComponent<BravinexGUI>();
+			Assert.False(empleado2.FindElement("btn_01").visible);
+			IntroTests.Start(device, CIUDAD + "tap zona_entreno\nwait 1\ntap GUIEmpleado1 icon_mail\nwait 1\ntap GUIMensajes1 right_clickzone\nwait 1\n"
+				+ "tap GUIEmpleado2 text_title\nwait 1\ntap GUIEmpleado2 icon_mail\nwait 1\ntap GUIMensajes2 btn_delete\nwait 1\n");
+			Assert.Empty((JsonArray)IntroTests.User().valores["home_entreno"]["empleado2"]["avisos"]);
+			Assert.Equal(2, ((JsonArray)IntroTests.User().valores["home_entreno"]["empleado1"]["avisos"]).Count);
+		}
+
+		[Fact]
+		public void WithEveryBuilderBusyTheUpgradeCannotBeSent()
+		{
+			string device = IntroTests.SignedInGuest("city-sin-constructor", "Ocupado");
+			foreach (string c in new[] { "constructor1", "constructor2", "constructor3" })
+				IntroTests.User().valores[c]["en_obras"] = true;
+			IntroTests.Start(device, CIUDAD + "tap zona_hospital\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\ntap GUIAmpliar btn_ampliar\nwait 2\n");
+			Assert.Equal(10, App.screen.actualScreen);
+			Assert.False(App.hospital.isEnConstruccion());
+		}
+
+		[Fact]
+		public void RemodelCountsPlannedVipStandsAndLoadsACompleteStadium()
+		{
+			string device = IntroTests.SignedInGuest("city-vip", "Vip");
+			IntroTests.User().valores["cLevels"]["grada1"] = "1,1,1,1,3,0,0,0";
+			string output = IntroTests.Start(device, CIUDAD + "tap zona_estadi\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\ntap GUIRemodelar btn_vip\nwait 1\nshow\n");
+			Assert.Matches("\\[box_vip\\] \\S+ \\S+ \"1\"", output);
+
+			IntroTests.User().valores["cLevels"]["nivel_completo"] = 4;
+			IntroTests.Start(device, "wait 3\n");
+			Assert.True(App.connection.logged);
+			Assert.Equal(3, App.city.construcciones[1, 4]);
+		}
+
+		[Fact]
+		public void CancellingAMissionsDeletionLeavesLaterPopupsTheirOwnButtons()
+		{
+			string device = IntroTests.SignedInGuest("city-cancelar", "Cancela");
+			IntroTests.Start(device, CIUDAD + "press MainController/GUIHomeLayer/vickyButton\nwait 1\ntap GUIMissions btn_cancelar_02\nwait 1\ntap GUIPopup btn_cancel\nwait 1\ntap GUIHeader button_stadium\nwait 1\n"
+				+ "tap zona_estadi\nwait 1\ntap GUIBackground btn_upgrade\nwait 1\ntap GUIRemodelar btn_pie\ntap GUIRemodelar btn_pie\ntap GUIRemodelar btn_ampliar\nwait 1\n"
+				+ "tap GUIPopupInfo btn_cancel\nwait 1\n");
+			// The not-enough-money popup goes back to the remodel.
+			Assert.True(App.main.guiRemodelar.gameObject.activeSelf);
+			Assert.Equal(2, ((JsonArray)IntroTests.User().valores["misiones"]).Count);
+		}
+
+		[Fact]
 		public void MissionsAreListedOpenedAndDeleted()
 		{
 			string device = IntroTests.SignedInGuest("city-misiones", "Misiones");
+			// The first mission has no deadline (a daily one, fecha 0): no countdown.
+			IntroTests.User().valores["misiones"][0]["fecha"] = 0;
 			string output = IntroTests.Start(device, CIUDAD + "press MainController/GUIHomeLayer/vickyButton\nwait 1\nshow\n"
 				+ "tap GUIMissions btn_cancelar_02\nwait 1\ntap GUIPopup btn_accept\nwait 6\npress MainController/GUIHomeLayer/vickyButton\nwait 1\nshow\n"
 				+ "tap GUIMissions btn_01\nwait 2\n");
 			string[] screens = output.Split("scene intro");
 			Assert.Contains("[title_01] (120,155 700x40) \"Visit the store\"", screens[1]);
 			Assert.Contains("[reward_money_02] (900,370 140x40) \" 50.000 €\"", screens[1]);
+			Assert.DoesNotContain("\"Finished\"", screens[1]);
 			Assert.DoesNotContain("Watch a match", screens[2]);
 			Assert.Single((JsonArray)IntroTests.User().valores["misiones"]);
 			Assert.EndsWith("/tienda.php", App.webview.currentUrl);

@@ -103,6 +103,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AMenuPanelsTabGivesTheCityBackAndTheMatchButtonLoadsOnce()
+		{
+			string device = SignedInGuest("j4-pestanya", "Pestanya");
+			Start(device, "wait 3\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\ntap GUIPostTutorial bocadillo\n"
+				+ "tap GUIPopupReviewApp btn_cancel\nwait 1\ntap GUIHeader button_stadium\nwait 1\ntap GUIMenu button_01\nwait 1\ntap GUIMenuCompeticion pestanya\nwait 1\n"
+				+ "tap zona_hospital\nwait 1\n");
+			// The city takes taps again once the panel's tab closes it.
+			Assert.Equal(20, App.screen.actualScreen);
+
+			mobileIntegration.trackedEvents.Clear();
+			Start(device, "wait 3\ntap GUIPopupReviewApp btn_cancel\nwait 1\ntap GUIHeader button_stadium\nwait 1\npress MainController/GUIHomeLayer/matchButton\nwait 2\n");
+			Assert.Single(mobileIntegration.trackedEvents, "Ciudad deportiva|Botones flotantes|Ver partido|1");
+			Assert.Equal("partido", Application.loadedLevelName);
+		}
+
+		[Fact]
 		public void PushIdsReachTheServer()
 		{
 			string device = SignedInGuest("j14", "Push");
