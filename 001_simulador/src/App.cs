@@ -538,12 +538,12 @@ public class App : MonoBehaviour {
 		string lastPromoInitialized = PlayerPrefsEncrypted.GetString ("SM2-CheckIfUserNeedsNewPromoAdvise-init", "");
 		if (string.IsNullOrEmpty (lastPromoInitialized)) {
 			//saving date at first time
-			PlayerPrefsEncrypted.SetString ("SM2-CheckIfUserNeedsNewPromoAdvise-init", sbt.getTimeNow ().ToShortDateString () + " " + sbt.getTimeNow ().ToShortTimeString ());
+			PlayerPrefsEncrypted.SetString ("SM2-CheckIfUserNeedsNewPromoAdvise-init", sbt.getTimeNow ().ToString (System.Globalization.CultureInfo.InvariantCulture));
 		}
 		if (InAppsStriker2.promocionActiva != null && lastPromoShowed != InAppsStriker2.promocionActiva.id_banner) {
 			// On the first call lastPromoInitialized is still the empty value read earlier, so the
 			// elapsed time is zero and no popup can show that call.
-			System.DateTime lastTimeChecked = string.IsNullOrEmpty (lastPromoInitialized) ? sbt.getTimeNow () : DateTime.Parse (lastPromoInitialized);
+			System.DateTime lastTimeChecked = string.IsNullOrEmpty (lastPromoInitialized) ? sbt.getTimeNow () : DateTime.Parse (lastPromoInitialized, System.Globalization.CultureInfo.InvariantCulture);
 			if (sbt.getTimeNow ().Subtract (lastTimeChecked).TotalHours > 48) {
 				PlayerPrefsEncrypted.SetInt ("SM2-CheckIfUserNeedsNewPromoAdvise", InAppsStriker2.promocionActiva.id_banner);
 				//We need to show the popup
@@ -566,9 +566,9 @@ public class App : MonoBehaviour {
 			string lastCheckTime = PlayerPrefsEncrypted.GetString ("SM2-CheckIfUserNeedsNewAsociarFGAdvise-init", "");
 			if (string.IsNullOrEmpty (lastCheckTime)) {
 				//saving date at first time
-				PlayerPrefsEncrypted.SetString ("SM2-CheckIfUserNeedsNewAsociarFGAdvise-init", sbt.getTimeNow ().ToShortDateString () + " " + sbt.getTimeNow ().ToShortTimeString ());
+				PlayerPrefsEncrypted.SetString ("SM2-CheckIfUserNeedsNewAsociarFGAdvise-init", sbt.getTimeNow ().ToString (System.Globalization.CultureInfo.InvariantCulture));
 			}
-			System.DateTime lastTimeChecked = string.IsNullOrEmpty (lastCheckTime) ? sbt.getTimeNow () : DateTime.Parse (lastCheckTime);
+			System.DateTime lastTimeChecked = string.IsNullOrEmpty (lastCheckTime) ? sbt.getTimeNow () : DateTime.Parse (lastCheckTime, System.Globalization.CultureInfo.InvariantCulture);
 			if (sbt.getTimeNow ().Subtract (lastTimeChecked).TotalDays > 5) {
 				//We need to show the popup
 				screen.showGUI (GUIS.POPUP_ASOCIAR_FB_GG);

@@ -65,15 +65,15 @@ public class CustomInputManager
 	}
 	
 	/// <summary>
-	/// For an X axis the Horizontal value is added twice, so 0.5 gives 1.0. Callers only test the
-	/// sign.
+	/// The axis value is added twice (Horizontal for an X axis, Vertical for a Y axis), so 0.5 gives
+	/// 1.0. Callers only test the sign.
 	/// </summary>
 	public static float GetAxis (string axis)
 	{
 		float result = 0;
 		
 		result += Input.GetAxis (axis);
-		result += axis == JOYSTICK_0_AXIS_X || axis == JOYSTICK_1_AXIS_X ? Input.GetAxis ("Horizontal") : Input.GetAxis ("Vertical") * -1;
+		result += axis == JOYSTICK_0_AXIS_X || axis == JOYSTICK_1_AXIS_X ? Input.GetAxis ("Horizontal") : Input.GetAxis ("Vertical");
 		
 		return result;
 	}

@@ -33,6 +33,7 @@ public class FBprofile {
 			FBprofile f = new FBprofile(true);
 			f.id = i;
 			f.name = n;
+			f.username = App.cleanString(n);
 			f.score = s;
 			// Friend pictures are fetched from the Graph API at 100x100.
 			f.picture = "https://graph.facebook.com/"+i+"/picture?width=100&height=100";

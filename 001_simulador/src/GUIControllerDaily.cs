@@ -328,14 +328,14 @@ public class GUIControllerDaily : QuimGUIController
             App.screen.showLoading();
             string lista = string.Empty;
             // Sends the ids of rivals already faced this day, comma separated; a zero or negative
-            // id is appended with no comma before it.
+            // id is left out.
             foreach(Hashtable match in App.sbt.dailyChallenge){
                 if((double)match["ide"] > 0){
                     if(lista.Length > 0){
                         lista += ",";
                     }
+                    lista += (double)match["ide"] + string.Empty;
                 }
-                lista += (double)match["ide"] + string.Empty;
             }
             
             App.connection.getUrl(UserConnection.StrikerUrl + "daily_challenge.php?a=ge&l=" + lista, setRivalData);
@@ -485,15 +485,14 @@ public class GUIControllerDaily : QuimGUIController
             }else{
                 App.sound.playSound("partido_casi_rival");
             }
-            // Rival events use the same text element as the player's, coloured red to tell them
-            // apart.
-            matchGui.FindElement("textEventLeft").text_color = red;
-            matchGui.FindElement("textEventLeft").setFullText(UserConnection.DecodeHtmlChars(LocaleManager.getLiteral(eventB.text)));
+            // Rival events have their own text element, coloured red.
+            matchGui.FindElement("textEventRight").text_color = red;
+            matchGui.FindElement("textEventRight").setFullText(UserConnection.DecodeHtmlChars(LocaleManager.getLiteral(eventB.text)));
             lastMinuteB = (float)currentMinute;
         }
 
         if(lastMinuteB + 10f < currentMinute){
-            matchGui.FindElement("textEventLeft").setFullText(string.Empty);
+            matchGui.FindElement("textEventRight").setFullText(string.Empty);
             lastMinuteB = 90;
         }
         
@@ -524,8 +523,8 @@ public class GUIControllerDaily : QuimGUIController
                 if(lista.Length > 0){
                     lista += ",";
                 }
+                lista += (double)match["ide"] + string.Empty;
             }
-            lista += (double)match["ide"] + string.Empty;
         }
         // Only the action is sent; the id list built above is not part of the request.
         App.connection.getUrl(UserConnection.StrikerUrl + "daily_challenge.php?a=pp", setDailyRewardsCallback);

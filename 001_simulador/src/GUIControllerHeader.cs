@@ -252,8 +252,8 @@ public class GUIControllerHeader : BravinexGUIController
 
     public void startChangeUserImage()
     {
-        // A new handler is added on every call and never removed, so repeated calls deliver the
-        // picked image once for each subscription.
+        // The handler is removed before it is added, so repeated calls keep one subscription.
+        mobileIntegration.OnPickImageReturn -= new mobileIntegration.PickImageDelegate(ResolveChangeUserImage);
         mobileIntegration.OnPickImageReturn += new mobileIntegration.PickImageDelegate(ResolveChangeUserImage);
         mobileIntegration.startSearchingImage();
         Slog.Log("change image called");

@@ -193,7 +193,7 @@ public class GUIControllerStore : BravinexGUIController
                     Slog.Log("Video seen, won:"+amount);
                     App.store.awardOros(5, "app-video");
                     
-                    PlayerPrefsEncrypted.SetString("sm2-last-video-date", App.sbt.getTimeNow() + "");
+                    PlayerPrefsEncrypted.SetString("sm2-last-video-date", App.sbt.getTimeNow().ToString(System.Globalization.CultureInfo.InvariantCulture));
                 });
             }
             else {
@@ -332,7 +332,7 @@ public class GUIControllerStore : BravinexGUIController
             App.main.guiStore.FindElement("text_oferta_option").array_data[i].visible = false;
         }
 
-        System.DateTime tmp = System.DateTime.Parse(PlayerPrefsEncrypted.GetString("sm2-last-video-date", "11/09/2014 17:14:00 PM"));
+        System.DateTime tmp = System.DateTime.Parse(PlayerPrefsEncrypted.GetString("sm2-last-video-date", "11/09/2014 17:14:00 PM"), System.Globalization.CultureInfo.InvariantCulture);
 
         if(App.sbt != null && tmp.AddHours(2) > App.sbt.getTimeNow())
         {

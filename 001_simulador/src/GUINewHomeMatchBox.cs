@@ -118,7 +118,7 @@ public class GUINewHomeMatchBox : MonoBehaviour {
 		}
  
 		media1.fillAmount = (float)partido.media_a / (float)(99);
-		media2.fillAmount = (float)partido.media_a / (float)(99);
+		media2.fillAmount = (float)partido.media_b / (float)(99);
  
 		App.connection.fetchimage(UserConnection.StrikerUrl + "camiseta_equipo.php?id=" + partido.id_equipo_a + "&tipo=2",SetCamiseta1);
 		App.connection.fetchimage(UserConnection.StrikerUrl + "camiseta_equipo.php?id=" + partido.id_equipo_b + "&tipo=2",SetCamiseta2);

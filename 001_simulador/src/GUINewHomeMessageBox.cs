@@ -67,7 +67,8 @@ public class GUINewHomeMessageBox : MonoBehaviour
 	{
 		App.web.showScreen(UserConnection.StrikerUrl + "inicio2_avisos.php?id="+aviso.id+"&accion=redirect");
 		
-		Tracker.trackCity(Empleat.empleadoTipo[empleado.tipo.ToString()], "redireccion aviso", 1);
+		if(Empleat.empleadoTipo.ContainsKey(empleado.tipo.ToString()))
+			Tracker.trackCity(Empleat.empleadoTipo[empleado.tipo.ToString()], "redireccion aviso", 1);
 	}
 	
 	public void ButtonDeleteMessage()

@@ -7,7 +7,7 @@ public class ImageCache : MonoBehaviour {
 
 	static Dictionary<string, Texture2D> loadedImages;
 	public ImageCache() {
-		loadedImages = new Dictionary<string,Texture2D>();
+		if (loadedImages == null) loadedImages = new Dictionary<string,Texture2D>();
 	}
 
 	public bool has(string name) {

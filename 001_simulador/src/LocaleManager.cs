@@ -141,7 +141,7 @@ public class LocaleManager {
             return key.Replace("_", " ");
         }
 
-        string value = locale[key].ToString();
+        string value = locale[key] != null ? locale[key].ToString() : null;
         if (value == null)
         {
             if (locale != null)

@@ -182,8 +182,8 @@ public class RectTransformSnap : MonoBehaviour {
                 //Estamos pasando el treshold para cambiar de pelicula
                 float aux2 = ScreensContainer.localPosition.x - firstDragPosition;
 
-                // With OneByOne, FindClosestFrom leaves lastTargetIndex alone. The page changes
-                // only through the arrow methods, and only by one step, whatever the drag
+                // With OneByOne, FindClosestFrom leaves lastTargetIndex alone. A drag changes the
+                // page only through the arrow methods, and only by one step, whatever the drag
                 // distance.
                 if (Mathf.Abs(aux2) > OneByOne_TresholdOffset)
                 {
@@ -203,11 +203,14 @@ public class RectTransformSnap : MonoBehaviour {
             }
 
             // If the release lands within 2 units of the current page, it is treated as a tap.
-            // OnPointerDown is called again, and because IsPointerDown is still true it skips its
-            // own snap code and only forwards the event.
+            // OnPointerDown is called again with IsPointerDown cleared, so it snaps to the tapped
+            // page, which becomes the current page.
             if (Mathf.Abs(ScreensContainer.localPosition.x - aux) < 2f)
             {
+                IsPointerDown = false;
                 OnPointerDown(pData);
+                lastTargetIndex = _positions.IndexOf(_lerp_target);
+                UpdateButtonDisplay();
 
             }
             else

@@ -89,7 +89,7 @@ public class SBT : MonoBehaviour {
 			// Above one billion the counter stops animating. It shows a capped label and jumps
 			// straight to the target.
 			if(dinero>1000000000){
-				dinero_gui.setFullText("1.000.000.000+");
+				dinero_gui.setFullText(objetivo>1000000000 ? "1.000.000.000+" : App.formatMoney(objetivo));
 				dinero=objetivo;
 			} else {
 				if(cur<objetivo){
@@ -135,7 +135,7 @@ public class SBT : MonoBehaviour {
 		if(curB != objetivoB){
 			// Coins above 100,000 show a capped label and jump to the target without animating.
 			if(oros>100000){
-				oros_gui.setFullText("100.000+");	
+				oros_gui.setFullText(objetivoB>100000 ? "100.000+" : App.formatNumber(objetivoB));	
 				oros = objetivoB;
 			} else {
 				if(curB > objetivoB) {
@@ -194,6 +194,7 @@ public class SBT : MonoBehaviour {
 			Slog.Log ("loadAllFromText: Parse error: init");
 			return false;
 		}
+		if (ses == null) return false;
 		
 		
 		// A server-side error is shown to the user as a popup and stops the load.
@@ -561,13 +562,11 @@ public class SBT : MonoBehaviour {
 				socials.Add(new SocialPop((Hashtable)m));
 			}
 		} else if (key == "cLevels") {
-			// This logs obj cast straight to Hashtable, so a string value throws before
-			// parseShitData can decode it.
-			Slog.Log("update cLevels: "+MiniJsonExtensions.toJson((Hashtable)obj));
+			Slog.Log("update cLevels: "+MiniJsonExtensions.toJson((Hashtable)parseShitData(obj,"Hashtable")));
 			App.city.loadData((Hashtable)parseShitData(obj,"Hashtable"));
 			App.updateDisplayAll();
 		} else if (key == "requisitos") {
-			Slog.Log("update requisitos: "+MiniJsonExtensions.toJson((Hashtable)obj));
+			Slog.Log("update requisitos: "+MiniJsonExtensions.toJson((Hashtable)parseShitData(obj, "Hashtable")));
 			loadRequisitosEdificios((Hashtable)parseShitData(obj, "Hashtable"));
 			App.updateDisplayAll();
 		} else if (key == "dailyPay") {

@@ -77,9 +77,8 @@ public class ScrollRectSnap : MonoBehaviour {
 			
 
 			// Each position is found by setting the ScrollRect's normalized position and reading
-			// back where that leaves the container. With only one active screen this divides by
-			// zero and gives NaN.
-			_scroll_rect.horizontalNormalizedPosition = aux / ( (float)(Screens-1) );
+			// back where that leaves the container. A single active screen sits at 0.
+			_scroll_rect.horizontalNormalizedPosition = Screens > 1 ? aux / ( (float)(Screens-1) ) : 0;
 
 			//Ofc the add position is the position of the content container, and not the horizontalNormalizedPosition, which I thought it should be
 			_positions.Add(ScreensContainer.localPosition.x);
@@ -115,7 +114,7 @@ public class ScrollRectSnap : MonoBehaviour {
 
 			// The start page is applied through the normalized position, so StartingScreen must be
 			// 1-based and no larger than Screens.
-			_scroll_rect.horizontalNormalizedPosition = (StartingScreen-1) / ( (float)(Screens-1) );
+			_scroll_rect.horizontalNormalizedPosition = Screens > 1 ? (StartingScreen-1) / ( (float)(Screens-1) ) : 0;
 			lastTargetIndex = StartingScreen-1;
 		}
 
@@ -162,9 +161,10 @@ public class ScrollRectSnap : MonoBehaviour {
 			}
 
 			// A release within 2 units of the current page is treated as a click and handled
-			// through Onclick.
+			// through Onclick; the tapped page becomes the current page.
 			if (Mathf.Abs (ScreensContainer.localPosition.x - targetLocation) < 2f) {
 				Onclick (basedata);
+				lastTargetIndex = _positions.IndexOf (_lerp_target);
 
 			} else {
 				_lerp = true;

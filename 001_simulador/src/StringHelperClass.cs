@@ -21,9 +21,9 @@ internal static class StringHelperClass
             // A single-element result is returned untouched even when that element is empty.
             if (splitArray.Length > 1)
             {
-                for (int i = splitArray.Length; i > 0; i--)
+                for (int i = splitArray.Length; i >= 0; i--)
                 {
-                    if (splitArray[i - 1].Length > 0)
+                    if (i == 0 || splitArray[i - 1].Length > 0)
                     {
                         // Resizes only when at least one trailing empty string exists; otherwise
                         // the array from Regex.Split is returned as is.

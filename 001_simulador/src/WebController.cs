@@ -171,7 +171,7 @@ public class WebController : MonoBehaviour {
 		Slog.Log("Final bottom "+bottomOffset.ToString("F4"));
 		App.webviewinsets = new UniWebViewEdgeInsets(topOffset, 0, bottomOffset, 0);
 		
-		App.webview.insets = App.webviewinsets;
+		if(App.webview != null) App.webview.insets = App.webviewinsets;
 	}
 
 	public void showScreen(string url)
@@ -429,7 +429,7 @@ public class WebController : MonoBehaviour {
 
 	void OnApplicationPause(bool pauseStatus) {
 		if (pauseStatus) {
-			App.webview.Hide();
+			if(App.webview != null) App.webview.Hide();
 			
 			App.myCamera.setReadyClick(true);
 		}

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -100,6 +101,22 @@ namespace Game.Tests
 			Assert.True(App.main.guiMenuCompeticion.gameObject.activeInHierarchy);
 			// The notice carousel pages through the session's three notices.
 			Assert.Equal("2/3", GameObject.Find("MainController/GUINewHome/messagesScrollSnap/numMensajes").GetComponent<UnityEngine.UI.Text>().text);
+			// Each team's rating bar shows its own average.
+			GUINewHomeMatchBox next = ((GUIControllerNewHome)App.main.guiNewHome.gui_controller).nextMatchBox;
+			Assert.Equal((float)App.sbt.proximo_partido.media_a / 99f, next.media1.fillAmount);
+			Assert.Equal((float)App.sbt.proximo_partido.media_b / 99f, next.media2.fillAmount);
+		}
+
+		[Fact]
+		public void CityLevelsPushedAsJsonTextReachTheStadium()
+		{
+			string device = SignedInGuest("j4-levels", "Niveles");
+			JsonObject niveles = (JsonObject)User().valores["cLevels"].DeepClone();
+			niveles["grada1"] = "1,1,1,1,1,0,0,0";
+			Start(device, "wait 3\n");
+			User().Enviar("update", "cLevels", JsonValue.Create(niveles.ToJsonString()));
+			Player.Program.Wait(8);
+			Assert.Equal(1, App.city.construcciones[1, 4]);
 		}
 
 		[Fact]
