@@ -44,10 +44,10 @@ namespace Game.Tests
 		[Fact]
 		public void WatchingAPlayedMatchPlaysItAndEachControlDoesItsPart()
 		{
-			StringWriter output = Ver(7);
+			StringWriter output = Ver(8);
 			// The simulator's own run of the served match: the local keeper early in each half, the first goal.
 			string xml = new System.Net.Http.HttpClient().GetStringAsync(UserConnection.StrikerUrl + "ficheros/partidos/000/009/000/input.xml").Result;
-			simuladordev.Program.Main(xml, 7);
+			simuladordev.Program.Main(xml, 8);
 			System.Collections.Generic.List<Vector3> portero = new System.Collections.Generic.List<Vector3>();
 			while (simuladordev.Program.nextTurn())
 			{

@@ -191,7 +191,7 @@ public class BallGameObject : StaticGameObject {
             }
         }else if (y < destination_y_shoot) {
             if(destination_y_shoot >= GameStates.MAXY - 20){
-                y_gol = 0;
+                y_gol = GameStates.MAXY;
                 x_gol = (x - destination_x_shoot) / (y - destination_y_shoot)
                     * (GameStates.MAXY - destination_y_shoot) + destination_x_shoot;
                 if (x_gol >= 400 && x_gol <= 600) {
@@ -656,6 +656,8 @@ public class BallGameObject : StaticGameObject {
         sim.vx = vx;
         sim.vy = vy;
         sim.vz = vz;
+        sim.ax = ax;
+        sim.ay = ay;
 
         bool flag2 = false;
         // The loop runs while any speed exceeds 1, capped at 1000 steps.

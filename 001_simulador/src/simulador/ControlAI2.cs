@@ -339,6 +339,11 @@ namespace simulador
 					GameStates.ultima_accion = "14 ??? ";
 					zasca(player_controlado);
 				}
+				else if (condiciones.reset().notHasBall().notIsRol(1).rivalNotKeeper().rivalHasBall().RivalMarcado.BehindRival.random((int)(player_controlado.prefs.agresividad * 0.33f)).resultado)
+				{
+					GameStates.ultima_accion = "15 ??? ";
+					zasca(player_controlado);
+				}
 				else if (condiciones.reset().notHasBall().rivalHasBall().resultado)
 				{
 					GameStates.ultima_accion = "16 ??? ";
@@ -369,11 +374,6 @@ namespace simulador
 						yd = marcar.y + marcar.vy * tiempo_ida / 8;
 					}
 					setControlDir(xd, yd, player_controlado);
-				}
-				else if (condiciones.reset().notHasBall().notIsRol(1).rivalNotKeeper().rivalHasBall().RivalMarcado.BehindRival.random((int)(player_controlado.prefs.agresividad * 0.33f)).resultado)
-				{
-					GameStates.ultima_accion = "15 ??? ";
-					zasca(player_controlado);
 				}
 				else if (condiciones.reset().notHasBall().rivalNotKeeper().resultado)
 				{
@@ -522,9 +522,7 @@ namespace simulador
 							}
 							else
 							{
-								// The division binds to y alone, so for team 0 this value is near
-								// MAXY and the cap of 50 below almost always applies.
-								dm = GameStates.MAXY - GameStates.teams[1 - id_equipo].player_controlado.y / 4;
+								dm = (GameStates.MAXY - GameStates.teams[1 - id_equipo].player_controlado.y) / 4;
 							}
 							if (dm > 50)
 							{
@@ -688,9 +686,8 @@ namespace simulador
 			{
 				if (player_controlado.turnos_parado > 50)
 				{
-					pasarle = filter.getPlayerMasCercano(player_controlado);
-					// filter had no qualifying player above. If it is still empty this call gets
-					// null.
+					// filter had no qualifying player above, so the nearest of all teammates is taken.
+					pasarle = filter.reset().getJugadoresEquipo(id_equipo).eliminame(player_controlado).getPlayerMasCercano(player_controlado);
 					pasar(player_controlado, pasarle.x, pasarle.y, false);
 					GameStates.ultima_accion += "pasar atras";
 				}
@@ -1147,7 +1144,7 @@ namespace simulador
 			GameStates.ultima_accion += "tiro a gol";
 
 			bool chutar = true;
-			float dist_al_portero = goal_y - keeper.y;
+			float dist_al_portero = keeper.y - goal_y;
 			float dist_agola = player_controlado.y - keeper.y;
 			// When the keeper is between shooter and goal and the shooter is about as far from him
 			// as he is from his line (ratio 0.75..1.33, over 80 units), roughly 30% of shots
@@ -1155,7 +1152,7 @@ namespace simulador
 			if ((dist_al_portero > 0 && dist_agola > 0) || (dist_al_portero < 0 && dist_agola < 0))
 			{
 				float rat_dist_al_port = dist_agola / dist_al_portero;
-				if (rat_dist_al_port >= 0.75f && rat_dist_al_port <= 1.33f && dist_al_portero > 80)
+				if (rat_dist_al_port >= 0.75f && rat_dist_al_port <= 1.33f && Math.Abs(dist_al_portero) > 80)
 				{
 					//30% chutarla fuerte si el portero esta saliendo y muy cerca
 					if (r.Next(20) <= 5)

@@ -362,9 +362,9 @@ namespace simulador {
                     vy *= 0.9f;
                 }
             } else if (accion == ACCION_MOVER_LATERAL) {
-                // Only moves again once the previous step has reached dest_x; the x range 422..576
-                // is a fixed box around the goal mouth.
-                if (Math.Round(dest_x) == Math.Round(x)) {
+                // Steps toward dest_x until it is reached; the x range 422..576 is a fixed box
+                // around the goal mouth.
+                if (Math.Round(dest_x) != Math.Round(x)) {
                     consumirEnergia();
                     if (dest_x < 422f) {
                         dest_x = 422f;
@@ -448,7 +448,7 @@ namespace simulador {
                 // At the take-off frame the dive becomes free flight; pantera adds speed, and
                 // energia scales it between about 50% and 100%.
                 if (_num == portero_data[accion][dir].free) {
-                    vx = portero_data[accion][dir].v + prefs.pantera / 5f;
+                    vx = portero_data[accion][dir].v + Math.Sign(portero_data[accion][dir].v) * prefs.pantera / 5f;
                     vz = portero_data[accion][dir].vz + prefs.pantera / 5f;
                     vx *= (50 + prefs.energia / 2f) / 99f;
                     vz *= (50 + prefs.energia / 2f) / 99f;

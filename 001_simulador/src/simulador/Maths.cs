@@ -91,11 +91,10 @@ namespace simulador {
         public static float NormalRandom(float mu, float sigma) {
             // standard version
             System.Random rand = RandomNumber.Random;
-            float x1 = (float)rand.NextDouble();
+            // 1 - NextDouble lies in (0,1], so the log below stays finite.
+            float x1 = (float)(1.0 - rand.NextDouble());
             float u1 = (float)x1;
             float u2 = (float)rand.NextDouble();
-            // NextDouble can return 0, and the log of 0 is infinite, so this line can then yield
-            // an infinite or NaN sample.
             float randStdNormal = (float)(Math.Sqrt(-2.0 * NormalLN((float)u1)) * Math.Sin(2.0 * Math.PI * u2)); //random normal(0,1)
             float randNormal = mu + sigma * randStdNormal;  //random normal(mean,stdDev^2)
             return randNormal;

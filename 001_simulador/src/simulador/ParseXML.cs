@@ -108,9 +108,7 @@ namespace simulador
             if (childNodes.Length != 1)
                 return string.Empty;
 
-            // Value of an element node is null, not its text, so this returns null when there is
-            // exactly one match.
-            return childNodes[0].Value;
+            return childNodes[0].InnerText;
         }
 
     }

@@ -1082,7 +1082,7 @@ public class Player : StaticGameObject
         float probLesion = 3 - (prefs.resistencia + prefs.energia) / 2 / 99 * 2;
         if (r < probLesion)
         {  // 3 de cada 100 parametros median 99 (1%) bajan hasta 0.2% y si son 0 hasta 4%
-            int r2 = (int) (Maths.random() * 99);
+            int r2 = (int) (Maths.random() * 100);
             // Injury length in weeks: 20% 1, 20% 2, 20% 3, 15% 4, 13% 5, 5% 6, 4% 9, 2% 10, 1% 12.
             // Weeks add to any existing injury.
             if (r2 < 20)

@@ -107,7 +107,7 @@ namespace simulador
 			    Player rival = GameStates.teams[1-p._equipo].player_controlado;
 				// The comparison is mirrored by team because team 0 counts rivals with smaller y
 				// as ahead of it, and team 1 counts those with larger y.
-				resultado = resultado && ( (p._equipo == 0 && p.y < rival.y) || (p._equipo == 1 && p.y > rival.y ));
+				resultado = resultado && ( (p._equipo == 0 && p.y > rival.y) || (p._equipo == 1 && p.y < rival.y ));
 				return this;
 			}
 

@@ -125,10 +125,6 @@ namespace simulador
 			ppref.medias[i] = ParseXML.getAttributeFloat( averages, "A" + i );
 		}
 
-		// Power-up fields are still zero at this point, so the adjusted skills carry no bonus
-		// until updateAverages runs again.
-		ppref.updateAverages( ppref.default_pos );
-
 		// Unknown names are ignored. If a name repeats, the last level wins.
 		for ( int i = 0; i < powersup.Length; ++i )
 		{
@@ -161,6 +157,9 @@ namespace simulador
 			ppref.muro_defensivo = level;
 		
 		}
+
+		// After the power-ups, so the adjusted skills carry their bonuses.
+		ppref.updateAverages( ppref.default_pos );
 
 		return ppref;
 	}

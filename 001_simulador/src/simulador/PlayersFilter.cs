@@ -31,6 +31,7 @@ namespace simulador
 			if (lista == null)
 			{
 				lista = new List<Player>( );
+				reset_Renamed = false;
 			}
 			else if (reset_Renamed)
 			{

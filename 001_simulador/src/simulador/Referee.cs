@@ -58,7 +58,9 @@ namespace simulador
         /// </param>
         public Referee(int x, int y) : base(x, y)
         {
-
+			p1 = new Maths.Point(0, 0);
+			p2 = new Maths.Point(0, 0);
+			cil = new Cillinder(0, 0, 0, 0, 0, 0, 0, 0, 0);
 		}
 
         public Referee(int x0, int y0, int rol, int color_piel, int color_pelo, Scene scn) : base(x0, y0)

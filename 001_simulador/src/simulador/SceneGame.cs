@@ -382,7 +382,7 @@ namespace simulador
 			// built, the slots are restored so that teams[0] again matches mData.teams[0].
 			if (event_id == GAME_END_END)
 			{
-				if (teams[1].tprefs.team_id != mData.teams[0].team_id)
+				if (teams[1].tprefs.team_id == mData.teams[0].team_id)
 				{
 					Team temp = teams[0];
 					teams[0] = teams[1];

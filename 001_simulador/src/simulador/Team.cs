@@ -523,7 +523,7 @@ namespace simulador
                 }
                 else if (Math.Abs(p._xdest - pqi) > 15 || Math.Abs(p._ydest - pqj) > 15)
                 {
-                    if (pqi < 10) pqi = 20;
+                    if (pqi < 20) pqi = 20;
                     if (pqi > GameStates.MAXX - 20) pqi = GameStates.MAXX - 20;
 
                     if (pqj < 20) pqj = 20;

@@ -20,6 +20,7 @@ namespace simuladordev
         public static void Main(string input_data, int minutos )
         {
 			GameStates.reset();
+			scn = null;
 
 			Int64 start = Environment.TickCount;
 
