@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources: text assets from 001_simulador/Resources, a blank placeholder for art.
+// Stand-in for Unity's Resources: text assets from Game/Resources, a blank placeholder for art.
 using System;
 using System.IO;
 using System.Linq;
@@ -13,7 +13,7 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		/// <summary>The Resources folder: GAME_RESOURCES, or 001_simulador/Resources above the program.</summary>
+		/// <summary>The Resources folder: GAME_RESOURCES, or Game/Resources above the program.</summary>
 		public static string Folder = FindFolder();
 
 		static string FindFolder()
@@ -22,7 +22,7 @@ namespace UnityEngine
 			if (!string.IsNullOrEmpty(env)) return env;
 			for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
 			{
-				string p = Path.Combine(d.FullName, "001_simulador", "Resources");
+				string p = Path.Combine(d.FullName, "Game", "Resources");
 				if (Directory.Exists(p)) return p;
 			}
 			return Path.Combine(AppContext.BaseDirectory, "Resources");
