@@ -31,9 +31,8 @@ public class Ball : MonoBehaviour {
 	
 	// Use this for initialization
 	public virtual void Start () {
-		float val = 100.0f;
 		Vector3 v = transform.position;
-		v.z = val;
+		v.z = 100.0f;
 		transform.position = v;
 		shadow= transform.FindChild("shadow_01");
 	}

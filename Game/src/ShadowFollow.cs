@@ -18,7 +18,7 @@ public class ShadowFollow : MonoBehaviour {
 		
 		// Scale falls as the ball's y rises, e.g. y 20 gives 0.5, clamped to 0.1–0.8 before the
 		// 0.14 factor.
-		float f = ((float)40-ball.transform.position.y)/40.0F;
+		float f = (40.0F-ball.transform.position.y)/40.0F;
 		
 		if(f<0.1f)f=0.1F;
 		if(f>0.8f)f=0.8F;
