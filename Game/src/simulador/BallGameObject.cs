@@ -712,7 +712,7 @@ public class BallGameObject : StaticGameObject {
         while(i < fuerza_shoot[tipo].Length && distancia > fuerza_shoot[tipo][i][0]){
             i++;
         }
-        if(i < (int)(fuerza_shoot[tipo].Length)){
+        if(i < fuerza_shoot[tipo].Length){
             return fuerza_shoot[tipo][i];
         }
         return fuerza_shoot[tipo][fuerza_shoot[tipo].Length - 1];

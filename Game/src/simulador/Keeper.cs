@@ -515,10 +515,10 @@ namespace simulador {
                         // Predicts where the ball crosses a line 10 units in front of the keeper:
                         // t2 is the turns needed, x1 the crossing x.
                         y1 = y + (default_dir == DIRECCION_SUR ? 10 : -10);
-                        t2 = (float)((y1 - ball.y) / ball.vy);
-                        x1 = (float)(ball.x + ball.vx * t2);
+                        t2 = (y1 - ball.y) / ball.vy;
+                        x1 = ball.x + ball.vx * t2;
                         // d2 is kept at least 1 so the height estimate cannot divide by zero.
-                        float d2 = (float)Maths.module(ball.x - x1, ball.y - y1);
+                        float d2 = Maths.module(ball.x - x1, ball.y - y1);
                         if (d2 < 1f) {
                             d2 = 1f;
                         }

@@ -210,7 +210,7 @@ namespace simulador
 				}
 				else
 				{
-					min_angleDiff = (float)(min_angleDiff * 100 / (minmaxangle));
+					min_angleDiff = min_angleDiff * 100 / (minmaxangle);
 				}
 					
 				float cdr = candidato.distancia_rival;

@@ -250,7 +250,7 @@ namespace simulador
 					yd = GameStates.MAXY / 2;
 				if (yd > GameStates.MAXY - 20)
 					yd = GameStates.MAXY - 20;
-				xd = (float) -20;
+				xd = -20;
 			}
             else if (_rol == 3)      // EAST
             {
@@ -387,14 +387,14 @@ namespace simulador
 			float run = sprites[_action][1][3];
 			if (run > 0)
             {
-				p1.x = (float)x; p1.y = (float)y;
-				p2.x = (float)_xdest; p2.y = (float)_ydest;
+				p1.x = x; p1.y = y;
+				p2.x = _xdest; p2.y = _ydest;
 				// A null result is treated as already being at the destination, which drops the
 				// referee back to STOPPED.
 				Maths.Point next_point = Maths.getNextPoint(p1, p2, run);
 				if (next_point == null)
                 {    // Ya está, pues, en el destino.
-					vx = (float)0.0; vy = (float)0.0;
+					vx = 0f; vy = 0f;
 					Action = STOPPED;
 				}
                 else
@@ -407,14 +407,14 @@ namespace simulador
 			}
             else
             {
-				vx = (float)0.0; vy = (float)0.0;
+				vx = 0f; vy = 0f;
 			}
 
 			_num++;
 			// _num wraps on the table's last column, so a value of 4 cycles 0..3.
 			if (_num >= sprites[_action][_direction][5])
 				_num = 0;
-			vz = (float)0.0;
+			vz = 0f;
 		}
 
 		public virtual void commitStatus(long turno)
@@ -429,9 +429,9 @@ namespace simulador
 			get {
 				float elevagua = 0;		// Nivel del suelo
 				// The collision volume is a 20x20 box, 26 high, standing on the ground.
-				cil.x1 = (float)(x - 10); cil.x2 = (float)(x + 10);
-				cil.y1 = (float)(y - 10); cil.y2 = (float)(y + 10);
-				cil.z1 = (float) (elevagua); cil.z2 = (float)(elevagua + 26);
+				cil.x1 = x - 10; cil.x2 = x + 10;
+				cil.y1 = y - 10; cil.y2 = y + 10;
+				cil.z1 = elevagua; cil.z2 = elevagua + 26;
 				cil.vx = vx; cil.vy = vy; cil.vz = vz;
 				return cil;
 			}

@@ -36,33 +36,33 @@ namespace simuladordev
             }
             // Simulation x and y are shifted by fixed offsets (500 and 690) and simulation y
             // becomes z here, while the simulation's height z becomes ball_y, raised by 3.5.
-            s.ball_x = (float)Program.scn.ball.x - 500;
-            s.ball_y = (float)Program.scn.ball.z + (float)3.5;
-            s.ball_z = (float)Program.scn.ball.y - 690;
+            s.ball_x = Program.scn.ball.x - 500;
+            s.ball_y = Program.scn.ball.z + 3.5f;
+            s.ball_z = Program.scn.ball.y - 690;
 
-            s.players_team1_x[0] = (float)simulador.GameStates.teams[0].keeper.x - 500;
-            s.players_team1_z[0] = (float)simulador.GameStates.teams[0].keeper.y - 690;
+            s.players_team1_x[0] = simulador.GameStates.teams[0].keeper.x - 500;
+            s.players_team1_z[0] = simulador.GameStates.teams[0].keeper.y - 690;
             s.players_team1_action[0] = simulador.GameStates.teams[0].keeper.accion;
             s.players_team1_dir[0] = simulador.GameStates.teams[0].keeper.dir;
             
             // Main players 0 to 9 land at slots 1 to 10, after the keeper in slot 0.
             for (int i = 0; i < 10; i++)
             {
-                s.players_team1_x[i + 1] = (float)simulador.GameStates.teams[0].main_players[i].x - 500;
-                s.players_team1_z[i + 1] = (float)simulador.GameStates.teams[0].main_players[i].y - 690;
+                s.players_team1_x[i + 1] = simulador.GameStates.teams[0].main_players[i].x - 500;
+                s.players_team1_z[i + 1] = simulador.GameStates.teams[0].main_players[i].y - 690;
                 s.players_team1_action[i + 1] = simulador.GameStates.teams[0].main_players[i]._action;
                 s.players_team1_dir[i + 1] = simulador.GameStates.teams[0].main_players[i]._direction;
             }
 
-            s.players_team2_x[0] = (float)simulador.GameStates.teams[1].keeper.x - 500;
-            s.players_team2_z[0] = (float)simulador.GameStates.teams[1].keeper.y - 690;
+            s.players_team2_x[0] = simulador.GameStates.teams[1].keeper.x - 500;
+            s.players_team2_z[0] = simulador.GameStates.teams[1].keeper.y - 690;
             s.players_team2_action[0] = simulador.GameStates.teams[1].keeper.accion;
             s.players_team2_dir[0] = simulador.GameStates.teams[1].keeper.dir;
             
             for (int i = 0; i < 10; i++)
             {
-                s.players_team2_x[i+1] = (float)simulador.GameStates.teams[1].main_players[i].x - 500;
-                s.players_team2_z[i + 1] = (float)simulador.GameStates.teams[1].main_players[i].y - 690;
+                s.players_team2_x[i+1] = simulador.GameStates.teams[1].main_players[i].x - 500;
+                s.players_team2_z[i + 1] = simulador.GameStates.teams[1].main_players[i].y - 690;
                 s.players_team2_action[i + 1] = simulador.GameStates.teams[1].main_players[i]._action;
                 s.players_team2_dir[i + 1] = simulador.GameStates.teams[1].main_players[i]._direction;
             }
