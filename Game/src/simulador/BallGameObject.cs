@@ -610,7 +610,6 @@ public class BallGameObject : StaticGameObject {
         colision = true;
 
         if(obj is Player){
-            int last_team_touch = GameStates.last_team_touch;
             Player o = (Player)obj;
             GameStates.LastTeamTouch = o;
             GameStates.playerTouchedBall(o);
@@ -723,9 +722,7 @@ public class BallGameObject : StaticGameObject {
     /// </summary>
     public virtual int Angulo {
         get{
-            int angulo = (int)(180 * Math.Atan2(-vy, vx) / Math.PI);
-
-            return angulo;
+            return (int)(180 * Math.Atan2(-vy, vx) / Math.PI);
         }
     }
 

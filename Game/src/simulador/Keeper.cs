@@ -769,16 +769,13 @@ namespace simulador {
 
         public override int SpritePosition {
             get {
-                int estado;
-                int tmp_accion;
-                estado = _num;
-                tmp_accion = accion;
+                int num = _num;
                 // The frame is clamped to the last one in the row; the sheet is 14 frames wide, so
                 // index = row * 14 + column.
-                if (estado >= portero_data[tmp_accion][dir].num) {
-                    estado = portero_data[tmp_accion][dir].num - 1;
+                if (num >= portero_data[accion][dir].num) {
+                    num = portero_data[accion][dir].num - 1;
                 }
-                int x = (int)(portero_data[accion][dir].x + estado);
+                int x = (int)(portero_data[accion][dir].x + num);
                 int y = (int)(portero_data[accion][dir].y);
                 return y * 14 + x;
             }

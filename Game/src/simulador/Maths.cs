@@ -29,12 +29,8 @@ namespace simulador {
             if (module == 0)
                 return new Point(x1, y1);
 
-            Point result = new Point();
-
-            result = new Point(x1 + (x2 - x1) * dist_from_p1 / module,
+            return new Point(x1 + (x2 - x1) * dist_from_p1 / module,
                     y1 + (y2 - y1) * dist_from_p1 / module);
-            
-            return result;
         }
         public static float module(float incx, float incy) {
             return (float)Math.Sqrt(Math.Pow(incx, 2) + Math.Pow(incy, 2));
@@ -92,10 +88,9 @@ namespace simulador {
             // standard version
             System.Random rand = RandomNumber.Random;
             // 1 - NextDouble lies in (0,1], so the log below stays finite.
-            float x1 = (float)(1.0 - rand.NextDouble());
-            float u1 = (float)x1;
+            float u1 = (float)(1.0 - rand.NextDouble());
             float u2 = (float)rand.NextDouble();
-            float randStdNormal = (float)(Math.Sqrt(-2.0 * NormalLN((float)u1)) * Math.Sin(2.0 * Math.PI * u2)); //random normal(0,1)
+            float randStdNormal = (float)(Math.Sqrt(-2.0 * NormalLN(u1)) * Math.Sin(2.0 * Math.PI * u2)); //random normal(0,1)
             float randNormal = mu + sigma * randStdNormal;  //random normal(mean,stdDev^2)
             return randNormal;
         }

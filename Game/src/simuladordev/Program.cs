@@ -22,8 +22,6 @@ namespace simuladordev
 			GameStates.reset();
 			scn = null;
 
-			Int64 start = Environment.TickCount;
-
 			try
 			{
 				md = ParseXML.getMatchData(input_data);
