@@ -74,7 +74,7 @@ namespace simulador
             _xdest = x; _ydest = y;
             _rol = rol;
             _action = STOPPED;
-            _direction = 2;
+            _direction = SOUTH;
             sound_bota = 1;
         }
 
@@ -119,35 +119,35 @@ namespace simulador
                 _action = value;
                 // Offside makes each assistant face the pitch. The west one (role 2) turns east
                 // and the others turn west.
-                if (_action == 4)
+                if (_action == OFFSIDE)
                 {
-                    if (_rol == 2)
+                    if (_rol == ROL_ASSISTANT_WEST)
                     {
-                        Direction = 1;
+                        Direction = EAST;
                     }
                     else
                     {
-                        Direction = 0;
+                        Direction = WEST;
                     }
                 }
                 else
                 {
-                    if (_action == 0)
+                    if (_action == STOPPED)
                     {
-                        if (_rol == 2)
+                        if (_rol == ROL_ASSISTANT_WEST)
                         {
-                            Direction = 1;
+                            Direction = EAST;
                         }
-                        else if (_rol == 3)
+                        else if (_rol == ROL_ASSISTANT_EAST)
                         {
-                            Direction = 0;
+                            Direction = WEST;
                         }
                         else
                         {
                             Direction = getDirection(GameStates.ball.x - x, GameStates.ball.y - y);
                         }
                     }
-                    else if (_action == 2 || _action == 3)
+                    else if (_action == RED_CARD || _action == YELLOW_CARD)
                     {
                         // A card is shown facing GameStates.player_falta, which has to be set
                         // before a card action is given.
@@ -175,30 +175,30 @@ namespace simulador
                     // degrees. Example: (10, 4) gives 4 < 5.77, so the result is east (1).
                     if (incy < incx / 1.732f)
                     {
-                        return 1;
+                        return EAST;
                     }
                     else if (incy >= incx * 1.732f)
                     {
-                        return 2;
+                        return SOUTH;
                     }
                     else
                     {
-                        return 6;
+                        return SOUTHEAST;
                     }
                 }
                 else
                 {
                     if (Math.Abs(incy) < incx / 1.732f)
                     {
-                        return 1;
+                        return EAST;
                     }
                     else if (Math.Abs(incy) >= incx * 1.732f)
                     {
-                        return 3;
+                        return NORTH;
                     }
                     else
                     {
-                        return 4;
+                        return NORTHEAST;
                     }
                 }
             }
@@ -209,42 +209,42 @@ namespace simulador
                 {
                     if (incy < incx / 1.732f)
                     {
-                        return 0;
+                        return WEST;
                     }
                     else if (incy >= incx * 1.732f)
                     {
-                        return 2;
+                        return SOUTH;
                     }
                     else
                     {
-                        return 7;
+                        return SOUTHWEST;
                     }
                 }
                 else
                 {
                     if (Math.Abs(incy) < incx / 1.732f)
                     {
-                        return 0;
+                        return WEST;
                     }
                     else if (Math.Abs(incy) >= incx * 1.732f)
                     {
-                        return 3;
+                        return NORTH;
                     }
                     else
                     {
-                        return 5;
+                        return NORTHWEST;
                     }
                 }
             }
             // This is only reached when incx is NaN, and it falls back to south.
-            return 2;
+            return SOUTH;
         }
 		
 		public virtual void setDestination(float xd, float yd)
         {
 			// The west assistant keeps to the touchline at x = -20 and only covers the half with y
 			// from MAXY/2 to MAXY-20.
-			if (_rol == 2)    // WEST
+			if (_rol == ROL_ASSISTANT_WEST)    // WEST
             {
 				if (yd < GameStates.MAXY / 2)
 					yd = GameStates.MAXY / 2;
@@ -252,7 +252,7 @@ namespace simulador
 					yd = GameStates.MAXY - 20;
 				xd = -20;
 			}
-            else if (_rol == 3)      // EAST
+            else if (_rol == ROL_ASSISTANT_EAST)      // EAST
             {
 				if (yd > GameStates.MAXY / 2)
 					yd = GameStates.MAXY / 2;
@@ -265,7 +265,7 @@ namespace simulador
 				// In state 1 the referee trails the ball. The vertical offset from midfield
 				// shrinks to 75% and x moves three quarters of the way toward the target from
 				// MAXX/4. Example: with MAXX=800 and xd=400, the result is 500.
-				if (SceneGame.game_state == 1)
+				if (SceneGame.game_state == SceneGame.GAME_PLAYING)
                 {
 					float inc_y = yd - GameStates.MAXY / 2;
 					yd = GameStates.MAXY / 2 + inc_y * 0.75f;
@@ -309,9 +309,9 @@ namespace simulador
 			// Tener en cuenta que se pueden dar 2 mensajes en un mismo turno. Out y GoalKick por ejemplo.
 
 			commited = false;
-			if (state == 1)
+			if (state == SceneGame.GAME_PLAYING)
             {
-				if (_rol == 2)    // WEST
+				if (_rol == ROL_ASSISTANT_WEST)    // WEST
                 {
 					float defensa_y = GameStates.teams[0].last_def_y;
 					// An assistant only follows the last defender while that defender is in the
@@ -319,7 +319,7 @@ namespace simulador
 					if(defensa_y > GameStates.MAXY/2)
 						setDestination(0, (float) Math.Round(defensa_y));
 				}
-                else if (_rol == 3)      // EAST
+                else if (_rol == ROL_ASSISTANT_EAST)      // EAST
                 {
 					float defensa_y = GameStates.teams[1].last_def_y;
 					if(defensa_y < GameStates.MAXY/2)
@@ -330,28 +330,28 @@ namespace simulador
 					setDestination((float) Math.Round(GameStates.ball.x), (float) Math.Round(GameStates.ball.y));
 				}
 			}
-            else if (state == 9)
+            else if (state == SceneGame.GAME_WAITING)
             {
-				if (_rol == 2)    // WEST
+				if (_rol == ROL_ASSISTANT_WEST)    // WEST
                 {
 					if (GameStates.ball.y > GameStates.MAXY/2)
 						Action = OFFSIDE;
 				}
-                else if (_rol == 3)      // EAST
+                else if (_rol == ROL_ASSISTANT_EAST)      // EAST
                 {
 					if (GameStates.ball.y < GameStates.MAXY/2)
 						Action = OFFSIDE;
 				}
-                else if (next_state == 15 || next_state == 14)
+                else if (next_state == SceneGame.GAME_RED || next_state == SceneGame.GAME_YELLOW)
                 {    // REFEREE
 					float dist = Maths.module(x, y, GameStates.ball.x, GameStates.ball.y);
                     // Within 80 units of the ball the card is shown. Farther away the referee
                     // first runs toward the ball.
                     if (dist < 80)
                     {
-                        if (next_state == 15)
+                        if (next_state == SceneGame.GAME_RED)
                             Action = RED_CARD;
-                        else if (next_state == 14)
+                        else if (next_state == SceneGame.GAME_YELLOW)
                             Action = YELLOW_CARD;
                     }
                     else
@@ -366,12 +366,12 @@ namespace simulador
 			}
             else
             {
-				if (_rol == 2)    // WEST
+				if (_rol == ROL_ASSISTANT_WEST)    // WEST
                 {
 					if (GameStates.ball.y > GameStates.MAXY/2)
 						Action = OFFSIDE;
 				}
-                else if (_rol == 3)      // EAST
+                else if (_rol == ROL_ASSISTANT_EAST)      // EAST
                 {
 					if (GameStates.ball.y < GameStates.MAXY/2)
 						Action = OFFSIDE;
@@ -384,7 +384,7 @@ namespace simulador
 
 			// Step length is read from the east column of the action's row. It is only positive
 			// for RUNNING (5), so every other action stands still.
-			float run = sprites[_action][1][3];
+			float run = sprites[_action][EAST][3];
 			if (run > 0)
             {
 				p1.x = x; p1.y = y;
