@@ -438,7 +438,7 @@ public class BallGameObject : StaticGameObject {
 
                 if(tz_tmp >= cil.z1 && tz_tmp <= cil.z2) {
 
-                    if(obj is Player && ((Player)obj)._action == 2){
+                    if(obj is Player && ((Player)obj)._action == Player.JUMPING){
                         // Action 2 makes the contact bounce back with more than full speed.
                         softness = 1.1f;
                     }
@@ -476,7 +476,7 @@ public class BallGameObject : StaticGameObject {
 
                 if(tz_tmp >= cil.z1 && tz_tmp <= cil.z2) {
 
-                    if(obj is Player && ((Player)obj)._action == 2){
+                    if(obj is Player && ((Player)obj)._action == Player.JUMPING){
                         softness = 1.1f;
                     }
 
@@ -516,7 +516,7 @@ public class BallGameObject : StaticGameObject {
 
                     if(obj is Player){
                         Player pla = (Player)obj;
-                        if(pla._action == 2){
+                        if(pla._action == Player.JUMPING){
                             softness = 1.1f;
                         }
 
@@ -625,7 +625,7 @@ public class BallGameObject : StaticGameObject {
                 x2 = o.x;
             }
 
-            if(o._action == 4){
+            if(o._action == Player.TACKLE){
                 o.has_touched_ball = true;
             }
         }else if(obj is Keeper){
@@ -742,7 +742,7 @@ public class BallGameObject : StaticGameObject {
 
         if(! (player_controlado is Keeper)){
             // Action 7 caps the force at 25.
-            if(player_controlado._action == 7){
+            if(player_controlado._action == Player.BAND){
                 if(control_s_force > 25){
                     control_s_force = 25; // no puede chutar duro
                 }
@@ -760,11 +760,11 @@ public class BallGameObject : StaticGameObject {
 
         // si pega bota, cambiamos la direccion
         if(!(player_controlado is Keeper)){
-            if(player_controlado._action == 3){
+            if(player_controlado._action == Player.SHOOTING){
                 player_controlado.Direction = player_controlado.getDirection(part1, part2);
             }
         }else if(player_controlado is Keeper){
-            if(((Keeper)player_controlado).accion == 5){
+            if(((Keeper)player_controlado).accion == Keeper.ACCION_CHUTAR){
                 player_controlado.Direction = player_controlado.getDirection(part1, part2);
             }
         }

@@ -102,7 +102,7 @@ namespace simulador
             int current_team = p._equipo;
 
 
-            if(SceneGame.game_state==1 && last_team_touch!=current_team && p!=null)
+            if(SceneGame.game_state==SceneGame.GAME_PLAYING && last_team_touch!=current_team && p!=null)
             {
                 // A change of possession counts as a recovery only if more than one second (20
                 // turns) has passed since the last recovery. With turn 100 and the last recovery
@@ -203,7 +203,7 @@ namespace simulador
             // Offside is flagged only when the snapshot passer is a teammate and is not the
             // receiver. Otherwise this touch becomes the new snapshot. On an offside the snapshot
             // is left as it was.
-            if(thisPlayerWasInOutside(p) && SceneGame.game_state==1 && p!=playerBall && p._equipo==playerBall._equipo)
+            if(thisPlayerWasInOutside(p) && SceneGame.game_state==SceneGame.GAME_PLAYING && p!=playerBall && p._equipo==playerBall._equipo)
             {
                 ha_habido_offside=true;
                 _equipo_falta = p._equipo;

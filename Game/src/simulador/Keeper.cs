@@ -126,7 +126,7 @@ namespace simulador {
             }
             // Setting IdTeam must come last, because it overwrites x, y and dir from the team
             // side.
-            _rol = 1;
+            _rol = ROL_GOALKEEPER;
             cil = new Cillinder(0f, 0f, 0f, 0f, 0f, 0f, 0f, 0f, 0f);
             p1 = new Maths.Point(0f, 0f);
             p2 = new Maths.Point(0f, 0f);
@@ -159,12 +159,12 @@ namespace simulador {
                 min_x = GameStates.MAXX / 2 - 100;
                 max_x = GameStates.MAXX / 2 + 100;
                 if (_equipo == 0) {
-                    default_dir = 3;
+                    default_dir = DIRECCION_NORTE;
                     default_y = GameStates.MAXY - 20;
                     min_y = GameStates.MAXY - 180;
                     max_y = GameStates.MAXY - 10;
                 } else {
-                    default_dir = 2;
+                    default_dir = DIRECCION_SUR;
                     default_y = 20f;
                     min_y = 10f;
                     max_y = 180f;
@@ -191,7 +191,7 @@ namespace simulador {
                     min_y = GameStates.MAXY - 50;
                     max_y = GameStates.MAXY;
                 } else {
-                    default_dir = 2;
+                    default_dir = DIRECCION_SUR;
                     default_y = 20f;
                     min_y = 0f;
                     max_y = 50f;
@@ -366,11 +366,11 @@ namespace simulador {
                 // around the goal mouth.
                 if (Math.Round(dest_x) != Math.Round(x)) {
                     consumirEnergia();
-                    if (dest_x < 422f) {
-                        dest_x = 422f;
+                    if (dest_x < GameStates.GOAL_MINX) {
+                        dest_x = GameStates.GOAL_MINX;
                     }
-                    if (dest_x > 576f) {
-                        dest_x = 576f;
+                    if (dest_x > GameStates.GOAL_MAXX) {
+                        dest_x = GameStates.GOAL_MAXX;
                     }
                     _num++;
                     if (_num >= portero_data[accion][dir].num) {

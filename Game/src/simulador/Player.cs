@@ -720,7 +720,7 @@ public class Player : StaticGameObject
 		// integrates velocity with no contact handling.
 		if(expulsado || this.sustituido)
 			return;
-		if(game_state!=1)
+		if(game_state!=SceneGame.GAME_PLAYING)
 		{
             x = x + vx;
             y = y + vy;
@@ -824,7 +824,7 @@ public class Player : StaticGameObject
         // ^en el caso de la izquierda otros se lo corregirán a el^
         if (Math.Abs(vy) < 1)
             return;
-        if (this.controled || SceneGame.game_state != 1)  // si es controlado solo pide paso al teclado -> no es necesario esto
+        if (this.controled || SceneGame.game_state != SceneGame.GAME_PLAYING)  // si es controlado solo pide paso al teclado -> no es necesario esto
             return;
         Player controlado = GameStates.teams[_equipo].player_controlado;
         if (Math.Sign(vy) != Math.Sign(controlado.vy))  // va en la misma direccion que el

@@ -73,7 +73,7 @@ namespace simulador
 		public virtual PlayerConditions notIsRol(int rol)
 		{ 
 			// Role 1 is tested by instance type rather than by _rol.
-			if (rol == 1)
+			if (rol == Player.ROL_GOALKEEPER)
 				resultado = resultado && p.instanceType != Player.INSTANCE_KEEPER;
 			else
 				resultado = resultado && p._rol != rol;

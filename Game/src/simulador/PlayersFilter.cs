@@ -165,7 +165,7 @@ namespace simulador
 			// offensiveness 0 gives a range of 200 and 99 gives 800. Game state 4 widens it to
 			// 2000.
 			float ofrange = (offensiveness / 99) * 600 + 200;
-			if (SceneGame.game_state == 4) {ofrange = 2000;}
+			if (SceneGame.game_state == SceneGame.GAME_FREEKICK) {ofrange = 2000;}
 
 			foreach ( Player candidato in l )
 			{

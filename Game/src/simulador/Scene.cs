@@ -25,7 +25,7 @@ namespace simulador
     /// </summary>
     public void procesarNextTurno()
     {
-      if (!end_scene && GameStates.mState == 3)
+      if (!end_scene && GameStates.mState == GameStates.STATE_RUNNING)
       {
         // Sounds are reset first, then the steps run in a fixed order: state, input, AI, physics,
         // animations.
