@@ -11,7 +11,7 @@ namespace simulador
 	public class PlayersFilter
 	{
 		public List<Player> lista;
-		internal bool reset_Renamed;
+		internal bool reset_pending;
 
 		public PlayersFilter ()
 		{
@@ -31,12 +31,12 @@ namespace simulador
 			if (lista == null)
 			{
 				lista = new List<Player>( );
-				reset_Renamed = false;
+				reset_pending = false;
 			}
-			else if (reset_Renamed)
+			else if (reset_pending)
 			{
 				lista.Clear();
-				reset_Renamed = false;
+				reset_pending = false;
 			}
 
 			foreach (Player p in origen)
@@ -467,13 +467,13 @@ namespace simulador
 		public virtual PlayersFilter reset()
 		{ 
 			// Only sets the flag. The list is cleared by the next filter that reloads.
-			reset_Renamed = true;
+			reset_pending = true;
 			return this;
 		}
 		
 		public virtual PlayersFilter eliminame(Player ori)
 		{ 
-			if (lista == null || reset_Renamed)
+			if (lista == null || reset_pending)
 			{
 				cargarLista(GameStates.teams[0].main_players);
 				cargarLista(GameStates.teams[1].main_players);
@@ -486,7 +486,7 @@ namespace simulador
 		
 		public virtual PlayersFilter getJugadoresEquipo( int id_equipo)
 		{ 	
-			if (lista == null || reset_Renamed)
+			if (lista == null || reset_pending)
 			{
 				// On a fresh load only this team is loaded. Otherwise other teams are pruned from
 				// the current list.
@@ -509,7 +509,7 @@ namespace simulador
 		
 		public virtual PlayersFilter getJugaresPorLinea( int linea)
 		{ 
-			if (lista == null || reset_Renamed)
+			if (lista == null || reset_pending)
 			{
 				cargarLista(GameStates.teams[0].main_players);
 				cargarLista(GameStates.teams[1].main_players);
@@ -530,7 +530,7 @@ namespace simulador
 		{ 
 			get
 			{
-				if (lista == null || reset_Renamed)
+				if (lista == null || reset_pending)
 				{
 					cargarLista(GameStates.teams[0].main_players);
 					cargarLista(GameStates.teams[1].main_players);
@@ -553,7 +553,7 @@ namespace simulador
 		
 		public virtual PlayersFilter getJugaresDesmarcados( float tipo_juego)
 		{ 
-			if (lista == null || reset_Renamed)
+			if (lista == null || reset_pending)
 			{
 				cargarLista(GameStates.teams[0].main_players);
 				cargarLista(GameStates.teams[1].main_players);
@@ -578,7 +578,7 @@ namespace simulador
 			float min = Math.Min(ymin,ymax);
 			float max = Math.Max(ymin,ymax);
 			
-			if (lista == null || reset_Renamed)
+			if (lista == null || reset_pending)
 			{
 				cargarLista(GameStates.teams[0].main_players);
 				cargarLista(GameStates.teams[1].main_players);
@@ -599,7 +599,7 @@ namespace simulador
 		{ 
 			float fieldZoneSize = GameStates.MAXY/8;
 			
-			if (lista == null || reset_Renamed)
+			if (lista == null || reset_pending)
 			{
 				cargarLista(GameStates.teams[0].main_players);
 				cargarLista(GameStates.teams[1].main_players);
@@ -630,7 +630,7 @@ namespace simulador
 			
 			float fieldZoneSize = GameStates.MAXY/8;
 			
-			if (lista == null || reset_Renamed)
+			if (lista == null || reset_pending)
 			{
 				cargarLista(GameStates.teams[0].main_players);
 				cargarLista(GameStates.teams[1].main_players);
@@ -660,7 +660,7 @@ namespace simulador
 		{ 
 			float fieldZoneSize = GameStates.MAXX/8;
 			
-			if (lista == null || reset_Renamed)
+			if (lista == null || reset_pending)
 			{
 				cargarLista(GameStates.teams[0].main_players);
 				cargarLista(GameStates.teams[1].main_players);
@@ -690,7 +690,7 @@ namespace simulador
 		{ 
 			float fieldZoneSize = GameStates.MAXX/8;
 			
-			if (lista == null || reset_Renamed)
+			if (lista == null || reset_pending)
 			{
 				cargarLista(GameStates.teams[0].main_players);
 				cargarLista(GameStates.teams[1].main_players);
@@ -720,7 +720,7 @@ namespace simulador
 		{ 
 			float fieldZoneSize = GameStates.MAXX/8;
 			
-			if (lista == null || reset_Renamed)
+			if (lista == null || reset_pending)
 			{
 				cargarLista(GameStates.teams[0].main_players);
 				cargarLista(GameStates.teams[1].main_players);
@@ -752,7 +752,7 @@ namespace simulador
 			{
 				System.Random r = RandomNumber.Random;
 				
-				if (lista == null || reset_Renamed)
+				if (lista == null || reset_pending)
 				{
 					cargarLista(GameStates.teams[0].main_players);
 					cargarLista(GameStates.teams[1].main_players);
