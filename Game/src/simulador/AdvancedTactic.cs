@@ -21,8 +21,8 @@ namespace simulador {
          }
 
          public static AdvancedTactic parse(XmlElement node) {
-            int Myid = ParseXML.getAttributeInt(node, "id");
-            AdvancedTactic tactic = new AdvancedTactic(Myid);
+            int id = ParseXML.getAttributeInt(node, "id");
+            AdvancedTactic tactic = new AdvancedTactic(id);
             tactic.time = ParseXML.getAttributeInt(node, "time");
             tactic.state = ParseXML.getAttributeInt(node, "state");
             tactic.id_formation = ParseXML.getAttributeInt(node, "id_formation");

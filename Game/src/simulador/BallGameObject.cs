@@ -556,10 +556,10 @@ public class BallGameObject : StaticGameObject {
 
                         // dependiendo del player
                         // su juego_aereo y de su control de balon
-                        float aux = 5.0f * pla.prefs.tecnica/99 + pla.prefs.juego_aereo;
-                        vx2 = (aux * dest_vx + (10 - aux) * vx2) / 10;
-                        vy2 = (aux * dest_vy + (10 - aux) * vy2) / 10;
-                        vz2 = (aux * dest_vz + (10 - aux) * vz2) / 10;
+                        float control = 5.0f * pla.prefs.tecnica/99 + pla.prefs.juego_aereo;
+                        vx2 = (control * dest_vx + (10 - control) * vx2) / 10;
+                        vy2 = (control * dest_vy + (10 - control) * vy2) / 10;
+                        vz2 = (control * dest_vz + (10 - control) * vz2) / 10;
 
                     }else{
                         vz2 = vz2 * -softness;
@@ -658,11 +658,11 @@ public class BallGameObject : StaticGameObject {
         sim.ax = ax;
         sim.ay = ay;
 
-        bool flag2 = false;
+        bool went_high = false;
         // The loop runs while any speed exceeds 1, capped at 1000 steps.
-        for(long i = 0; (Math.Abs(sim.vx) > 1 || Math.Abs(sim.vy) > 1 || Math.Abs(sim.vz) > 1 || (flag2 && z < 40)) && i < 1000; i++){
+        for(long i = 0; (Math.Abs(sim.vx) > 1 || Math.Abs(sim.vy) > 1 || Math.Abs(sim.vz) > 1 || (went_high && z < 40)) && i < 1000; i++){
             if(sim.z > 50){
-                flag2 = true;
+                went_high = true;
             }
             sim.updateStatusInside(i, players);
         }
@@ -753,19 +753,19 @@ public class BallGameObject : StaticGameObject {
         float module = (float)Math.Sqrt(control_dirx * control_dirx + control_diry * control_diry);
 
         // Zero direction means a zero horizontal kick; only the lift remains.
-        float part1 = module > 0 ? control_dirx * control_s_force * 0.38f : 0;
-        float part2 = module > 0 ? control_diry * control_s_force * 0.38f : 0;
+        float kick_vx = module > 0 ? control_dirx * control_s_force * 0.38f : 0;
+        float kick_vy = module > 0 ? control_diry * control_s_force * 0.38f : 0;
 
-        shoot(part1, part2 ,z);
+        shoot(kick_vx, kick_vy ,z);
 
         // si pega bota, cambiamos la direccion
         if(!(player_controlado is Keeper)){
             if(player_controlado._action == Player.SHOOTING){
-                player_controlado.Direction = player_controlado.getDirection(part1, part2);
+                player_controlado.Direction = player_controlado.getDirection(kick_vx, kick_vy);
             }
         }else if(player_controlado is Keeper){
             if(((Keeper)player_controlado).accion == Keeper.ACCION_CHUTAR){
-                player_controlado.Direction = player_controlado.getDirection(part1, part2);
+                player_controlado.Direction = player_controlado.getDirection(kick_vx, kick_vy);
             }
         }
 
@@ -775,9 +775,9 @@ public class BallGameObject : StaticGameObject {
             float pow = -control_s_x; // -1 .. 1
             double atan = Math.Atan2( control_diry, control_dirx); // -PI .. PI
             atan += Math.PI / 2.0;
-            double xx = pow * 0.5;
-            ax = (float)(xx * Math.Cos(atan));
-            ay = (float)(xx * Math.Sin(atan));
+            double spin = pow * 0.5;
+            ax = (float)(spin * Math.Cos(atan));
+            ay = (float)(spin * Math.Sin(atan));
         }else{
             ax = 0;
             ay = 0;

@@ -72,10 +72,10 @@ namespace simulador
             // Use the Nfi variable to force a "." as decimal separator
             nfi.NumberDecimalSeparator = ".";
 
-            var voo = node.GetAttribute(attr);
-            var suitPrice = float.Parse(voo, nfi);
+            var text = node.GetAttribute(attr);
+            var value = float.Parse(text, nfi);
 
-            return suitPrice;
+            return value;
         }
 
         /// <summary>
