@@ -92,7 +92,7 @@ namespace simulador
 		XmlElement averages = ParseXML.getChildNode( node, "averages" );
 		XmlElement[] powerups = ParseXML.getChildNodesByName( node, "powerups" );
 		// Only the first <powerups> element is read.
-		XmlElement[] powersup = ParseXML.getChildNodesByName( powerups[0], "powerup" );
+		XmlElement[] powerup_nodes = ParseXML.getChildNodesByName( powerups[0], "powerup" );
 	
 		ppref.pase0 = ParseXML.getAttributeFloat( skills, "pase" );
 		ppref.tiro0 = ParseXML.getAttributeFloat( skills, "tiro" );
@@ -126,10 +126,10 @@ namespace simulador
 		}
 
 		// Unknown names are ignored. If a name repeats, the last level wins.
-		for ( int i = 0; i < powersup.Length; ++i )
+		for ( int i = 0; i < powerup_nodes.Length; ++i )
 		{
-			string powerup = ParseXML.getAttributeString( powersup[i], "nombre" );
-			int level = ParseXML.getAttributeInt( powersup[i], "nivel" );
+			string powerup = ParseXML.getAttributeString( powerup_nodes[i], "nombre" );
+			int level = ParseXML.getAttributeInt( powerup_nodes[i], "nivel" );
 			
 			if (powerup.Equals("TIRO_PENALTIS"))
 			ppref.tiro_penaltis = level;
