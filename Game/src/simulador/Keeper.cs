@@ -126,7 +126,7 @@ namespace simulador {
             }
             // Setting IdTeam must come last, because it overwrites x, y and dir from the team
             // side.
-            _rol = 1;
+            _rol = ROL_GOALKEEPER;
             cil = new Cillinder(0f, 0f, 0f, 0f, 0f, 0f, 0f, 0f, 0f);
             p1 = new Maths.Point(0f, 0f);
             p2 = new Maths.Point(0f, 0f);
@@ -159,12 +159,12 @@ namespace simulador {
                 min_x = GameStates.MAXX / 2 - 100;
                 max_x = GameStates.MAXX / 2 + 100;
                 if (_equipo == 0) {
-                    default_dir = 3;
+                    default_dir = DIRECCION_NORTE;
                     default_y = GameStates.MAXY - 20;
                     min_y = GameStates.MAXY - 180;
                     max_y = GameStates.MAXY - 10;
                 } else {
-                    default_dir = 2;
+                    default_dir = DIRECCION_SUR;
                     default_y = 20f;
                     min_y = 10f;
                     max_y = 180f;
@@ -191,7 +191,7 @@ namespace simulador {
                     min_y = GameStates.MAXY - 50;
                     max_y = GameStates.MAXY;
                 } else {
-                    default_dir = 2;
+                    default_dir = DIRECCION_SUR;
                     default_y = 20f;
                     min_y = 0f;
                     max_y = 50f;
@@ -366,11 +366,11 @@ namespace simulador {
                 // around the goal mouth.
                 if (Math.Round(dest_x) != Math.Round(x)) {
                     consumirEnergia();
-                    if (dest_x < 422f) {
-                        dest_x = 422f;
+                    if (dest_x < GameStates.GOAL_MINX) {
+                        dest_x = GameStates.GOAL_MINX;
                     }
-                    if (dest_x > 576f) {
-                        dest_x = 576f;
+                    if (dest_x > GameStates.GOAL_MAXX) {
+                        dest_x = GameStates.GOAL_MAXX;
                     }
                     _num++;
                     if (_num >= portero_data[accion][dir].num) {
@@ -515,10 +515,10 @@ namespace simulador {
                         // Predicts where the ball crosses a line 10 units in front of the keeper:
                         // t2 is the turns needed, x1 the crossing x.
                         y1 = y + (default_dir == DIRECCION_SUR ? 10 : -10);
-                        t2 = (float)((y1 - ball.y) / ball.vy);
-                        x1 = (float)(ball.x + ball.vx * t2);
+                        t2 = (y1 - ball.y) / ball.vy;
+                        x1 = ball.x + ball.vx * t2;
                         // d2 is kept at least 1 so the height estimate cannot divide by zero.
-                        float d2 = (float)Maths.module(ball.x - x1, ball.y - y1);
+                        float d2 = Maths.module(ball.x - x1, ball.y - y1);
                         if (d2 < 1f) {
                             d2 = 1f;
                         }
@@ -769,16 +769,13 @@ namespace simulador {
 
         public override int SpritePosition {
             get {
-                int estado;
-                int tmp_accion;
-                estado = _num;
-                tmp_accion = accion;
+                int num = _num;
                 // The frame is clamped to the last one in the row; the sheet is 14 frames wide, so
                 // index = row * 14 + column.
-                if (estado >= portero_data[tmp_accion][dir].num) {
-                    estado = portero_data[tmp_accion][dir].num - 1;
+                if (num >= portero_data[accion][dir].num) {
+                    num = portero_data[accion][dir].num - 1;
                 }
-                int x = (int)(portero_data[accion][dir].x + estado);
+                int x = (int)(portero_data[accion][dir].x + num);
                 int y = (int)(portero_data[accion][dir].y);
                 return y * 14 + x;
             }
