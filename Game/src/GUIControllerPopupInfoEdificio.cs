@@ -21,7 +21,7 @@ public class GUIControllerPopupInfoEdificio : BravinexGUIController {
 			GUIControllerStore gStore = App.main.guiStore.GetComponent<GUIControllerStore>();
 			gStore.lastCloseButtonTime = Time.realtimeSinceStartup;
 			App.sound.playSound ("back");
-			App.screen.showGUI(20);
+			App.screen.showGUI(ScreenManager.guiEdificio);
 		}
 	}
 
@@ -89,7 +89,7 @@ public class GUIControllerPopupInfoEdificio : BravinexGUIController {
 			App.main.guiInfoEdificio.FindElement("stars_empty_lvl_5").visible = false;
 		}
 		
-		App.screen.showGUI (26);
+		App.screen.showGUI (ScreenManager.guiInfoEdificio);
 	}
 
 

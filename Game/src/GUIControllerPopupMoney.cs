@@ -67,7 +67,7 @@ public class GUIControllerPopupMoney : BravinexGUIController {
 		App.main.guiMoneyPopup.FindElement("text_money").setFullText(money);
 		callbackUrl_yes = urlCall;
 		callbackUrl_no = urlCall2;
-		App.screen.showGUI (23);
+		App.screen.showGUI (ScreenManager.guiMoneyPopup);
 	}
 
 	public override void goBack () {

@@ -40,9 +40,9 @@ public class GUIControllerPopupPromos : BravinexGUIController {
 			// Banners 3 and 7 are ball offers, so they open screen 22; every other banner opens
 			// screen 27.
 			if(promo.id_banner==3 || promo.id_banner==7){
-				App.screen.showGUI(22);
+				App.screen.showGUI(ScreenManager.guiStore);
 			}else{
-				App.screen.showGUI(27);
+				App.screen.showGUI(ScreenManager.guiPack);
 			}
 		} else if (element == "btn_close") {
 			App.sound.playSound("back");
@@ -58,7 +58,7 @@ public class GUIControllerPopupPromos : BravinexGUIController {
 		}
 		App.main.guiPopupPromo.FindElement("text").setText(bannerTexts[promo.id_banner]);
 		App.main.guiPopupPromo.FindElement("desc").setText(bannerTexts[promo.id_banner]+"_DESC");
-		App.screen.showGUI(37);
+		App.screen.showGUI(ScreenManager.guiPopupPromo);
 	}
 
 	public override void goBack () {

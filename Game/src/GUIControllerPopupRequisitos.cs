@@ -26,7 +26,7 @@ public class GUIControllerPopupRequisitos : BravinexGUIController {
 		}
 		if (element == "btn_accept") {
 			App.sound.playSound ("back");
-			App.screen.showGUI (20);
+			App.screen.showGUI (ScreenManager.guiEdificio);
 		}else if(element=="image1"){
 			Edifici b = App.getBuildingByType(nombresReqs[0]);
 			App.main.createEdificio(b);
@@ -40,7 +40,7 @@ public class GUIControllerPopupRequisitos : BravinexGUIController {
 			Edifici b = App.getBuildingByType(nombresReqs[3]);
 			App.main.createEdificio(b);
 		}else if (element == "btn_cancel" || element == "btn_close") {
-			App.screen.showGUI (20);
+			App.screen.showGUI (ScreenManager.guiEdificio);
 		}
 	}
 
@@ -112,7 +112,7 @@ public class GUIControllerPopupRequisitos : BravinexGUIController {
 			gui.FindElement("image" + j).visible = false;
 			j++;
 		}
-		App.screen.showGUI (24);
+		App.screen.showGUI (ScreenManager.guiRequisitosPopup);
 	}
 
 

@@ -34,7 +34,7 @@ public class GUIControllerPopupReviewApp : BravinexGUIController {
 	}
 
 	void goToContact(){
-		App.screen.showGUI(32);
+		App.screen.showGUI(ScreenManager.guiPopupContacto);
 		App.SetUserHasReviewed();
 	}
 	

@@ -100,6 +100,6 @@ public class GUIControllerPopupSocial : BravinexGUIController {
 		}else{
 			gui.FindElement("bgSocialMoney").visible = false;
 		}
-		App.screen.showGUI(35);
+		App.screen.showGUI(ScreenManager.guiPopupSocialTutorial);
 	}
 }

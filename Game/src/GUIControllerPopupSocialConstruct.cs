@@ -150,6 +150,6 @@ public class GUIControllerPopupSocialConstruct : BravinexGUIController
 			gui.FindElement("bgSocialOro").setText(social.balones + ""); 
 		}
 		
-		App.screen.showGUI(34);
+		App.screen.showGUI(ScreenManager.guiPopupSocialConstruct);
 	}
 }

@@ -98,12 +98,12 @@ public class GUIControllerPopupSocialMatch : BravinexGUIController
 	
 	public override void goBack()
 	{
-		App.screen.showGUI(19);
+		App.screen.showGUI(ScreenManager.home);
 	}
 	
 	public void acceptButtonSocial()
 	{
-		App.screen.showGUI(19);
+		App.screen.showGUI(ScreenManager.home);
 	}
 	
 	public void createSocialPopup(SocialPop social)
@@ -199,6 +199,6 @@ public class GUIControllerPopupSocialMatch : BravinexGUIController
 		gui.FindElement("bgSocialMoral").setText("MORAL" ); // moral
 		gui.FindElement("bgSocialEnergy").setText("ENERGIA"); // energia
 		
-		App.screen.showGUI(33);
+		App.screen.showGUI(ScreenManager.guiPopupSocialMatchWin);
 	}
 }

@@ -36,7 +36,7 @@ public class GUIControllerPostTutorial : BravinexGUIController
 				App.sound.playSound("click");
 				App.myCamera.setReadyClick(false);
 				
-				App.screen.showGUI(19);
+				App.screen.showGUI(ScreenManager.home);
 				((GUIControllerHomeLayer)App.main.guiHomeLayer.gui_controller).vickyNum.text = "!";
 				((GUIControllerHomeLayer)App.main.guiHomeLayer.gui_controller).vickyDetail.SetActive(true);
 			}

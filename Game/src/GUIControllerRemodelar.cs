@@ -335,7 +335,7 @@ public class GUIControllerRemodelar : BravinexGUIController
 	{
 		if(!success)
 		{
-			App.screen.showPopup("ALERT", "CONNECTION_ERROR", 21);
+			App.screen.showPopup("ALERT", "CONNECTION_ERROR", ScreenManager.guiRemodelar);
 		}
 		else
 		{
@@ -344,11 +344,11 @@ public class GUIControllerRemodelar : BravinexGUIController
 			// The "error" field is read as double because MiniJSON decodes JSON numbers as double.
 			if((double)hash["error"]>0)
 			{
-			 	App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)hash["msg"]), 21);
+			 	App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)hash["msg"]), ScreenManager.guiRemodelar);
 			}
 		 	else
 		 	{
-				App.screen.showGUI(19); // CIUDAD
+				App.screen.showGUI(ScreenManager.home); // CIUDAD
 			}
 		}
 		
@@ -427,6 +427,6 @@ public class GUIControllerRemodelar : BravinexGUIController
 	public override void goBack()
 	{
 		App.sound.playSound("back");
-		App.screen.showGUI(20);
+		App.screen.showGUI(ScreenManager.guiEdificio);
 	}
 }
