@@ -151,13 +151,13 @@ public class GUIControllerRemodelar : BravinexGUIController
 		}
 		
 		// A ring unlocks once it already has stands or the ring before it is full.
-		if( !hasAnillo[1] && actual_gradas[0] < 10)
+		if( !hasAnillo[1] && actual_gradas[0] < MAX_GRADAS[0])
 		{
 			rings[1].text_color = new Color(193.0f/255.0f, 61.0f/255.0f, 61.0f/255.0f, 1);
 			rings[1].enabled = false;
 		}
 		
-		if( !hasAnillo[2] && actual_gradas[1] < 8)
+		if( !hasAnillo[2] && actual_gradas[1] < MAX_GRADAS[1])
 		{
 			rings[2].text_color = new Color(193.0f/255.0f, 61.0f/255.0f, 61.0f/255.0f, 1);
 			rings[2].enabled = false;
