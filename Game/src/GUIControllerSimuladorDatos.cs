@@ -105,7 +105,7 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
                 team_visitor = (ArrayList)team_a["jugadores"];
             }
 
-            bool isNormal = false; ;
+            bool isNormal = false;
 
             foreach (Hashtable pl in team_local)
             {
@@ -171,8 +171,7 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
         if (success)
         {
             XmlDocument xmldoc = new XmlDocument();
-            string _data = data;
-            xmldoc.LoadXml(_data);
+            xmldoc.LoadXml(data);
             partidosim.inputxml = xmldoc;
             loadedInput = true;
         }
@@ -189,8 +188,7 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
 		if(success)
 		{
 			XmlDocument xmldoc = new XmlDocument();
-			string _data = data;
-			xmldoc.LoadXml(_data);
+			xmldoc.LoadXml(data);
 			partidosim.outputXml = xmldoc;
 			loadedOutput = true;
 		}
@@ -478,7 +476,7 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
     public string calcularFechaPartido(string fecha, double hora) {
 
         double server_time = (double)SBT.parseShitData(result["time"], "double");
-        DateTime date = SBT.transformToNow(SBT.UnixEpoch.AddSeconds((double)hora));
+        DateTime date = SBT.transformToNow(SBT.UnixEpoch.AddSeconds(hora));
         fecha = fecha + ", " + date.ToString("HH:mm");
 
         return fecha;
