@@ -105,22 +105,22 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
                 team_visitor = (ArrayList)team_a["jugadores"];
             }
 
-            bool isNormal = false;
+            bool isStarter = false;
 
             foreach (Hashtable pl in team_local)
             {
                 // Starters are searched first; the substitutes are checked only when no starter
                 // has the id.
-                isNormal = false;
+                isStarter = false;
                 foreach (Jugador p in partidosim.local_team.jugadores)
                 {
                     if (int.Parse((string)pl["id"]) == p.id)
                     {
                         p.valoracion = int.Parse((string)pl["val"]);
-                        isNormal = true;
+                        isStarter = true;
                     }
                 }
-                if (!isNormal)
+                if (!isStarter)
                 {
                     foreach (Jugador p in partidosim.local_team.sustitutos)
                     {
@@ -134,16 +134,16 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
 
             foreach (Hashtable pl in team_visitor)
             {
-                isNormal = false;
+                isStarter = false;
                 foreach (Jugador p in partidosim.visiting_team.jugadores)
                 {
                     if (int.Parse((string)pl["id"]) == p.id)
                     {
                         p.valoracion = int.Parse((string)pl["val"]);
-                        isNormal = true;
+                        isStarter = true;
                     }
                 }
-                if (!isNormal)
+                if (!isStarter)
                 {
                     foreach (Jugador p in partidosim.visiting_team.sustitutos)
                     {
@@ -385,9 +385,9 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
     /// </summary>
     public string parseUrlFromId(int id)
     {
-        List<string> tmp = new List<string>();
+        List<string> parts = new List<string>();
 
-        string firstChar = string.Empty;
+        string padding = string.Empty;
 
 
         //Load last 3
@@ -397,29 +397,29 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
 
             if (part < 10)
             {
-                firstChar = "00";
+                padding = "00";
             }
             else if (part < 100)
             {
-                firstChar = "0";
+                padding = "0";
             }
             else
             {
-                firstChar = string.Empty;
+                padding = string.Empty;
             }
 
-            tmp.Add(firstChar + part);
+            parts.Add(padding + part);
 
             id = id / 1000;
         }
 
         //order
         string urlId = string.Empty;
-        for (int i = tmp.Count - 1; i >= 0; i--)
+        for (int i = parts.Count - 1; i >= 0; i--)
         {
-            // The += also changes the list entry, which does no harm because tmp is not used
+            // The += also changes the list entry, which does no harm because parts is not used
             // again.
-            urlId = urlId + (tmp[i] += "/");
+            urlId = urlId + (parts[i] += "/");
         }
 
         return urlId;
