@@ -75,17 +75,17 @@ public class GUINewHomeMessageBox : MonoBehaviour
 	{
 		App.connection.getUrl(UserConnection.StrikerUrl + "inicio2_avisos.php?id="+aviso.id+"&accion=borrar", null);
 	
-		Aviso[] tmpay = new Aviso[empleado.avisos.Length-1];
+		Aviso[] remaining = new Aviso[empleado.avisos.Length-1];
 		int j = 0;
 		for(int i = 0; i < empleado.avisos.Length; ++i)
 		{
 			if(empleado.avisos[i].id != aviso.id)
 			{
-				tmpay[j] = empleado.avisos[i];
+				remaining[j] = empleado.avisos[i];
 				++j;
 			}
 		}
-		empleado.avisos = tmpay;
+		empleado.avisos = remaining;
 			
 		parent.RemoveMessage(this);
 		parent.UpdateMessages();
