@@ -23,7 +23,6 @@ public class GUIChatBox : MonoBehaviour {
 		contenido.text = chat.text;
 
 		fecha.text = App.formatPastTime(chat.getPassedTime());
-		fecha.text = App.formatPastTime(chat.getPassedTime());
 	}
 	public void ButtonUser() {
 		App.web.showScreen(UserConnection.StrikerUrl+ "usuario.php?id=" + chat.user_id);
