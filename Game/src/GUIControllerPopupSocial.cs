@@ -26,11 +26,11 @@ public class GUIControllerPopupSocial : BravinexGUIController {
 			App.sound.playSound ("click");
 			FacebookCore.GetInstance().feed( actualSocial.fb_title, actualSocial.fb_text, fbSocialCallback);
 		}else if (element == "btn_close"){
-            WWWForm loadTr = new WWWForm();
-            loadTr.AddField("acc","dar_social");
-            loadTr.AddField("ok","0");
-            loadTr.AddField("uid",actualSocial.uid);
-            App.connection.postUrl(UserConnection.StrikerUrl + "home_acciones.php", loadTr,null);
+            WWWForm forma = new WWWForm();
+            forma.AddField("acc","dar_social");
+            forma.AddField("ok","0");
+            forma.AddField("uid",actualSocial.uid);
+            App.connection.postUrl(UserConnection.StrikerUrl + "home_acciones.php", forma,null);
             goBack();
 		}
 	}
@@ -42,16 +42,16 @@ public class GUIControllerPopupSocial : BravinexGUIController {
 			FacebookCore.GetInstance().Login();
 			silentSaveFacebook = true;
 		}else{
-            WWWForm loadTr = new WWWForm();
-            loadTr.AddField("acc","dar_social");
+            WWWForm forma = new WWWForm();
+            forma.AddField("acc","dar_social");
 			// Counts as shared only when there is no error and the dialog was not cancelled.
 			if(string.IsNullOrEmpty(res.Error) && res.Text != "{\"cancelled\":true}"){
-            	loadTr.AddField("ok","1");
+            	forma.AddField("ok","1");
 			}else{
-				loadTr.AddField("ok","0");
+				forma.AddField("ok","0");
 			}
-            loadTr.AddField("uid",actualSocial.uid);
-            App.connection.postUrl(UserConnection.StrikerUrl + "home_acciones.php", loadTr,callbackPagarSocial);
+            forma.AddField("uid",actualSocial.uid);
+            App.connection.postUrl(UserConnection.StrikerUrl + "home_acciones.php", forma,callbackPagarSocial);
 			if(silentSaveFacebook){
 				// guardar facebook silenciosamente
 				WWWForm loginBD = new WWWForm();
