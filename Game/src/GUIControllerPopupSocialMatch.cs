@@ -176,10 +176,10 @@ public class GUIControllerPopupSocialMatch : BravinexGUIController
 				}
 			}
 		}
-		catch (UnityException a)
+		catch (UnityException e)
 		{
-			Debug.Log (a.Message);
-			Debug.Log (a.StackTrace);
+			Debug.Log (e.Message);
+			Debug.Log (e.StackTrace);
 		}
 
 
