@@ -475,7 +475,6 @@ public class GUIControllerSimuladorDatos: BravinexGUIController {
     /// </summary>
     public string calcularFechaPartido(string fecha, double hora) {
 
-        double server_time = (double)SBT.parseShitData(result["time"], "double");
         DateTime date = SBT.transformToNow(SBT.UnixEpoch.AddSeconds(hora));
         fecha = fecha + ", " + date.ToString("HH:mm");
 
