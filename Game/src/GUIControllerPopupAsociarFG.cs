@@ -88,8 +88,6 @@ public class GUIControllerPopupAsociarFG : BravinexGUIController
         }
     }
 
-    static UserConnection.GeneralCallback df;
-
     public override void goBack()
     {
         App.screen.closePopups();
