@@ -82,8 +82,8 @@ public class GUIControllerPopupRequisitos : BravinexGUIController {
 						// The tier array is indexed by the current level, so it must have an entry
 						// for every level a building can have.
 						int req = App.sbt.tier_buildings[edifici.tipo][edifici.nivel];
-						int[] a = App.sbt.tier_buildings[k];
-						int req2 = a[edificiReq.nivel];
+						int[] tiersReq = App.sbt.tier_buildings[k];
+						int req2 = tiersReq[edificiReq.nivel];
 						if(req2<req){
 							necesitaEdificioReq = true;
 						}
