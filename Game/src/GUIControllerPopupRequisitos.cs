@@ -26,7 +26,7 @@ public class GUIControllerPopupRequisitos : BravinexGUIController {
 		}
 		if (element == "btn_accept") {
 			App.sound.playSound ("back");
-			App.screen.showGUI (20);
+			App.screen.showGUI (ScreenManager.guiEdificio);
 		}else if(element=="image1"){
 			Edifici b = App.getBuildingByType(nombresReqs[0]);
 			App.main.createEdificio(b);
@@ -40,7 +40,7 @@ public class GUIControllerPopupRequisitos : BravinexGUIController {
 			Edifici b = App.getBuildingByType(nombresReqs[3]);
 			App.main.createEdificio(b);
 		}else if (element == "btn_cancel" || element == "btn_close") {
-			App.screen.showGUI (20);
+			App.screen.showGUI (ScreenManager.guiEdificio);
 		}
 	}
 
@@ -82,8 +82,8 @@ public class GUIControllerPopupRequisitos : BravinexGUIController {
 						// The tier array is indexed by the current level, so it must have an entry
 						// for every level a building can have.
 						int req = App.sbt.tier_buildings[edifici.tipo][edifici.nivel];
-						int[] a = App.sbt.tier_buildings[k];
-						int req2 = a[edificiReq.nivel];
+						int[] tiersReq = App.sbt.tier_buildings[k];
+						int req2 = tiersReq[edificiReq.nivel];
 						if(req2<req){
 							necesitaEdificioReq = true;
 						}
@@ -112,7 +112,7 @@ public class GUIControllerPopupRequisitos : BravinexGUIController {
 			gui.FindElement("image" + j).visible = false;
 			j++;
 		}
-		App.screen.showGUI (24);
+		App.screen.showGUI (ScreenManager.guiRequisitosPopup);
 	}
 
 
