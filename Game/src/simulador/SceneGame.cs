@@ -101,16 +101,16 @@ namespace simulador
 
 			this.desempate_penaltis = desempate_penaltis;
 			mData = md;
-			event_names[0] = "GAME_START";
-			event_names[1] = "GAME_PLAYING";
-			event_names[2] = "GAME_END";
-			event_names[3] = "GAME_PAUSE";
-			event_names[4] = "GAME_FREEKICK";
-			event_names[5] = "GAME_THROWIN";
-			event_names[6] = "GAME_GOAL";
-			event_names[7] = "GAME_GOALKICK";
-			event_names[8] = "GAME_CORNER";
-			event_names[9] = "GAME_WAITING";
+			event_names[GAME_START] = "GAME_START";
+			event_names[GAME_PLAYING] = "GAME_PLAYING";
+			event_names[GAME_END] = "GAME_END";
+			event_names[GAME_PAUSE] = "GAME_PAUSE";
+			event_names[GAME_FREEKICK] = "GAME_FREEKICK";
+			event_names[GAME_THROWIN] = "GAME_THROWIN";
+			event_names[GAME_GOAL] = "GAME_GOAL";
+			event_names[GAME_GOALKICK] = "GAME_GOALKICK";
+			event_names[GAME_CORNER] = "GAME_CORNER";
+			event_names[GAME_WAITING] = "GAME_WAITING";
 			event_names[GAME_FAULT] = "GAME_FAULT";
 			event_names[GAME_PENALTY] = "GAME_PENALTY";
 			event_names[GAME_HALFTIME] = "GAME_HALFTIME";
