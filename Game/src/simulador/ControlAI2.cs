@@ -78,7 +78,7 @@ namespace simulador
 		{
 
 
-			if (player_controlado._action == 6)
+			if (player_controlado._action == Player.ONFLOOR)
 			{
 				return;
 			}
@@ -348,7 +348,7 @@ namespace simulador
 				{
 					GameStates.ultima_accion = "16 ??? ";
 					Player marcar = GameStates.teams[1 - id_equipo].player_controlado;
-					if (marcar.instanceType == 1)
+					if (marcar.instanceType == Player.INSTANCE_KEEPER)
 					{
 						xd = player_controlado.x_start;
 						if (id_equipo == 0)
@@ -601,7 +601,7 @@ namespace simulador
 
 						return;
 					}
-					else if (juego.reset().lastStateIs(0).resultado)
+					else if (juego.reset().lastStateIs(SceneGame.GAME_START).resultado)
 					{
 						GameStates.ultima_accion +=
 						"21 ??? ";
@@ -615,7 +615,7 @@ namespace simulador
 
 						return;
 					}
-					else if (juego.reset().lastStateIs(6).resultado)
+					else if (juego.reset().lastStateIs(SceneGame.GAME_GOAL).resultado)
 					{
 						GameStates.ultima_accion +=
 						"22 ??? ";
@@ -668,7 +668,7 @@ namespace simulador
 			PlayersFilter filter = new PlayersFilter().getJugadoresEquipo(id_equipo).getJugaresDesmarcados(GameStates.teams[id_equipo].tactic.juego).getJugaresEntreLineas(player_controlado.y, own_goal_y).eliminame(player_controlado);
 			Player pasarle = null;
 
-			if (player_controlado._rol == 4)
+			if (player_controlado._rol == DemarcacionType.DEL)
 			{
 				pasarle = filter.getPlayerMasCercano(player_controlado);
 			}

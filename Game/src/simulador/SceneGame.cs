@@ -519,7 +519,7 @@ namespace simulador
 						{
 							if (GameStates.last_field_player_touch.Equals(player))
 							{
-								player.Action = 5;
+								player.Action = Player.CELEBRATION;
 								player.goles++;
 								teams[1 - player._equipo].keeper.goles_encajados++;
 							}
@@ -539,18 +539,18 @@ namespace simulador
 								}
 								else
 								{
-									player.Action = 5;
+									player.Action = Player.CELEBRATION;
 								}
 							}
 						}
 						else
 						{
-							player.Action = 5;
+							player.Action = Player.CELEBRATION;
 						}
 					}
 					else
 					{
-						player.Action = 0;
+						player.Action = Player.STOPPED;
 					}
 					// The team that conceded always restarts play after a goal.
 					game_state_next_team = 1 - id_team_event;
@@ -559,16 +559,16 @@ namespace simulador
 				{
 					if (player._equipo == winner)
 					{
-						player.Action = 5;
+						player.Action = Player.CELEBRATION;
 					}
 					else
 					{
-						player.Action = 0;
+						player.Action = Player.STOPPED;
 					}
 				}
 				else
 				{
-					player.Action = 0;
+					player.Action = Player.STOPPED;
 				}
 			}
 
@@ -1227,7 +1227,7 @@ namespace simulador
 						// back.
 						player1.x = x_pos + 22 * jugador_num / 2 * (jugador_num % 2 == 0 ? 1 : -1);
 						player1.y = y_pos_equipo + 4 * jugador_num / 2 * y_direccion;
-						player1.Action = 0;
+						player1.Action = Player.STOPPED;
 						jugador_num++;
 					}
 				}
@@ -1340,7 +1340,7 @@ namespace simulador
 						}
 						p._xdest = p.x;
 						p._ydest = p.y;
-						p.Action = 0;
+						p.Action = Player.STOPPED;
 					}
 				}
 
@@ -1400,7 +1400,7 @@ namespace simulador
 							}
 
 						}
-						p.Action = 0;
+						p.Action = Player.STOPPED;
 					}
 				}
 
@@ -1535,7 +1535,7 @@ namespace simulador
 						jugadores_barrera[i].x = xfinal;
 						jugadores_barrera[i].y = yfinal;
 						jugadores_barrera[i].setDestination(jugadores_barrera[i].x, jugadores_barrera[i].y);
-						jugadores_barrera[i].Action = 0;
+						jugadores_barrera[i].Action = Player.STOPPED;
 
 						xfinal += distancia_jugador * (float)System.Math.Cos(ang);
 						yfinal += distancia_jugador * (float)System.Math.Sin(ang);
@@ -1580,7 +1580,7 @@ namespace simulador
 						player1.y = GameStates.MAXY;
 					}
 					player1.setDestination(player1.x, player1.y);
-					player1.Action = 0;
+					player1.Action = Player.STOPPED;
 				}
 			}
 		}
@@ -1622,7 +1622,7 @@ namespace simulador
 							player1.y = GameStates.MAXY;
 						}
 						player1.setDestination(player1.x, player1.y);
-						player1.Action = 0;
+						player1.Action = Player.STOPPED;
 					}
 				}
 			}
@@ -1663,15 +1663,15 @@ namespace simulador
 			launcher1.x = ball.x - 10;
 			launcher1.y = ball.y;
 			launcher1.setDestination(ball.x - 10, ball.y);
-			launcher1.Action = 0;
-			launcher1.Direction = 1;
+			launcher1.Action = Player.STOPPED;
+			launcher1.Direction = Player.EAST;
 
 			Player launcher2 = teams[game_state_next_team].get2ndNearestPlayerBall(ball, launcher1);
 			launcher2.x = ball.x + 5;
 			launcher2.y = ball.y;
 			launcher2.setDestination(ball.x + 5, ball.y);
-			launcher2.Action = 0;
-			launcher2.Direction = 0;
+			launcher2.Action = Player.STOPPED;
+			launcher2.Direction = Player.WEST;
 
 		}
 		private void searchCornerLauncher()
@@ -1710,7 +1710,7 @@ namespace simulador
 				value.x = ball.x + 1;
 				value.y = ball.y + 1;
 				value.setDestination(ball.x + 1, ball.y + 1);
-				value.Action = 0;
+				value.Action = Player.STOPPED;
 				if (!(value == teams[game_state_next_team].player_controlado))
 				{
 					if (teams[game_state_next_team].player_controlado != null)
@@ -1745,13 +1745,13 @@ namespace simulador
 					ball.setWaitingBandOut();
 					if (ball.x < GameStates.MAXX / 2)
 					{
-						value.Direction = 1;
+						value.Direction = Player.EAST;
 					}
 					else
 					{
-						value.Direction = 0;
+						value.Direction = Player.WEST;
 					}
-					value.Action = 8;
+					value.Action = Player.WAIT_BAND;
 					Player player = teams[game_state_next_team].get2ndNearestPlayerBall(ball, value);
 					if (player != null)
 					{
@@ -1759,7 +1759,7 @@ namespace simulador
 						player.x = value.x + 80 * (float)System.Math.Cos(ang);
 						player.y = value.y + 80 * (float)System.Math.Sin(ang);
 						player.setDestination(player.x, player.y);
-						player.Action = 0;
+						player.Action = Player.STOPPED;
 					}
 				}
 				// The taker counts as the last touch, so a foul or out-of-play call right after
@@ -2090,7 +2090,7 @@ namespace simulador
 					}
 					foreach (Player player in players)
 					{
-						if (player._action == 0)
+						if (player._action == Player.STOPPED)
 						{
 							player.Direction = player.getDirection(
 								 (int)(ball.x - player.x),
@@ -2108,7 +2108,7 @@ namespace simulador
 				{
 					foreach (Player player in players)
 					{
-						if (player._action == 0)
+						if (player._action == Player.STOPPED)
 						{
 							player.Direction = player.getDirection(
 								 (int)(ball.x - player.x),
@@ -2193,7 +2193,7 @@ namespace simulador
 				// A sent-off defender (role 2) other than lineup 0 is replaced by the best
 				// remaining role 3 player, rated at the defender's position. The two swap array
 				// slots, and the sent-off player is parked off the pitch.
-				if (GameStates.player_falta._rol == 2 && GameStates.player_falta.prefs.lineup != 0)
+				if (GameStates.player_falta._rol == DemarcacionType.DEF && GameStates.player_falta.prefs.lineup != 0)
 				{
 					float media_aux = -1;
 					int indice_cambio = -1;
@@ -2201,7 +2201,7 @@ namespace simulador
 					int id_equipo = GameStates.player_falta._equipo;
 					foreach (Player player1 in teams[id_equipo].main_players)
 					{
-						if (player1 != null && player1._rol == 3 && !player1.expulsado)
+						if (player1 != null && player1._rol == DemarcacionType.MED && !player1.expulsado)
 						{
 							float media1 = player1.prefs.medias[teams[id_equipo].formation.positions[GameStates.player_falta.prefs.lineup]];
 							if (media1 > media_aux)

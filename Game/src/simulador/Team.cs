@@ -519,7 +519,7 @@ namespace simulador
 
                     p.x = pqi;
                     p.y = pqj;
-                    p.Action = 0;
+                    p.Action = Player.STOPPED;
                 }
                 else if (Math.Abs(p._xdest - pqi) > 15 || Math.Abs(p._ydest - pqj) > 15)
                 {
@@ -599,7 +599,7 @@ namespace simulador
                 {
                     // On a penalty the taker stands 8 units behind the ball, against the aimed
                     // direction, until action 8 is set.
-                    if (player_controlado._action != 8 && id_team == eq_tiro && player_controlado.hasBall(ball))
+                    if (player_controlado._action != Player.WAIT_BAND && id_team == eq_tiro && player_controlado.hasBall(ball))
                     {
                         player_controlado.x = ball.x - 8 * control.control_dirx;
                         player_controlado.y = ball.y - 8 * control.control_diry;
@@ -613,19 +613,19 @@ namespace simulador
             }
             else if (game_state == GameStates.GAME_STATE_PENAL_START)
             {
-                if (player_controlado._action != 8)
+                if (player_controlado._action != Player.WAIT_BAND)
                 {
                     if (id_team == eq_tiro && player_controlado.hasBall(ball))
                     {
                         player_controlado.x = ball.x;
                         player_controlado.y = ball.y + ((id_team == 0) ? 8 : -8);
                     }
-                    player_controlado.Action = 0;
+                    player_controlado.Action = Player.STOPPED;
                 }
             }
             else
             {
-                player_controlado.Action = 0;
+                player_controlado.Action = Player.STOPPED;
             }
 
 
@@ -646,9 +646,9 @@ namespace simulador
                     player_controlado.ha_chutado = 10;
                     player_controlado.hasBall(GameStates.ball);
 
-                    if (player_controlado._action == 8)
+                    if (player_controlado._action == Player.WAIT_BAND)
                     {
-                        player_controlado.Action = 7;
+                        player_controlado.Action = Player.BAND;
                     }
                     else if (player_controlado.instanceType == Player.INSTANCE_KEEPER)
                     {
@@ -659,7 +659,7 @@ namespace simulador
                     }
                     else
                     {
-                        player_controlado.Action = 3;
+                        player_controlado.Action = Player.SHOOTING;
                     }
 
                     // Possession is cleared before the kick so that no one dribbles the ball while
@@ -691,7 +691,7 @@ namespace simulador
                     {
                         if (ball.z > 20)
                         { // mayor de 20 y es cabeza
-                            player_controlado.Action = 2;
+                            player_controlado.Action = Player.JUMPING;
                         }
                         else
                         { // de vez en cuando intentamos una entrada
@@ -701,7 +701,7 @@ namespace simulador
                             if (prob < 20)
                             {
                                 player_controlado.tackle_force = control.control_s_force;
-                                player_controlado.Action = 4;
+                                player_controlado.Action = Player.TACKLE;
                             }
                         }
                     }
