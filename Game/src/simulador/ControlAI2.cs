@@ -1126,12 +1126,12 @@ namespace simulador
 
 			if (gorragola == 0)
 			{
-				control_s_y = (float)r.NextDouble() * (0.5f * (float)((99 - factor_tiro) / 99)) - 1;
+				control_s_y = (float)r.NextDouble() * (0.5f * ((99 - factor_tiro) / 99)) - 1;
 				control_s_y *= 0.6f;
 			}
 			else
 			{
-				control_s_y = (float)r.NextDouble() * (0.5f + 0.5f * (float)((99 - factor_tiro) / 99)) - 0.5f;
+				control_s_y = (float)r.NextDouble() * (0.5f + 0.5f * ((99 - factor_tiro) / 99)) - 0.5f;
 				control_s_y *= 0.85f;
 			}
 

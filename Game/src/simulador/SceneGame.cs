@@ -637,7 +637,7 @@ namespace simulador
 				// Half time waits until the ball is in the middle two thirds of the pitch, so an
 				// attack is not cut short. After 10% of the half has passed in extra turns, the
 				// whistle blows anyway. At 108000 turns that limit is 54000 + 5400.
-				if ((ball.y > GameStates.MAXY / 6 && ball.y < GameStates.MAXY * 5 / 6) || turno > turn_half_time + (long)System.Math.Ceiling((float)(turn_half_time * 0.1f)))
+				if ((ball.y > GameStates.MAXY / 6 && ball.y < GameStates.MAXY * 5 / 6) || turno > turn_half_time + (long)System.Math.Ceiling(turn_half_time * 0.1f))
 				{
 					setNextGameState(GAME_HALFTIME, GameStates.MAXX / 2, GameStates.MAXY / 2, 0, 0);
 					setNextGS = true;
@@ -829,7 +829,7 @@ namespace simulador
 			// ball position usually decides.
 			if (turno > maxturns + 1000 && !setNextGS)
 			{
-				if ((ball.y > GameStates.MAXY / 6 && ball.y < GameStates.MAXY * 5 / 6) || turno > maxturns + (long)System.Math.Ceiling((float)(maxturns * 0.1f)))
+				if ((ball.y > GameStates.MAXY / 6 && ball.y < GameStates.MAXY * 5 / 6) || turno > maxturns + (long)System.Math.Ceiling(maxturns * 0.1f))
 				{
 					setNextGameState(GAME_END, GameStates.MAXX / 2, GameStates.MAXY / 2, 0, 0);
 					setNextGS = true;
