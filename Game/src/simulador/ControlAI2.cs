@@ -473,8 +473,6 @@ namespace simulador
 						}
 					}
 
-					float distx = Maths.module(player_controlado.x, player_controlado.y, dest_x_calculado, dest_y_calculado);
-
 					xd = dest_x_calculado;
 					yd = dest_y_calculado;
 
@@ -700,9 +698,7 @@ namespace simulador
 
 		private void pasarAdelante(Player player_controlado)
 		{
-			Player pasarle = null;
-
-			pasarle = new PlayersFilter().getJugadoresEquipo(id_equipo).eliminame(player_controlado)
+			Player pasarle = new PlayersFilter().getJugadoresEquipo(id_equipo).eliminame(player_controlado)
 				.getJugaresDesmarcados(GameStates.teams[id_equipo].tactic.juego)
 				.getJugaresEntreLineas(player_controlado.y, goal_y)
 				.NotOffside.getPlayerMasCercanoDesmarcadoTipoJuego(player_controlado,
@@ -744,9 +740,7 @@ namespace simulador
 
 		private void pasarCercano(Player player_controlado)
 		{
-			Player pasarle = null;
-
-			pasarle = new PlayersFilter().getJugadoresEquipo(id_equipo).eliminame(player_controlado).getPlayerMasCercano(player_controlado);
+			Player pasarle = new PlayersFilter().getJugadoresEquipo(id_equipo).eliminame(player_controlado).getPlayerMasCercano(player_controlado);
 
 			if (pasarle != null)
 			{
@@ -1323,7 +1317,6 @@ namespace simulador
 		/// </summary>
 		public virtual void avanzar(Player player_controlado, float destx, float desty)
 		{
-			int num = 0;
 			// The radius for considering opponents grows with as_del_eslalom, 20 units per point
 			// above a base of 200.
 			mindist = 200 + player_controlado.prefs.as_del_eslalom * 20;
@@ -1498,8 +1491,6 @@ namespace simulador
 
 				}
 			}
-
-			float anggod = (a1 + a2) / 2;
 
 			float moduloparo = 50;
 

@@ -1420,9 +1420,7 @@ namespace simulador
 			}
 			else if (game_state == GAME_PLAYER_OUT)
 			{
-				bool hayCambios = false;
-
-				hayCambios = programarCambios();
+				bool hayCambios = programarCambios();
 				if (hayCambios)
 				{
 					game_state = GAME_PLAYER_GOING;
