@@ -444,8 +444,8 @@ namespace simulador
 							float t_carrera = t_balltocut/4.0f;
 							float bx = ball.x + vx1 * t_carrera;
 							float by = ball.y + vy1 * t_carrera;
-							float manhatandist = Maths.module(bx, by, cxt1, cyt1);
-							if (manhatandist < 150)
+							float dist_balon_corte = Maths.module(bx, by, cxt1, cyt1);
+							if (dist_balon_corte < 150)
 							{
 								dest_x_calculado = cxt1;
 								dest_y_calculado = cyt1;
@@ -460,13 +460,13 @@ namespace simulador
 						ultimo_player_controlado = player_controlado;
 					}
 
-					float manhatan_dist = Maths.module(player_controlado.x, player_controlado.y, GameStates.ball.x, GameStates.ball.y);
+					float dist_balon = Maths.module(player_controlado.x, player_controlado.y, GameStates.ball.x, GameStates.ball.y);
 
 					//zasca
-					if (manhatan_dist < 50 && GameStates.ball.z > 40)
+					if (dist_balon < 50 && GameStates.ball.z > 40)
 					{
-						float manhatan_dist2 = Maths.module(player_controlado.x, player_controlado.y, GameStates.ball.x + GameStates.ball.vx, GameStates.ball.y + GameStates.ball.vy);
-						if (manhatan_dist2 <= manhatan_dist || condiciones.reset().random((int)(player_controlado.prefs.agresividad*0.25f)).resultado)
+						float dist_balon_sig = Maths.module(player_controlado.x, player_controlado.y, GameStates.ball.x + GameStates.ball.vx, GameStates.ball.y + GameStates.ball.vy);
+						if (dist_balon_sig <= dist_balon || condiciones.reset().random((int)(player_controlado.prefs.agresividad*0.25f)).resultado)
 						{
 							zasca(player_controlado);
 							return;
@@ -825,8 +825,8 @@ namespace simulador
 			// degrees from the way it is running. The pass itself is not made this turn.
 			if (SceneGame.game_state == GameStates.STATE_PLAYING && player_controlado.instanceType != Player.INSTANCE_KEEPER)
 			{
-				float distancia = Math.Abs(angp - angp2);
-				if (distancia > Math.PI / 2)
+				float dif_ang = Math.Abs(angp - angp2);
+				if (dif_ang > Math.PI / 2)
 				{
 					setControlDir(x, y, player_controlado);
 					return;
@@ -842,14 +842,14 @@ namespace simulador
 			// Any rival within this angular band (PI/24, up to twice as wide for low tactic.juego)
 			// who is nearer than the target marks the pass as contested. A rival very close, under
 			// 30 * skill / 99 units, cancels the pass entirely.
-			float distancia_minima_analisis = (PI / 24) * (1 + (100f - GameStates.teams[id_equipo].tactic.juego) / 100f);
+			float angulo_minimo_analisis = (PI / 24) * (1 + (100f - GameStates.teams[id_equipo].tactic.juego) / 100f);
 			foreach (Player player in GameStates.teams[1 - player_controlado._equipo].main_players)
 			{
 				float anga = Maths.angle(player_controlado.x, player_controlado.y, player.x, player.y);
 
 				float dife = Math.Abs(anga - angp);
 
-				if (dife <= distancia_minima_analisis)
+				if (dife <= angulo_minimo_analisis)
 				{
 					float dis = Maths.module(player_controlado.x, player_controlado.y, player.x, player.y);
 					
@@ -1329,31 +1329,31 @@ namespace simulador
 
 			ang_port = (float)Math.Atan2(dify, difx) + PI;
 
-			float angulo_raro = 0;
+			float dist_campo_propio = 0;
 			if (id_equipo == 0)
 			{
 				if (player_controlado.y < GameStates.MAXY / 2)
 				{
-					angulo_raro = Math.Abs(GameStates.MAXY / 2 - player_controlado.y);
+					dist_campo_propio = Math.Abs(GameStates.MAXY / 2 - player_controlado.y);
 				}
 				else
 				{
-					angulo_raro = 0;
+					dist_campo_propio = 0;
 				}
 
 			}
 			else if (player_controlado.y > GameStates.MAXY / 2)
 			{
-				angulo_raro = Math.Abs(GameStates.MAXY / 2 - player_controlado.y);
+				dist_campo_propio = Math.Abs(GameStates.MAXY / 2 - player_controlado.y);
 			}
 			else
 			{
-				angulo_raro = 0;
+				dist_campo_propio = 0;
 			}
 			// The half-width of the arc grows with distance into the team's own half. At the
 			// halfway line or beyond it is PI/16. With MAXY = 1000 and y = 250 for team 0 it would
 			// be PI * 250 / 500 = PI/2.
-			angulo_libre = PI * angulo_raro / (GameStates.MAXY / 2);
+			angulo_libre = PI * dist_campo_propio / (GameStates.MAXY / 2);
 			if (angulo_libre < PI / 16)
 			{
 				angulo_libre = PI / 16;
@@ -1500,13 +1500,13 @@ namespace simulador
 
 			// The direction is a distance-weighted average of the two gap edges, shifted back by
 			// ang_origen into absolute radians.
-			float anggod2 = (a1 * d1 + a2 * d2) / (d1 + d2) + ang_origen;
+			float ang_elegido = (a1 * d1 + a2 * d2) / (d1 + d2) + ang_origen;
 
 			// When the chosen gap, after shrinking toward the arc centre, is narrower than this
 			// threshold the player stands still. Past 50 still turns it tries a back pass. The
 			// threshold is zero outside the own half, so there it only triggers when a1 == a2.
-			float venciendo = PI / 8 * angulo_raro / (GameStates.MAXY / 2);
-			if (Math.Abs(a1 - a2) < venciendo)
+			float umbral_ang = PI / 8 * dist_campo_propio / (GameStates.MAXY / 2);
+			if (Math.Abs(a1 - a2) < umbral_ang)
 			{
 				control_dir = false;
 
@@ -1519,8 +1519,8 @@ namespace simulador
 			}
 			else
 			{
-				difx = player_controlado.x + moduloparo * (float)Math.Cos(anggod2);
-				dify = player_controlado.y + moduloparo * (float)Math.Sin(anggod2);
+				difx = player_controlado.x + moduloparo * (float)Math.Cos(ang_elegido);
+				dify = player_controlado.y + moduloparo * (float)Math.Sin(ang_elegido);
 
 				setControlDir(difx, dify, player_controlado);
 				player_controlado.turnos_parado = 0;
