@@ -977,16 +977,16 @@ namespace simulador
         {
             get
             {
-                Player r = null;
+                Player lanzador = null;
                 foreach (Player p in main_players)
                 {
                     if (!p.expulsado && p.prefs.faltas)
                     {
-                        r = p;
+                        lanzador = p;
                     }
                 }
 
-                return r;
+                return lanzador;
             }
         }
 
@@ -1000,30 +1000,30 @@ namespace simulador
             {
 
                 // buscamos el lanzador de penaltis
-                Player r = null;
+                Player lanzador = null;
                 foreach (Player p in main_players)
                 {
                     if (!p.expulsado && p.prefs.penaltis)
                     {
-                        r = p;
+                        lanzador = p;
                     }
                 }
 
                 // si no hay ninguno asignado, elegimos el de mejor tiro
-                if (r == null)
+                if (lanzador == null)
                 {
                     float mejor_tiro = -1;
                     foreach (Player p in main_players)
                     {
                         if (!p.expulsado && p.prefs.tiro > mejor_tiro)
                         {
-                            r = p;
+                            lanzador = p;
                             mejor_tiro = p.prefs.tiro;
                         }
                     }
                 }
 
-                return r;
+                return lanzador;
             }
         }
 
@@ -1063,19 +1063,19 @@ namespace simulador
             get
             {
                 // buscamos el lanzador de corners
-                Player r = null;
+                Player lanzador = null;
                 foreach (Player p in main_players)
                 {
                     if (!p.expulsado && p.prefs.corners)
                     {
-                        r = p;
+                        lanzador = p;
                     }
                 }
                 // Getting the corner taker also records it as the last player to touch the ball.
-                GameStates.LastTeamTouch = r;
+                GameStates.LastTeamTouch = lanzador;
 
 
-                return r;
+                return lanzador;
             }
         }
 
@@ -1098,8 +1098,8 @@ namespace simulador
 
             for (; num_players > 0; num_players--)
             {
-                float abdist = 0;
-                Player abplayer = null;
+                float max_dist = 0;
+                Player mas_alejado = null;
                 for (int i = 0; i < main_players.Length; i++)
                 {
                     Player p = main_players[i];
@@ -1111,14 +1111,14 @@ namespace simulador
 
                     float dm = Math.Abs(p.y - maxy);
 
-                    if (dm > abdist || abplayer == null)
+                    if (dm > max_dist || mas_alejado == null)
                     {
-                        abdist = dm;
-                        abplayer = p;
+                        max_dist = dm;
+                        mas_alejado = p;
                     }
                 }
-                alejados[num_players - 1] = abplayer;
-                abplayer.y = maxy;
+                alejados[num_players - 1] = mas_alejado;
+                mas_alejado.y = maxy;
             }
 
             return alejados;
