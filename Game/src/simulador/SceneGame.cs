@@ -752,7 +752,7 @@ namespace simulador
 					}
 					else
 					{
-						float k; float l;
+						float saque_x; float saque_y;
 						if (ball.y < 0)
 						{
 							// If team 0 touched the ball last past y = 0, team 1 takes a goal
@@ -764,28 +764,28 @@ namespace simulador
 								{
 									// Goal kicks are taken from x 365 or 632, on the side where
 									// the ball went out, at y 80 or 1300.
-									k = 365;
+									saque_x = 365;
 								}
 								else
 								{
-									k = 632;
+									saque_x = 632;
 								}
-								l = 80;
-								setNextGameState(GAME_GOALKICK, k, l, 1, GameStates.last_player_touch.prefs.id);
+								saque_y = 80;
+								setNextGameState(GAME_GOALKICK, saque_x, saque_y, 1, GameStates.last_player_touch.prefs.id);
 								setNextGS = true;
 							}
 							else
 							{
 								if (ball.x < GameStates.MAXX / 2)
 								{
-									k = 0;
+									saque_x = 0;
 								}
 								else {
-									k = GameStates.MAXX;
+									saque_x = GameStates.MAXX;
 								}
-								l = 0;
+								saque_y = 0;
 
-								setNextGameState(GAME_CORNER, k, l, 0, GameStates.last_player_touch.prefs.id);
+								setNextGameState(GAME_CORNER, saque_x, saque_y, 0, GameStates.last_player_touch.prefs.id);
 								setNextGS = true;
 							}
 
@@ -796,28 +796,28 @@ namespace simulador
 							{
 								if (ball.x < GameStates.MAXX / 2)
 								{
-									k = 0;
+									saque_x = 0;
 								}
 								else {
-									k = GameStates.MAXX;
+									saque_x = GameStates.MAXX;
 								}
-								l = GameStates.MAXY;
+								saque_y = GameStates.MAXY;
 
-								setNextGameState(GAME_CORNER, k, l, 1, GameStates.last_player_touch.prefs.id);
+								setNextGameState(GAME_CORNER, saque_x, saque_y, 1, GameStates.last_player_touch.prefs.id);
 								setNextGS = true;
 							}
 							else
 							{
 								if (ball.x < GameStates.MAXX / 2)
 								{
-									k = 365;
+									saque_x = 365;
 								}
 								else
 								{
-									k = 632;
+									saque_x = 632;
 								}
-								l = 1300;
-								setNextGameState(GAME_GOALKICK, k, l, 0, GameStates.last_player_touch.prefs.id);
+								saque_y = 1300;
+								setNextGameState(GAME_GOALKICK, saque_x, saque_y, 0, GameStates.last_player_touch.prefs.id);
 								setNextGS = true;
 							}
 						}
@@ -1958,7 +1958,7 @@ namespace simulador
 			if (teams[jugador_lesionado._equipo].cambios_restantes > 0)
 			{
 				int id_player_in = 0;
-				float media_aux = -1;
+				float mejor_media = -1;
 				foreach (Player player1 in teams[jugador_lesionado._equipo].suplentes)
 				{
 					if (player1 != null)
@@ -1975,9 +1975,9 @@ namespace simulador
 						{
 							media1 += 100;
 						}
-						if (media1 > media_aux && !player1.sustituido)
+						if (media1 > mejor_media && !player1.sustituido)
 						{
-							media_aux = media1;
+							mejor_media = media1;
 							id_player_in = player1.prefs.id;
 						}
 						if (id_player_in != 0)
@@ -2193,7 +2193,7 @@ namespace simulador
 				// slots, and the sent-off player is parked off the pitch.
 				if (GameStates.player_falta._rol == DemarcacionType.DEF && GameStates.player_falta.prefs.lineup != 0)
 				{
-					float media_aux = -1;
+					float mejor_media = -1;
 					int indice_cambio = -1;
 					int indice_i = 0;
 					int id_equipo = GameStates.player_falta._equipo;
@@ -2202,9 +2202,9 @@ namespace simulador
 						if (player1 != null && player1._rol == DemarcacionType.MED && !player1.expulsado)
 						{
 							float media1 = player1.prefs.medias[teams[id_equipo].formation.positions[GameStates.player_falta.prefs.lineup]];
-							if (media1 > media_aux)
+							if (media1 > mejor_media)
 							{
-								media_aux = media1;
+								mejor_media = media1;
 								indice_cambio = indice_i;
 							}
 						}
