@@ -991,14 +991,14 @@ namespace simulador
 				xd = ((keeper.x - player_controlado.x) / (keeper.y - player_controlado.y)) * (yd - player_controlado.y) + player_controlado.x;
 			}
 
-			if (xd < 422 || xd > 576)
+			if (xd < GameStates.GOAL_MINX || xd > GameStates.GOAL_MAXX)
 			{
 				xd = goal_x;
 			}
 			else
 			{
-				float dist_posteizq = Math.Abs(xd - 422);
-				float dist_postedch = Math.Abs(xd - 576);
+				float dist_posteizq = Math.Abs(xd - GameStates.GOAL_MINX);
+				float dist_postedch = Math.Abs(xd - GameStates.GOAL_MAXX);
 
 
 				float dist_poste_mascerca = 0;
@@ -1024,13 +1024,13 @@ namespace simulador
 				if (numposteponer == 0)
 				{
 					dist_poste_mascerca = dist_posteizq;
-					xd = (422 + xd) / 2;
+					xd = (GameStates.GOAL_MINX + xd) / 2;
 					xd -= dist_poste_mascerca / 4;
 				}
 				else
 				{
 					dist_poste_mascerca = dist_postedch;
-					xd = (576 + xd) / 2;
+					xd = (GameStates.GOAL_MAXX + xd) / 2;
 					xd += dist_poste_mascerca / 4;
 				}
 
@@ -1079,9 +1079,9 @@ namespace simulador
 					factor_tiro *= (0.5f + (eq_lim * 0.1f));
 				}
 				//mejorar efectividad del tiro si el portero esta al lado contrario
-				if (keeper.x < 422 || keeper.x > 576)
+				if (keeper.x < GameStates.GOAL_MINX || keeper.x > GameStates.GOAL_MAXX)
 				{
-					if (player_controlado.x > 422 && player_controlado.x < 576 && Math.Abs(player_controlado.y - yd) < 120)
+					if (player_controlado.x > GameStates.GOAL_MINX && player_controlado.x < GameStates.GOAL_MAXX && Math.Abs(player_controlado.y - yd) < 120)
 					{
 						factor_tiro = 99;
 					}

@@ -165,7 +165,7 @@ namespace simulador
 			turno = 0;
 			// A turn is one twentieth of a simulated second, so a 90-minute match has 90 * 60 * 20
 			// = 108000 turns and half time falls at turn 54000.
-			maxturns = (long)(game_minutes * 60 * 20);
+			maxturns = (long)(game_minutes * 60 * GameStates.frames_per_second);
 			turnos_por_parte = maxturns / 10;
 			turn_half_time = (long)System.Math.Ceiling(maxturns / 2.0);
 			game_state = GAME_WAITING;
@@ -741,7 +741,7 @@ namespace simulador
 					// A goal needs the ball between the posts (x 422 to 576) and under the
 					// crossbar height (z < 44). Crossing y < 0 credits team 0 and crossing y >
 					// MAXY credits team 1.
-					if (ball.x >= 422 && ball.x <= 576 && ball.z < 44)
+					if (ball.x >= GameStates.GOAL_MINX && ball.x <= GameStates.GOAL_MAXX && ball.z < 44)
 					{
 						Sounds.addAudio(sound_gol, 1);
 						teams[ball.y < 0 ? 0 : 1].goals++;
@@ -764,13 +764,13 @@ namespace simulador
 								{
 									// Goal kicks are taken from x 365 or 632, on the side where
 									// the ball went out, at y 80 or 1300.
-									saque_x = 365;
+									saque_x = GameStates.GOALKICK_MINX;
 								}
 								else
 								{
-									saque_x = 632;
+									saque_x = GameStates.GOALKICK_MAXX;
 								}
-								saque_y = 80;
+								saque_y = GameStates.GOALKICK_MINY;
 								setNextGameState(GAME_GOALKICK, saque_x, saque_y, 1, GameStates.last_player_touch.prefs.id);
 								setNextGS = true;
 							}
@@ -810,13 +810,13 @@ namespace simulador
 							{
 								if (ball.x < GameStates.MAXX / 2)
 								{
-									saque_x = 365;
+									saque_x = GameStates.GOALKICK_MINX;
 								}
 								else
 								{
-									saque_x = 632;
+									saque_x = GameStates.GOALKICK_MAXX;
 								}
-								saque_y = 1300;
+								saque_y = GameStates.GOALKICK_MAXY;
 								setNextGameState(GAME_GOALKICK, saque_x, saque_y, 0, GameStates.last_player_touch.prefs.id);
 								setNextGS = true;
 							}
@@ -914,7 +914,7 @@ namespace simulador
 					{
 						es_penalty_comprobado = true;
 
-						if (ball.x >= 422 && ball.x <= 576 && ball.z < 44)
+						if (ball.x >= GameStates.GOAL_MINX && ball.x <= GameStates.GOAL_MAXX && ball.z < 44)
 						{
 							teams[0].goals_penalty++;
 							setNextGameState(GAME_GOAL, GameStates.MAXX / 2, 140, 0, GameStates.last_field_player_touch.prefs.id);

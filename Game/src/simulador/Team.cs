@@ -103,7 +103,7 @@ namespace simulador
         private int invPuntoX(float x)
         {
 
-            int px = (int)Math.Floor((1000 + TAMCASILLAX - x) / TAMCASILLAX) - 1;
+            int px = (int)Math.Floor((GameStates.SIZEX + TAMCASILLAX - x) / TAMCASILLAX) - 1;
             if (px < 0) px = 0; if (px > 4) px = 4;
 
             return px;
@@ -115,19 +115,19 @@ namespace simulador
         /// </summary>
         private int invPuntoY(float y)
         {
-            int py = (int)Math.Floor((1380 + TAMCASILLAY - y) / TAMCASILLAY) - 1;
+            int py = (int)Math.Floor((GameStates.SIZEY + TAMCASILLAY - y) / TAMCASILLAY) - 1;
             if (py < 0) py = 0; if (py > 6) py = 6;
             return py;
         }
 
         private float puntox(float x)
         {
-            return (float)(1000 - (Math.Floor(x * TAMCASILLAX) + Math.Floor(TAMCASILLAX / 2)));
+            return (float)(GameStates.SIZEX - (Math.Floor(x * TAMCASILLAX) + Math.Floor(TAMCASILLAX / 2)));
         }
 
         private float puntoy(float y)
         {
-            return (float)(1380 - (Math.Floor(y * TAMCASILLAY) + Math.Floor(TAMCASILLAY / 2)));
+            return (float)(GameStates.SIZEY - (Math.Floor(y * TAMCASILLAY) + Math.Floor(TAMCASILLAY / 2)));
         }
 
 
@@ -254,8 +254,8 @@ namespace simulador
                 // both ends of a 1000 by 1380 field.
                 if (id_team == 1)
                 {
-                    x = 1000 - x;
-                    y = 1380 - y;
+                    x = GameStates.SIZEX - x;
+                    y = GameStates.SIZEY - y;
                 }
 
                 int[] px = new int[2];
@@ -393,18 +393,18 @@ namespace simulador
                 // Stored formation values are in grid units: x is scaled by 71 and y by 92, then
                 // mirrored from the far edge. A stored pair of 7 and 7.5 gives 1000 - 497 = 503
                 // and 1380 - 690 = 690 before the per-team flip below.
-                float pqi = 1000 - (float)Math.Round((71 * px1));
-                float pqj = 1380 - (float)Math.Round((92 * py1));
+                float pqi = GameStates.SIZEX - (float)Math.Round((71 * px1));
+                float pqj = GameStates.SIZEY - (float)Math.Round((92 * py1));
 
                 // The grid is laid out from team 0's side with x mirrored, so team 1 flips y back
                 // and team 0 flips x back; both teams end up in field coordinates.
                 if (id_team == 1)
                 {
-                    pqj = 1380 - pqj;
+                    pqj = GameStates.SIZEY - pqj;
                 }
                 else
                 {
-                    pqi = 1000 - pqi;
+                    pqi = GameStates.SIZEX - pqi;
                 }
 
 
@@ -554,8 +554,8 @@ namespace simulador
             {
                 float xini1 = posiciones2[py][px][i][0];
                 float yini1 = posiciones2[py][px][i][1];
-                float pqi = 1000 - (float)Math.Round((71 * xini1));
-                float pqj = 1380 - (float)Math.Round((92 * yini1));
+                float pqi = GameStates.SIZEX - (float)Math.Round((71 * xini1));
+                float pqj = GameStates.SIZEY - (float)Math.Round((92 * yini1));
                 // aprovechamos para deducir la posición
                 if (pqj < 460)
                 {
@@ -570,11 +570,11 @@ namespace simulador
 
                 if (id_team == 1)
                 {
-                    pqj = 1380 - pqj;
+                    pqj = GameStates.SIZEY - pqj;
                 }
                 else
                 {
-                    pqi = 1000 - pqi;
+                    pqi = GameStates.SIZEX - pqi;
                 }
                 posiciones[i][0] = (int)pqi;
                 posiciones[i][1] = (int)pqj;
