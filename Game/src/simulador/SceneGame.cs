@@ -101,16 +101,16 @@ namespace simulador
 
 			this.desempate_penaltis = desempate_penaltis;
 			mData = md;
-			event_names[0] = "GAME_START";
-			event_names[1] = "GAME_PLAYING";
-			event_names[2] = "GAME_END";
-			event_names[3] = "GAME_PAUSE";
-			event_names[4] = "GAME_FREEKICK";
-			event_names[5] = "GAME_THROWIN";
-			event_names[6] = "GAME_GOAL";
-			event_names[7] = "GAME_GOALKICK";
-			event_names[8] = "GAME_CORNER";
-			event_names[9] = "GAME_WAITING";
+			event_names[GAME_START] = "GAME_START";
+			event_names[GAME_PLAYING] = "GAME_PLAYING";
+			event_names[GAME_END] = "GAME_END";
+			event_names[GAME_PAUSE] = "GAME_PAUSE";
+			event_names[GAME_FREEKICK] = "GAME_FREEKICK";
+			event_names[GAME_THROWIN] = "GAME_THROWIN";
+			event_names[GAME_GOAL] = "GAME_GOAL";
+			event_names[GAME_GOALKICK] = "GAME_GOALKICK";
+			event_names[GAME_CORNER] = "GAME_CORNER";
+			event_names[GAME_WAITING] = "GAME_WAITING";
 			event_names[GAME_FAULT] = "GAME_FAULT";
 			event_names[GAME_PENALTY] = "GAME_PENALTY";
 			event_names[GAME_HALFTIME] = "GAME_HALFTIME";
@@ -165,7 +165,7 @@ namespace simulador
 			turno = 0;
 			// A turn is one twentieth of a simulated second, so a 90-minute match has 90 * 60 * 20
 			// = 108000 turns and half time falls at turn 54000.
-			maxturns = (long)(game_minutes * 60 * 20);
+			maxturns = (long)(game_minutes * 60 * GameStates.frames_per_second);
 			turnos_por_parte = maxturns / 10;
 			turn_half_time = (long)System.Math.Ceiling(maxturns / 2.0);
 			game_state = GAME_WAITING;
@@ -519,7 +519,7 @@ namespace simulador
 						{
 							if (GameStates.last_field_player_touch.Equals(player))
 							{
-								player.Action = 5;
+								player.Action = Player.CELEBRATION;
 								player.goles++;
 								teams[1 - player._equipo].keeper.goles_encajados++;
 							}
@@ -539,18 +539,18 @@ namespace simulador
 								}
 								else
 								{
-									player.Action = 5;
+									player.Action = Player.CELEBRATION;
 								}
 							}
 						}
 						else
 						{
-							player.Action = 5;
+							player.Action = Player.CELEBRATION;
 						}
 					}
 					else
 					{
-						player.Action = 0;
+						player.Action = Player.STOPPED;
 					}
 					// The team that conceded always restarts play after a goal.
 					game_state_next_team = 1 - id_team_event;
@@ -559,16 +559,16 @@ namespace simulador
 				{
 					if (player._equipo == winner)
 					{
-						player.Action = 5;
+						player.Action = Player.CELEBRATION;
 					}
 					else
 					{
-						player.Action = 0;
+						player.Action = Player.STOPPED;
 					}
 				}
 				else
 				{
-					player.Action = 0;
+					player.Action = Player.STOPPED;
 				}
 			}
 
@@ -637,7 +637,7 @@ namespace simulador
 				// Half time waits until the ball is in the middle two thirds of the pitch, so an
 				// attack is not cut short. After 10% of the half has passed in extra turns, the
 				// whistle blows anyway. At 108000 turns that limit is 54000 + 5400.
-				if ((ball.y > GameStates.MAXY / 6 && ball.y < GameStates.MAXY * 5 / 6) || turno > turn_half_time + (long)System.Math.Ceiling((float)(turn_half_time * 0.1f)))
+				if ((ball.y > GameStates.MAXY / 6 && ball.y < GameStates.MAXY * 5 / 6) || turno > turn_half_time + (long)System.Math.Ceiling(turn_half_time * 0.1f))
 				{
 					setNextGameState(GAME_HALFTIME, GameStates.MAXX / 2, GameStates.MAXY / 2, 0, 0);
 					setNextGS = true;
@@ -741,7 +741,7 @@ namespace simulador
 					// A goal needs the ball between the posts (x 422 to 576) and under the
 					// crossbar height (z < 44). Crossing y < 0 credits team 0 and crossing y >
 					// MAXY credits team 1.
-					if (ball.x >= 422 && ball.x <= 576 && ball.z < 44)
+					if (ball.x >= GameStates.GOAL_MINX && ball.x <= GameStates.GOAL_MAXX && ball.z < 44)
 					{
 						Sounds.addAudio(sound_gol, 1);
 						teams[ball.y < 0 ? 0 : 1].goals++;
@@ -752,7 +752,7 @@ namespace simulador
 					}
 					else
 					{
-						float k; float l;
+						float saque_x; float saque_y;
 						if (ball.y < 0)
 						{
 							// If team 0 touched the ball last past y = 0, team 1 takes a goal
@@ -764,28 +764,28 @@ namespace simulador
 								{
 									// Goal kicks are taken from x 365 or 632, on the side where
 									// the ball went out, at y 80 or 1300.
-									k = 365;
+									saque_x = GameStates.GOALKICK_MINX;
 								}
 								else
 								{
-									k = 632;
+									saque_x = GameStates.GOALKICK_MAXX;
 								}
-								l = 80;
-								setNextGameState(GAME_GOALKICK, k, l, 1, GameStates.last_player_touch.prefs.id);
+								saque_y = GameStates.GOALKICK_MINY;
+								setNextGameState(GAME_GOALKICK, saque_x, saque_y, 1, GameStates.last_player_touch.prefs.id);
 								setNextGS = true;
 							}
 							else
 							{
 								if (ball.x < GameStates.MAXX / 2)
 								{
-									k = 0;
+									saque_x = 0;
 								}
 								else {
-									k = GameStates.MAXX;
+									saque_x = GameStates.MAXX;
 								}
-								l = 0;
+								saque_y = 0;
 
-								setNextGameState(GAME_CORNER, k, l, 0, GameStates.last_player_touch.prefs.id);
+								setNextGameState(GAME_CORNER, saque_x, saque_y, 0, GameStates.last_player_touch.prefs.id);
 								setNextGS = true;
 							}
 
@@ -796,28 +796,28 @@ namespace simulador
 							{
 								if (ball.x < GameStates.MAXX / 2)
 								{
-									k = 0;
+									saque_x = 0;
 								}
 								else {
-									k = GameStates.MAXX;
+									saque_x = GameStates.MAXX;
 								}
-								l = GameStates.MAXY;
+								saque_y = GameStates.MAXY;
 
-								setNextGameState(GAME_CORNER, k, l, 1, GameStates.last_player_touch.prefs.id);
+								setNextGameState(GAME_CORNER, saque_x, saque_y, 1, GameStates.last_player_touch.prefs.id);
 								setNextGS = true;
 							}
 							else
 							{
 								if (ball.x < GameStates.MAXX / 2)
 								{
-									k = 365;
+									saque_x = GameStates.GOALKICK_MINX;
 								}
 								else
 								{
-									k = 632;
+									saque_x = GameStates.GOALKICK_MAXX;
 								}
-								l = 1300;
-								setNextGameState(GAME_GOALKICK, k, l, 0, GameStates.last_player_touch.prefs.id);
+								saque_y = GameStates.GOALKICK_MAXY;
+								setNextGameState(GAME_GOALKICK, saque_x, saque_y, 0, GameStates.last_player_touch.prefs.id);
 								setNextGS = true;
 							}
 						}
@@ -829,7 +829,7 @@ namespace simulador
 			// ball position usually decides.
 			if (turno > maxturns + 1000 && !setNextGS)
 			{
-				if ((ball.y > GameStates.MAXY / 6 && ball.y < GameStates.MAXY * 5 / 6) || turno > maxturns + (long)System.Math.Ceiling((float)(maxturns * 0.1f)))
+				if ((ball.y > GameStates.MAXY / 6 && ball.y < GameStates.MAXY * 5 / 6) || turno > maxturns + (long)System.Math.Ceiling(maxturns * 0.1f))
 				{
 					setNextGameState(GAME_END, GameStates.MAXX / 2, GameStates.MAXY / 2, 0, 0);
 					setNextGS = true;
@@ -914,7 +914,7 @@ namespace simulador
 					{
 						es_penalty_comprobado = true;
 
-						if (ball.x >= 422 && ball.x <= 576 && ball.z < 44)
+						if (ball.x >= GameStates.GOAL_MINX && ball.x <= GameStates.GOAL_MAXX && ball.z < 44)
 						{
 							teams[0].goals_penalty++;
 							setNextGameState(GAME_GOAL, GameStates.MAXX / 2, 140, 0, GameStates.last_field_player_touch.prefs.id);
@@ -1227,7 +1227,7 @@ namespace simulador
 						// back.
 						player1.x = x_pos + 22 * jugador_num / 2 * (jugador_num % 2 == 0 ? 1 : -1);
 						player1.y = y_pos_equipo + 4 * jugador_num / 2 * y_direccion;
-						player1.Action = 0;
+						player1.Action = Player.STOPPED;
 						jugador_num++;
 					}
 				}
@@ -1340,7 +1340,7 @@ namespace simulador
 						}
 						p._xdest = p.x;
 						p._ydest = p.y;
-						p.Action = 0;
+						p.Action = Player.STOPPED;
 					}
 				}
 
@@ -1400,7 +1400,7 @@ namespace simulador
 							}
 
 						}
-						p.Action = 0;
+						p.Action = Player.STOPPED;
 					}
 				}
 
@@ -1420,9 +1420,7 @@ namespace simulador
 			}
 			else if (game_state == GAME_PLAYER_OUT)
 			{
-				bool hayCambios = false;
-
-				hayCambios = programarCambios();
+				bool hayCambios = programarCambios();
 				if (hayCambios)
 				{
 					game_state = GAME_PLAYER_GOING;
@@ -1535,7 +1533,7 @@ namespace simulador
 						jugadores_barrera[i].x = xfinal;
 						jugadores_barrera[i].y = yfinal;
 						jugadores_barrera[i].setDestination(jugadores_barrera[i].x, jugadores_barrera[i].y);
-						jugadores_barrera[i].Action = 0;
+						jugadores_barrera[i].Action = Player.STOPPED;
 
 						xfinal += distancia_jugador * (float)System.Math.Cos(ang);
 						yfinal += distancia_jugador * (float)System.Math.Sin(ang);
@@ -1580,7 +1578,7 @@ namespace simulador
 						player1.y = GameStates.MAXY;
 					}
 					player1.setDestination(player1.x, player1.y);
-					player1.Action = 0;
+					player1.Action = Player.STOPPED;
 				}
 			}
 		}
@@ -1622,7 +1620,7 @@ namespace simulador
 							player1.y = GameStates.MAXY;
 						}
 						player1.setDestination(player1.x, player1.y);
-						player1.Action = 0;
+						player1.Action = Player.STOPPED;
 					}
 				}
 			}
@@ -1663,15 +1661,15 @@ namespace simulador
 			launcher1.x = ball.x - 10;
 			launcher1.y = ball.y;
 			launcher1.setDestination(ball.x - 10, ball.y);
-			launcher1.Action = 0;
-			launcher1.Direction = 1;
+			launcher1.Action = Player.STOPPED;
+			launcher1.Direction = Player.EAST;
 
 			Player launcher2 = teams[game_state_next_team].get2ndNearestPlayerBall(ball, launcher1);
 			launcher2.x = ball.x + 5;
 			launcher2.y = ball.y;
 			launcher2.setDestination(ball.x + 5, ball.y);
-			launcher2.Action = 0;
-			launcher2.Direction = 0;
+			launcher2.Action = Player.STOPPED;
+			launcher2.Direction = Player.WEST;
 
 		}
 		private void searchCornerLauncher()
@@ -1710,7 +1708,7 @@ namespace simulador
 				value.x = ball.x + 1;
 				value.y = ball.y + 1;
 				value.setDestination(ball.x + 1, ball.y + 1);
-				value.Action = 0;
+				value.Action = Player.STOPPED;
 				if (!(value == teams[game_state_next_team].player_controlado))
 				{
 					if (teams[game_state_next_team].player_controlado != null)
@@ -1745,13 +1743,13 @@ namespace simulador
 					ball.setWaitingBandOut();
 					if (ball.x < GameStates.MAXX / 2)
 					{
-						value.Direction = 1;
+						value.Direction = Player.EAST;
 					}
 					else
 					{
-						value.Direction = 0;
+						value.Direction = Player.WEST;
 					}
-					value.Action = 8;
+					value.Action = Player.WAIT_BAND;
 					Player player = teams[game_state_next_team].get2ndNearestPlayerBall(ball, value);
 					if (player != null)
 					{
@@ -1759,7 +1757,7 @@ namespace simulador
 						player.x = value.x + 80 * (float)System.Math.Cos(ang);
 						player.y = value.y + 80 * (float)System.Math.Sin(ang);
 						player.setDestination(player.x, player.y);
-						player.Action = 0;
+						player.Action = Player.STOPPED;
 					}
 				}
 				// The taker counts as the last touch, so a foul or out-of-play call right after
@@ -1960,7 +1958,7 @@ namespace simulador
 			if (teams[jugador_lesionado._equipo].cambios_restantes > 0)
 			{
 				int id_player_in = 0;
-				float media_aux = -1;
+				float mejor_media = -1;
 				foreach (Player player1 in teams[jugador_lesionado._equipo].suplentes)
 				{
 					if (player1 != null)
@@ -1977,9 +1975,9 @@ namespace simulador
 						{
 							media1 += 100;
 						}
-						if (media1 > media_aux && !player1.sustituido)
+						if (media1 > mejor_media && !player1.sustituido)
 						{
-							media_aux = media1;
+							mejor_media = media1;
 							id_player_in = player1.prefs.id;
 						}
 						if (id_player_in != 0)
@@ -2090,7 +2088,7 @@ namespace simulador
 					}
 					foreach (Player player in players)
 					{
-						if (player._action == 0)
+						if (player._action == Player.STOPPED)
 						{
 							player.Direction = player.getDirection(
 								 (int)(ball.x - player.x),
@@ -2108,7 +2106,7 @@ namespace simulador
 				{
 					foreach (Player player in players)
 					{
-						if (player._action == 0)
+						if (player._action == Player.STOPPED)
 						{
 							player.Direction = player.getDirection(
 								 (int)(ball.x - player.x),
@@ -2193,20 +2191,20 @@ namespace simulador
 				// A sent-off defender (role 2) other than lineup 0 is replaced by the best
 				// remaining role 3 player, rated at the defender's position. The two swap array
 				// slots, and the sent-off player is parked off the pitch.
-				if (GameStates.player_falta._rol == 2 && GameStates.player_falta.prefs.lineup != 0)
+				if (GameStates.player_falta._rol == DemarcacionType.DEF && GameStates.player_falta.prefs.lineup != 0)
 				{
-					float media_aux = -1;
+					float mejor_media = -1;
 					int indice_cambio = -1;
 					int indice_i = 0;
 					int id_equipo = GameStates.player_falta._equipo;
 					foreach (Player player1 in teams[id_equipo].main_players)
 					{
-						if (player1 != null && player1._rol == 3 && !player1.expulsado)
+						if (player1 != null && player1._rol == DemarcacionType.MED && !player1.expulsado)
 						{
 							float media1 = player1.prefs.medias[teams[id_equipo].formation.positions[GameStates.player_falta.prefs.lineup]];
-							if (media1 > media_aux)
+							if (media1 > mejor_media)
 							{
-								media_aux = media1;
+								mejor_media = media1;
 								indice_cambio = indice_i;
 							}
 						}

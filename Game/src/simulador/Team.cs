@@ -103,7 +103,7 @@ namespace simulador
         private int invPuntoX(float x)
         {
 
-            int px = (int)Math.Floor((1000 + TAMCASILLAX - x) / TAMCASILLAX) - 1;
+            int px = (int)Math.Floor((GameStates.SIZEX + TAMCASILLAX - x) / TAMCASILLAX) - 1;
             if (px < 0) px = 0; if (px > 4) px = 4;
 
             return px;
@@ -115,19 +115,19 @@ namespace simulador
         /// </summary>
         private int invPuntoY(float y)
         {
-            int py = (int)Math.Floor((1380 + TAMCASILLAY - y) / TAMCASILLAY) - 1;
+            int py = (int)Math.Floor((GameStates.SIZEY + TAMCASILLAY - y) / TAMCASILLAY) - 1;
             if (py < 0) py = 0; if (py > 6) py = 6;
             return py;
         }
 
         private float puntox(float x)
         {
-            return (float)(1000 - (Math.Floor(x * TAMCASILLAX) + Math.Floor(TAMCASILLAX / 2)));
+            return (float)(GameStates.SIZEX - (Math.Floor(x * TAMCASILLAX) + Math.Floor(TAMCASILLAX / 2)));
         }
 
         private float puntoy(float y)
         {
-            return (float)(1380 - (Math.Floor(y * TAMCASILLAY) + Math.Floor(TAMCASILLAY / 2)));
+            return (float)(GameStates.SIZEY - (Math.Floor(y * TAMCASILLAY) + Math.Floor(TAMCASILLAY / 2)));
         }
 
 
@@ -254,8 +254,8 @@ namespace simulador
                 // both ends of a 1000 by 1380 field.
                 if (id_team == 1)
                 {
-                    x = 1000 - x;
-                    y = 1380 - y;
+                    x = GameStates.SIZEX - x;
+                    y = GameStates.SIZEY - y;
                 }
 
                 int[] px = new int[2];
@@ -393,18 +393,18 @@ namespace simulador
                 // Stored formation values are in grid units: x is scaled by 71 and y by 92, then
                 // mirrored from the far edge. A stored pair of 7 and 7.5 gives 1000 - 497 = 503
                 // and 1380 - 690 = 690 before the per-team flip below.
-                float pqi = 1000 - (float)Math.Round((71 * px1));
-                float pqj = 1380 - (float)Math.Round((92 * py1));
+                float pqi = GameStates.SIZEX - (float)Math.Round((71 * px1));
+                float pqj = GameStates.SIZEY - (float)Math.Round((92 * py1));
 
                 // The grid is laid out from team 0's side with x mirrored, so team 1 flips y back
                 // and team 0 flips x back; both teams end up in field coordinates.
                 if (id_team == 1)
                 {
-                    pqj = 1380 - pqj;
+                    pqj = GameStates.SIZEY - pqj;
                 }
                 else
                 {
-                    pqi = 1000 - pqi;
+                    pqi = GameStates.SIZEX - pqi;
                 }
 
 
@@ -519,7 +519,7 @@ namespace simulador
 
                     p.x = pqi;
                     p.y = pqj;
-                    p.Action = 0;
+                    p.Action = Player.STOPPED;
                 }
                 else if (Math.Abs(p._xdest - pqi) > 15 || Math.Abs(p._ydest - pqj) > 15)
                 {
@@ -554,8 +554,8 @@ namespace simulador
             {
                 float xini1 = posiciones2[py][px][i][0];
                 float yini1 = posiciones2[py][px][i][1];
-                float pqi = 1000 - (float)Math.Round((71 * xini1));
-                float pqj = 1380 - (float)Math.Round((92 * yini1));
+                float pqi = GameStates.SIZEX - (float)Math.Round((71 * xini1));
+                float pqj = GameStates.SIZEY - (float)Math.Round((92 * yini1));
                 // aprovechamos para deducir la posición
                 if (pqj < 460)
                 {
@@ -570,11 +570,11 @@ namespace simulador
 
                 if (id_team == 1)
                 {
-                    pqj = 1380 - pqj;
+                    pqj = GameStates.SIZEY - pqj;
                 }
                 else
                 {
-                    pqi = 1000 - pqi;
+                    pqi = GameStates.SIZEX - pqi;
                 }
                 posiciones[i][0] = (int)pqi;
                 posiciones[i][1] = (int)pqj;
@@ -599,7 +599,7 @@ namespace simulador
                 {
                     // On a penalty the taker stands 8 units behind the ball, against the aimed
                     // direction, until action 8 is set.
-                    if (player_controlado._action != 8 && id_team == eq_tiro && player_controlado.hasBall(ball))
+                    if (player_controlado._action != Player.WAIT_BAND && id_team == eq_tiro && player_controlado.hasBall(ball))
                     {
                         player_controlado.x = ball.x - 8 * control.control_dirx;
                         player_controlado.y = ball.y - 8 * control.control_diry;
@@ -613,19 +613,19 @@ namespace simulador
             }
             else if (game_state == GameStates.GAME_STATE_PENAL_START)
             {
-                if (player_controlado._action != 8)
+                if (player_controlado._action != Player.WAIT_BAND)
                 {
                     if (id_team == eq_tiro && player_controlado.hasBall(ball))
                     {
                         player_controlado.x = ball.x;
                         player_controlado.y = ball.y + ((id_team == 0) ? 8 : -8);
                     }
-                    player_controlado.Action = 0;
+                    player_controlado.Action = Player.STOPPED;
                 }
             }
             else
             {
-                player_controlado.Action = 0;
+                player_controlado.Action = Player.STOPPED;
             }
 
 
@@ -646,9 +646,9 @@ namespace simulador
                     player_controlado.ha_chutado = 10;
                     player_controlado.hasBall(GameStates.ball);
 
-                    if (player_controlado._action == 8)
+                    if (player_controlado._action == Player.WAIT_BAND)
                     {
-                        player_controlado.Action = 7;
+                        player_controlado.Action = Player.BAND;
                     }
                     else if (player_controlado.instanceType == Player.INSTANCE_KEEPER)
                     {
@@ -659,7 +659,7 @@ namespace simulador
                     }
                     else
                     {
-                        player_controlado.Action = 3;
+                        player_controlado.Action = Player.SHOOTING;
                     }
 
                     // Possession is cleared before the kick so that no one dribbles the ball while
@@ -691,7 +691,7 @@ namespace simulador
                     {
                         if (ball.z > 20)
                         { // mayor de 20 y es cabeza
-                            player_controlado.Action = 2;
+                            player_controlado.Action = Player.JUMPING;
                         }
                         else
                         { // de vez en cuando intentamos una entrada
@@ -701,7 +701,7 @@ namespace simulador
                             if (prob < 20)
                             {
                                 player_controlado.tackle_force = control.control_s_force;
-                                player_controlado.Action = 4;
+                                player_controlado.Action = Player.TACKLE;
                             }
                         }
                     }
@@ -977,16 +977,16 @@ namespace simulador
         {
             get
             {
-                Player r = null;
+                Player lanzador = null;
                 foreach (Player p in main_players)
                 {
                     if (!p.expulsado && p.prefs.faltas)
                     {
-                        r = p;
+                        lanzador = p;
                     }
                 }
 
-                return r;
+                return lanzador;
             }
         }
 
@@ -1000,30 +1000,30 @@ namespace simulador
             {
 
                 // buscamos el lanzador de penaltis
-                Player r = null;
+                Player lanzador = null;
                 foreach (Player p in main_players)
                 {
                     if (!p.expulsado && p.prefs.penaltis)
                     {
-                        r = p;
+                        lanzador = p;
                     }
                 }
 
                 // si no hay ninguno asignado, elegimos el de mejor tiro
-                if (r == null)
+                if (lanzador == null)
                 {
                     float mejor_tiro = -1;
                     foreach (Player p in main_players)
                     {
                         if (!p.expulsado && p.prefs.tiro > mejor_tiro)
                         {
-                            r = p;
+                            lanzador = p;
                             mejor_tiro = p.prefs.tiro;
                         }
                     }
                 }
 
-                return r;
+                return lanzador;
             }
         }
 
@@ -1063,19 +1063,19 @@ namespace simulador
             get
             {
                 // buscamos el lanzador de corners
-                Player r = null;
+                Player lanzador = null;
                 foreach (Player p in main_players)
                 {
                     if (!p.expulsado && p.prefs.corners)
                     {
-                        r = p;
+                        lanzador = p;
                     }
                 }
                 // Getting the corner taker also records it as the last player to touch the ball.
-                GameStates.LastTeamTouch = r;
+                GameStates.LastTeamTouch = lanzador;
 
 
-                return r;
+                return lanzador;
             }
         }
 
@@ -1098,8 +1098,8 @@ namespace simulador
 
             for (; num_players > 0; num_players--)
             {
-                float abdist = 0;
-                Player abplayer = null;
+                float max_dist = 0;
+                Player mas_alejado = null;
                 for (int i = 0; i < main_players.Length; i++)
                 {
                     Player p = main_players[i];
@@ -1111,14 +1111,14 @@ namespace simulador
 
                     float dm = Math.Abs(p.y - maxy);
 
-                    if (dm > abdist || abplayer == null)
+                    if (dm > max_dist || mas_alejado == null)
                     {
-                        abdist = dm;
-                        abplayer = p;
+                        max_dist = dm;
+                        mas_alejado = p;
                     }
                 }
-                alejados[num_players - 1] = abplayer;
-                abplayer.y = maxy;
+                alejados[num_players - 1] = mas_alejado;
+                mas_alejado.y = maxy;
             }
 
             return alejados;
