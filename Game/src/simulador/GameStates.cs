@@ -72,7 +72,7 @@ namespace simulador
         public static string ultima_accion = string.Empty;
         public static bool hay_barrera = false; //ajustar pos x 
         public static float faultPositionX = 0.0f;
-        public static float falutPositionY = 0.0f; // usar con absolutos
+        public static float faultPositionY = 0.0f; // usar con absolutos
 
         public static float YBallPositionWhenKicked=MAXY/2;
         public static float[] positionsTeam0 = new float[10];
@@ -247,7 +247,7 @@ namespace simulador
             hay_barrera = false;
 
             faultPositionX = 0.0f;
-            falutPositionY = 0.0f;
+            faultPositionY = 0.0f;
         }
 
     }

@@ -777,7 +777,7 @@ public class Player : StaticGameObject
                         if (!this.has_touched_ball && !GameStates.ha_habido_falta && item.ha_chutado == 0)
                         {  // tocarlo antes que el chute + otro jugador que saca falta por el water - si se hundio el chut en el agua (casquillo metaforico) no es falta
                             GameStates.faultPositionX = item.x;
-                            GameStates.falutPositionY = item.y;
+                            GameStates.faultPositionY = item.y;
 
                             GameStates.ha_habido_falta = true;
                             GameStates._equipo_falta = this._equipo;
@@ -887,7 +887,7 @@ public class Player : StaticGameObject
                     if (r < probFalta)
                     {
                         GameStates.faultPositionX = x;
-                        GameStates.falutPositionY = y;
+                        GameStates.faultPositionY = y;
                         GameStates.player_recibe_falta = this;
                         GameStates.ha_habido_falta = true;
                         GameStates._equipo_falta = player_empujando._equipo;

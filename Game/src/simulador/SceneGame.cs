@@ -647,9 +647,9 @@ namespace simulador
 			{
 
 				GameStates.ball.x = GameStates.faultPositionX;
-				GameStates.ball.y = GameStates.falutPositionY;
+				GameStates.ball.y = GameStates.faultPositionY;
 				float fault_position_x = GameStates.faultPositionX;
-				float fault_position_y = GameStates.falutPositionY;
+				float fault_position_y = GameStates.faultPositionY;
 				player_falta_tarjeta_x = fault_position_x;
 				player_falta_tarjeta_y = fault_position_y;
 				_equipo_falta_tarjeta = GameStates._equipo_falta;
