@@ -35,7 +35,7 @@ public class GUIControllerAmpliar : BravinexGUIController
 		}
 		else if (element.Contains("btn_ampliar"))
 		{
-			App.screen.showGUI(39);
+			App.screen.showGUI(ScreenManager.guiStadium);
 			App.sound.playSound("click");
 			acceptaAmpliacio();
 		}
@@ -92,7 +92,7 @@ public class GUIControllerAmpliar : BravinexGUIController
 			Hashtable h = (Hashtable)MiniJSON.jsonDecode(data);
 			if ((double)h["error"] > 0.0)
 			{
-				App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)h["msg"]), 10);
+				App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)h["msg"]), ScreenManager.guiAmpliar);
 			}
 			else
 			{
@@ -119,13 +119,13 @@ public class GUIControllerAmpliar : BravinexGUIController
 
 	public void cancelaAmpliacio()
 	{
-		App.screen.showGUI(20);
+		App.screen.showGUI(ScreenManager.guiEdificio);
 		App.sound.playSound("back");
 	}
 
 	public override void goBack()
 	{
-		App.screen.showGUI(20);
+		App.screen.showGUI(ScreenManager.guiEdificio);
 		App.sound.playSound("back");
 	}
 
@@ -186,7 +186,7 @@ public class GUIControllerAmpliar : BravinexGUIController
 
 		seleccionarConstructor();
 
-		App.screen.showGUI(10);
+		App.screen.showGUI(ScreenManager.guiAmpliar);
 
 		Tracker.trackCity (edificio.nombre, "Boton ampliar", 1);
 	}

@@ -186,7 +186,7 @@ public class GUIControllerDaily : QuimGUIController
      */
     public override void goBack ()
     {
-        App.screen.showGUI(39);
+        App.screen.showGUI(ScreenManager.guiStadium);
     }
 
 
@@ -400,18 +400,18 @@ public class GUIControllerDaily : QuimGUIController
                     matchGui.FindElement("resultadoRight").setFullText("0");
                     matchGui.FindElement("resultadoLeft").setFullText("0");
                 }else{
-                    App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)json["msg"]), 19);
+                    App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)json["msg"]), ScreenManager.home);
                 }
             }catch(Exception e){
                 Slog.Log(e.Message + " " + e.StackTrace);
                 // A reply that fails to parse is cleared from storage so it is not reloaded, and
                 // the screen is left.
                 PlayerPrefsEncrypted.SetString("daily-match-rival-active", string.Empty);
-                App.screen.showGUI(39);
+                App.screen.showGUI(ScreenManager.guiStadium);
             }
             
         }else{
-            App.screen.showPopup("ALERT", "AHORA_NO_HAY_PARTIDOS", 19);
+            App.screen.showPopup("ALERT", "AHORA_NO_HAY_PARTIDOS", ScreenManager.home);
         }
         App.screen.hideLoading();
     }
@@ -564,14 +564,14 @@ public class GUIControllerDaily : QuimGUIController
                     rewardGui.FindElement("btnMoneyReward").setFullText(App.formatMoney(premio2));
                     rewardGui.FindElement("btnEnergyReward").setFullText(premio3 + string.Empty);
                 }else{
-                    App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)json["msg"]), 19);
+                    App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)json["msg"]), ScreenManager.home);
                 }
             }catch(Exception e){
                 Slog.Log(e.Message + " " + e.StackTrace);
             }
             
         }else{
-            App.screen.showPopup("ALERT", "VUELVE_MAS_TARDE", 19);
+            App.screen.showPopup("ALERT", "VUELVE_MAS_TARDE", ScreenManager.home);
         }
         App.screen.hideLoading();
     }

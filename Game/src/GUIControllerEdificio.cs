@@ -75,7 +75,7 @@ public class GUIControllerEdificio : BravinexGUIController
                 App.sound.playSound("popup_ampliar");
                 // The field does not use createAmpliarEdificio. It opens the expansion screen
                 // through the screen manager.
-                App.screen.showGUI(21);
+                App.screen.showGUI(ScreenManager.guiRemodelar);
             }
         }
         else if (element == "text_title" && gameobj == "GUIEmpleado1")
@@ -340,7 +340,7 @@ public class GUIControllerEdificio : BravinexGUIController
                 }
             }
 
-            App.screen.showGUI(20); //20 -> GUI edifici
+            App.screen.showGUI(ScreenManager.guiEdificio); //20 -> GUI edifici
             guiBack.gameObject.SetActive(true);
             gui1.gameObject.SetActive(true);
             guim1.gameObject.SetActive(false);
@@ -534,7 +534,7 @@ public class GUIControllerEdificio : BravinexGUIController
                 hideTiempoConstruccion();
             }
             guiBack.Recalculate();
-            App.screen.showGUI(20);
+            App.screen.showGUI(ScreenManager.guiEdificio);
 
             // TUTORIAL
             if (edificiActiu.nivel == 1)
@@ -999,7 +999,7 @@ public class GUIControllerEdificio : BravinexGUIController
     {
         // Screen 39 lets buildings be tapped again, and this is the only step that returns control
         // to the city.
-        App.screen.showGUI(39); //Tornem a poder clicar edificis
+        App.screen.showGUI(ScreenManager.guiStadium); //Tornem a poder clicar edificis
         App.sound.playSound("back");
         Tracker.trackCity(edificiActiu.nombre, "Boton cancelar", 1);
     }

@@ -56,12 +56,12 @@ public class GUIControllerHeader : BravinexGUIController
             }
             this.togglePest();
         } else if (element == "button_home") {
-            App.screen.showGUI(19);
+            App.screen.showGUI(ScreenManager.home);
             App.sound.playSound("click");
             Tracker.trackGUI("Menu inicio", "Home", 1L);
             return;
         } else if (element == "button_stadium") {
-            App.screen.showGUI(39);
+            App.screen.showGUI(ScreenManager.guiStadium);
             App.sound.playSound("click");
             Tracker.trackGUI("Menu inicio", "guiStadium", 1L);
             return;
@@ -121,7 +121,7 @@ public class GUIControllerHeader : BravinexGUIController
             Tracker.trackGUI("Desplegable", "Logros", 1L);
         } else if (element == "btn_misiones") {
             App.sound.playSound("click");
-            App.screen.showGUI(9);
+            App.screen.showGUI(ScreenManager.guiMissions);
             Tracker.trackGUI("Desplegable", "Misiones", 1L);
         } else if (element == "btn_logout") {
             App.sound.playSound("click");
@@ -143,7 +143,7 @@ public class GUIControllerHeader : BravinexGUIController
             Tracker.trackGUI("Desplegable", "Store", 1L);
         } else if (element == "btn_missions") {
             App.sound.playSound("click");
-            App.screen.showGUI(9);
+            App.screen.showGUI(ScreenManager.guiMissions);
             Tracker.trackGUI("Desplegable", "Missions", 1L);
         } else if (element == "text_money") {
             App.sound.playSound("click");
@@ -158,7 +158,7 @@ public class GUIControllerHeader : BravinexGUIController
             // Only applies while a web page is showing and the current screen is not 19; it
             // reloads the same page with tutorial=1 added, using "&" when a query string is
             // already present.
-            if (!App.webview.isHidden() && App.screen.actualScreen != 19) {
+            if (!App.webview.isHidden() && App.screen.actualScreen != ScreenManager.home) {
                 string url = App.webview.currentUrl;
                 if (App.webview.currentUrl.Contains("?")) {
                     url = url + "&tutorial=1";
@@ -364,6 +364,6 @@ public class GUIControllerHeader : BravinexGUIController
 
     public override void goBack()
     {
-        App.screen.showGUI(19);
+        App.screen.showGUI(ScreenManager.home);
     }
 }

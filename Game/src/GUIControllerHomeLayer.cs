@@ -50,14 +50,14 @@ public class GUIControllerHomeLayer : BravinexGUIController
     public void ButtonVicky()
     {
         App.sound.playSound("click");
-        App.screen.showGUI(9);
+        App.screen.showGUI(ScreenManager.guiMissions);
         Tracker.trackCity("Botones flotantes", "Misiones", 1L);
     }
 
     public void ButtonDaily()
     {
         App.sound.playSound("click");
-        App.screen.showGUI(29);
+        App.screen.showGUI(ScreenManager.guiDaily);
         Tracker.trackCity("Botones flotantes", "Recompensa diaria", 1L);
     }
 
@@ -108,7 +108,7 @@ public class GUIControllerHomeLayer : BravinexGUIController
     
     private void continuePlayingCallback()
     {
-        App.screen.showGUI(19);
+        App.screen.showGUI(ScreenManager.home);
     }
     
     private void exitCallback()

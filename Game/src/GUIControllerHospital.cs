@@ -25,6 +25,6 @@ public class GUIControllerHospital : BravinexGUIController
 
     public override void goBack()
     {
-        App.screen.showGUI(39);
+        App.screen.showGUI(ScreenManager.guiStadium);
     }
 }

@@ -124,7 +124,7 @@ public class GUIControllerMenu : BravinexGUIController
 			// same toggle through menuActual.
 			hideAllMenus();
 			if (menuActual != element){
-				App.screen.showGUI(22);
+				App.screen.showGUI(ScreenManager.guiStore);
 				menuActual = element;
 				hideBackScreen();
 			}
@@ -136,7 +136,7 @@ public class GUIControllerMenu : BravinexGUIController
 			AdsManager.hideBanner();
 			Tracker.trackGUI("Footer","Store",1);
 		}else if (element == "button_home" && gameobj == "GUIMenu") {
-			App.screen.showGUI (19);
+			App.screen.showGUI (ScreenManager.home);
 			App.sound.playSound ("click");
 		}
 
@@ -190,7 +190,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
 					App.web.showScreen(6);
 			} else {
-					App.main.createInfoPopup ("ALERT","aviso_construir_oficina",39);
+					App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","Fichajes",1);
@@ -201,7 +201,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
 				App.web.showScreen(7);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","Mercado",1);
@@ -212,7 +212,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
 				App.web.showScreen(8);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","Cartera",1);
@@ -223,7 +223,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
 				App.web.showScreen(9);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","secretario tecnico",1);
@@ -235,7 +235,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.estadi.empleado1.id_empleado != 0) {
 				App.web.showScreen(32);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_estadio",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_estadio",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","Accesorios",1);
@@ -246,7 +246,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.estadi.empleado1.id_empleado != 0) {
 				App.web.showScreen(31);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_estadio",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_estadio",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","Vallas",1);
@@ -277,7 +277,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.entreno.nivel >= 1 && App.entreno.empleado1.id_empleado != 0) {
 					App.web.showScreen(13);
 			} else {
-					App.main.createInfoPopup ("ALERT","aviso_construir_entreno",39);
+					App.main.createInfoPopup ("ALERT","aviso_construir_entreno",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Entreno seniors",1);
@@ -288,7 +288,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.masia.nivel >= 1 && App.masia.empleado1.id_empleado != 0) {
 				App.web.showScreen(14);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_masia",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_masia",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Entreno Senior",1);
@@ -301,7 +301,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.gimnas.nivel >= 1 && App.gimnas.empleado2.id_empleado != 0) {
 				App.web.showScreen(29);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_gimnas",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_gimnas",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","CAR",1);
@@ -327,7 +327,7 @@ public class GUIControllerMenu : BravinexGUIController
 					App.web.showScreen(16);
 			}
 			else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_tenda",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_tenda",ScreenManager.guiStadium);
 			}
 
 			App.sound.playSound("click");
@@ -339,7 +339,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.restaurant.nivel >= 1 && App.restaurant.empleado1.id_empleado != 0) {
 					App.web.showScreen(17);
 			} else {
-					App.main.createInfoPopup ("ALERT","aviso_construir_restaurant",39);
+					App.main.createInfoPopup ("ALERT","aviso_construir_restaurant",ScreenManager.guiStadium);
 			}
 			
 			App.sound.playSound("click");
@@ -363,7 +363,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.gimnas.nivel >= 1 && App.gimnas.empleado2.id_empleado != 0) {
 					App.web.showScreen(20);
 			} else {
-					App.main.createInfoPopup ("ALERT","aviso_construir_gimnas",39);
+					App.main.createInfoPopup ("ALERT","aviso_construir_gimnas",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Club","Escuelas",1);
@@ -374,7 +374,7 @@ public class GUIControllerMenu : BravinexGUIController
 			if (App.hospital.nivel >= 1 && App.hospital.empleado1.id_empleado != 0) {
 				App.web.showScreen(30);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_hospital",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_hospital",ScreenManager.guiStadium);
 			}
 
 			App.sound.playSound("click");

@@ -111,7 +111,7 @@ public class GUIControllerMission : BravinexGUIController {
 
 					GUI.Recalculate ();
 
-					App.screen.showGUI (8);
+					App.screen.showGUI (ScreenManager.guiMissionPopup);
 					// The flag is stored before the server call, so the popup never shows twice
 					// even if the request fails.
 					PlayerPrefs.SetInt ("completed_missions_num_" + actualMision.id, 1);
