@@ -174,7 +174,7 @@ public class GUIControllerEdificio : BravinexGUIController
         else if (element == "btn_empleado")
         {
             App.sound.playSound("click");
-            App.web.showScreen(15); // url a la part de contractar empleats
+            App.web.showScreen(WebController.SCREEN_EMPLEADOS); // url a la part de contractar empleats
         }
         else if (element == "avatar_staff" || element == "text_name" || element == "text_rol" || element == "stars_empty")
         {
@@ -183,7 +183,7 @@ public class GUIControllerEdificio : BravinexGUIController
             if (edificiActiu.nivel > 0 || edificiActiu.tipo == "campo")
             {
                 App.sound.playSound("click");
-                App.web.showScreen(15); // Mostramos al empleado (si no está el código de venta de empleados o si lo está el perfil del empleado para despedirlo por ejemplo)
+                App.web.showScreen(WebController.SCREEN_EMPLEADOS); // Mostramos al empleado (si no está el código de venta de empleados o si lo está el perfil del empleado para despedirlo por ejemplo)
             }
         }
         else if (element == "imgEdificio")

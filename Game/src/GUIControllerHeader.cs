@@ -67,15 +67,15 @@ public class GUIControllerHeader : BravinexGUIController
             return;
         } else if (element == "btn_text_user") {
             App.sound.playSound("click");
-            App.web.showScreen(26);
+            App.web.showScreen(WebController.SCREEN_USUARI);
             Tracker.trackGUI("Desplegable", "Usuario", 1L);
         } else if (element == "btn_text_equip") {
             App.sound.playSound("click");
-            App.web.showScreen(25);
+            App.web.showScreen(WebController.SCREEN_EQUIP);
             Tracker.trackGUI("Desplegable", "Equipo", 1L);
         } else if (element == "shirt" || element == "btnShirtMore") {
             App.sound.playSound("click");
-            App.web.showScreen(25);
+            App.web.showScreen(WebController.SCREEN_EQUIP);
             Tracker.trackGUI("Desplegable", "Equipo", 1L);
         } else if (element == "btn_next_partido") {
             App.sound.playSound("click");
@@ -93,19 +93,19 @@ public class GUIControllerHeader : BravinexGUIController
             Tracker.trackGUI("Desplegable", "Ultimo Partido", 1L);
         } else if (element == "text_info_pos_liga" || element == "btn_more_liga") {
             App.sound.playSound("click");
-            App.web.showScreen(1);
+            App.web.showScreen(WebController.SCREEN_LIGA);
             Tracker.trackGUI("Desplegable", "Liga", 1L);
         } else if (element == "text_info_copa" || element == "btn_more_copa") {
             App.sound.playSound("click");
-            App.web.showScreen(4);
+            App.web.showScreen(WebController.SCREEN_COPA);
             Tracker.trackGUI("Desplegable", "Copa", 1L);
         } else if (element == "text_info_pos_privada" || element == "btn_more_privada") {
             App.sound.playSound("click");
-            App.web.showScreen(2);
+            App.web.showScreen(WebController.SCREEN_LIGA_PRIVADA);
             Tracker.trackGUI("Desplegable", "Liga privada", 1L);
         } else if (element == "btn_mensajes") {
             App.sound.playSound("click");
-            App.web.showScreen(27);
+            App.web.showScreen(WebController.SCREEN_MENSAJES);
             Tracker.trackGUI("Desplegable", "Mensajes", 1L);
         } else if (element == "btn_chat") {
             App.sound.playSound("click");
@@ -113,11 +113,11 @@ public class GUIControllerHeader : BravinexGUIController
             this.chat.ButtonOpenPestanya();
         } else if (element == "btn_foro") {
             App.sound.playSound("click");
-            App.web.showScreen(23);
+            App.web.showScreen(WebController.SCREEN_FORO);
             Tracker.trackGUI("Desplegable", "Foro", 1L);
         } else if (element == "btn_logros") {
             App.sound.playSound("click");
-            App.web.showScreen(26);
+            App.web.showScreen(WebController.SCREEN_USUARI);
             Tracker.trackGUI("Desplegable", "Logros", 1L);
         } else if (element == "btn_misiones") {
             App.sound.playSound("click");
@@ -135,7 +135,7 @@ public class GUIControllerHeader : BravinexGUIController
             Application.LoadLevel("partido");
         } else if (element == "avatar" || element == "btnAvatarMore") {
             App.sound.playSound("click");
-            App.web.showScreen(26);
+            App.web.showScreen(WebController.SCREEN_USUARI);
             Tracker.trackGUI("Desplegable", "Usuario", 1L);
         } else if (element == "text_balls") {
             App.sound.playSound("click");
@@ -147,11 +147,11 @@ public class GUIControllerHeader : BravinexGUIController
             Tracker.trackGUI("Desplegable", "Missions", 1L);
         } else if (element == "text_money") {
             App.sound.playSound("click");
-            App.web.showScreen(18);
+            App.web.showScreen(WebController.SCREEN_CAJA);
             Tracker.trackGUI("Desplegable", "Caja", 1L);
         } else if (element == "btn_ranking") {
             App.sound.playSound("click");
-            App.web.showScreen(28);
+            App.web.showScreen(WebController.SCREEN_RANKING);
             Tracker.trackGUI("Desplegable", "Ranking", 1L);
         } else if (element == "vicky") {
             App.sound.playSound("click");

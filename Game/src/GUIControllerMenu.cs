@@ -152,31 +152,31 @@ public class GUIControllerMenu : BravinexGUIController
 		else if (element == "link_01" && gameobj == "GUIMenuCompeticion") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(5);
+			App.web.showScreen(WebController.SCREEN_CALENDARIO);
 			App.sound.playSound("click");
 			Tracker.trackGUI("Competicion","Calendario",1);
 		} else if (element == "link_02" && gameobj == "GUIMenuCompeticion") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(1);
+			App.web.showScreen(WebController.SCREEN_LIGA);
 			App.sound.playSound("click");
 			Tracker.trackGUI("Competicion","Liga",1);
 		} else if (element == "link_03" && gameobj == "GUIMenuCompeticion") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(2);
+			App.web.showScreen(WebController.SCREEN_LIGA_PRIVADA);
 			App.sound.playSound("click");
 			Tracker.trackGUI("Competicion","Liga Privada",1);
 		} else if (element == "link_04" && gameobj == "GUIMenuCompeticion") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(4);
+			App.web.showScreen(WebController.SCREEN_COPA);
 			App.sound.playSound("click");
 			Tracker.trackGUI("Competicion","Copa",1);
 		} else if (element == "link_05" && gameobj == "GUIMenuCompeticion") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(24);
+			App.web.showScreen(WebController.SCREEN_AMISTOSOS);
 			App.sound.playSound("click");
 			Tracker.trackGUI("Competicion","Amistosos",1);
 		}
@@ -188,7 +188,7 @@ public class GUIControllerMenu : BravinexGUIController
 			// The office needs level 1 or more and a hired first employee; otherwise an info popup
 			// explains that it must be built.
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
-					App.web.showScreen(6);
+					App.web.showScreen(WebController.SCREEN_FICHAJES);
 			} else {
 					App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
@@ -199,7 +199,7 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 			
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
-				App.web.showScreen(7);
+				App.web.showScreen(WebController.SCREEN_MERCADO);
 			} else {
 				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
@@ -210,7 +210,7 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
-				App.web.showScreen(8);
+				App.web.showScreen(WebController.SCREEN_CARTERA);
 			} else {
 				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
@@ -221,7 +221,7 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
-				App.web.showScreen(9);
+				App.web.showScreen(WebController.SCREEN_OJEADOR);
 			} else {
 				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
@@ -233,7 +233,7 @@ public class GUIControllerMenu : BravinexGUIController
 
 			// The stadium check looks only at the first employee, not at the level.
 			if (App.estadi.empleado1.id_empleado != 0) {
-				App.web.showScreen(32);
+				App.web.showScreen(WebController.SCREEN_ACCESORIOS);
 			} else {
 				App.main.createInfoPopup ("ALERT","aviso_construir_estadio",ScreenManager.guiStadium);
 			}
@@ -244,7 +244,7 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.estadi.empleado1.id_empleado != 0) {
-				App.web.showScreen(31);
+				App.web.showScreen(WebController.SCREEN_VALLAS);
 			} else {
 				App.main.createInfoPopup ("ALERT","aviso_construir_estadio",ScreenManager.guiStadium);
 			}
@@ -255,19 +255,19 @@ public class GUIControllerMenu : BravinexGUIController
 		else if (element == "link_01" && gameobj == "GUIMenuEntrenador") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(11);	
+			App.web.showScreen(WebController.SCREEN_ALINEACION);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Alineacion",1);
 		} else if (element == "link_02" && gameobj == "GUIMenuEntrenador") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(10);	
+			App.web.showScreen(WebController.SCREEN_PLANTILLA);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Plantilla",1);
 		} else if (element == "link_03" && gameobj == "GUIMenuEntrenador") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(12);	
+			App.web.showScreen(WebController.SCREEN_JUVENILES);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Juveniles",1);
 		} else if (element == "link_04" && gameobj == "GUIMenuEntrenador") {
@@ -275,7 +275,7 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.entreno.nivel >= 1 && App.entreno.empleado1.id_empleado != 0) {
-					App.web.showScreen(13);
+					App.web.showScreen(WebController.SCREEN_ENTRENO);
 			} else {
 					App.main.createInfoPopup ("ALERT","aviso_construir_entreno",ScreenManager.guiStadium);
 			}
@@ -286,7 +286,7 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.masia.nivel >= 1 && App.masia.empleado1.id_empleado != 0) {
-				App.web.showScreen(14);
+				App.web.showScreen(WebController.SCREEN_ENTRENO_JUVES);
 			} else {
 				App.main.createInfoPopup ("ALERT","aviso_construir_masia",ScreenManager.guiStadium);
 			}
@@ -299,7 +299,7 @@ public class GUIControllerMenu : BravinexGUIController
 			// The gym checks empleado2, not empleado1; the Club "link_06" entry below uses the
 			// same rule.
 			if (App.gimnas.nivel >= 1 && App.gimnas.empleado2.id_empleado != 0) {
-				App.web.showScreen(29);
+				App.web.showScreen(WebController.SCREEN_CAR);
 			} else {
 				App.main.createInfoPopup ("ALERT","aviso_construir_gimnas",ScreenManager.guiStadium);
 			}
@@ -308,7 +308,7 @@ public class GUIControllerMenu : BravinexGUIController
 		} else if (element == "link_07" && gameobj == "GUIMenuEntrenador") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(33);	
+			App.web.showScreen(WebController.SCREEN_TACTICA);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Tactica",1);
 		} 
@@ -316,7 +316,7 @@ public class GUIControllerMenu : BravinexGUIController
 		else if (element == "link_01" && gameobj == "GUIMenuClub") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(15);	
+			App.web.showScreen(WebController.SCREEN_EMPLEADOS);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Club","Empleados",1);
 		} else if (element == "link_02" && gameobj == "GUIMenuClub") {
@@ -324,7 +324,7 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.tenda.nivel >= 1 && App.tenda.empleado1.id_empleado != 0) {
-					App.web.showScreen(16);
+					App.web.showScreen(WebController.SCREEN_TIENDA);
 			}
 			else {
 				App.main.createInfoPopup ("ALERT","aviso_construir_tenda",ScreenManager.guiStadium);
@@ -337,7 +337,7 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.restaurant.nivel >= 1 && App.restaurant.empleado1.id_empleado != 0) {
-					App.web.showScreen(17);
+					App.web.showScreen(WebController.SCREEN_CATERING);
 			} else {
 					App.main.createInfoPopup ("ALERT","aviso_construir_restaurant",ScreenManager.guiStadium);
 			}
@@ -347,13 +347,13 @@ public class GUIControllerMenu : BravinexGUIController
 		} else if (element == "link_04" && gameobj == "GUIMenuClub") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(18);	
+			App.web.showScreen(WebController.SCREEN_CAJA);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Club","Caja",1);
 		} else if (element == "link_05" && gameobj == "GUIMenuClub") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(19);	
+			App.web.showScreen(WebController.SCREEN_ESTADIO);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Club","Taquilla",1);
 		} else if (element == "link_06" && gameobj == "GUIMenuClub") {
@@ -361,7 +361,7 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.gimnas.nivel >= 1 && App.gimnas.empleado2.id_empleado != 0) {
-					App.web.showScreen(20);
+					App.web.showScreen(WebController.SCREEN_ESCUELAS);
 			} else {
 					App.main.createInfoPopup ("ALERT","aviso_construir_gimnas",ScreenManager.guiStadium);
 			}
@@ -372,7 +372,7 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.hospital.nivel >= 1 && App.hospital.empleado1.id_empleado != 0) {
-				App.web.showScreen(30);
+				App.web.showScreen(WebController.SCREEN_HOSPITAL);
 			} else {
 				App.main.createInfoPopup ("ALERT","aviso_construir_hospital",ScreenManager.guiStadium);
 			}
