@@ -454,10 +454,10 @@ public class GUIControllerDaily : QuimGUIController
         }
         matchGui.FindElement("bgSlide").setFullText(minString);        
         // Progress bar width as a share of 90 minutes, e.g. minute 45 gives 0.5.
-        matchGui.FindElement("slide").percentWidth = (currentMinute / 90f);
+        matchGui.FindElement("slide").percentWidth = (currentMinute / FastMatch.TOTAL_MINUTES);
 
         if(eventA != null){
-            if(eventA.type == 1){//GOL
+            if(eventA.type == FastMatch.TIPO_GOL){//GOL
                 int previusResult = int.Parse(matchGui.FindElement("resultadoLeft").text);
                 matchGui.FindElement("resultadoLeft").setFullText((previusResult + 1) + string.Empty);
                 App.sound.playSound("partido_pito");
@@ -478,7 +478,7 @@ public class GUIControllerDaily : QuimGUIController
         }
 
         if(eventB != null){
-            if(eventB.type == 1){//GOL
+            if(eventB.type == FastMatch.TIPO_GOL){//GOL
                 int previusResult = int.Parse(matchGui.FindElement("resultadoRight").text);
                 matchGui.FindElement("resultadoRight").setFullText((previusResult + 1) + string.Empty);
                 App.sound.playSound("partido_pito");

@@ -306,7 +306,7 @@ public class GUIControllerEdificio : BravinexGUIController
             {
                 // Ordinary buildings stop at level 5, which matches the five stars set by
                 // setStars5.
-                if (edificiActiu.nivel >= 5)
+                if (edificiActiu.nivel >= Edifici.MAX_LEVEL)
                 {
                     // MAXIM NIVELL DE L'EDIFICI
                     guiBack.FindElement("btn_upgrade").enabled = false;
