@@ -56,8 +56,7 @@ public class Edifici : MonoBehaviour {
 			{
 				// Drops the first three characters of the base image path to form the GUI image
 				// path; a base shorter than three characters throws.
-				string gui_path = imatge_base.Substring(3);
-				imatge_gui = gui_path;
+				imatge_gui = imatge_base.Substring(3);
 			}
 		}
 
@@ -298,7 +297,6 @@ public class Edifici : MonoBehaviour {
 	/// countdown in Update.
 	/// </summary>
 	public bool isEnConstruccion(){
-        bool antes = enConstruccion;
         enConstruccion = (fin_construccion>0);
 
 		return enConstruccion;

@@ -137,7 +137,6 @@ public class GUIControllerAmpliar : BravinexGUIController
 	public void ampliarEdificio(Edifici thisedificio)
 	{
 		App.sound.playSound("popup_ampliar");
-		edificio = new Edifici();
 		edificio = thisedificio;
 
 		if (edificio.nivel == 0)
