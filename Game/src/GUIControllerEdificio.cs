@@ -194,7 +194,7 @@ public class GUIControllerEdificio : BravinexGUIController
         else if (element == "bg" && gameobj == "GUITutorial")
         {
             App.sound.playSound("click");
-            GameObject tut = (GameObject)transform.FindChild("GUITutorial").gameObject;
+            GameObject tut = transform.FindChild("GUITutorial").gameObject;
             tut.SetActive(false);
         }
     }
@@ -265,7 +265,7 @@ public class GUIControllerEdificio : BravinexGUIController
             BravinexGUI gui2 = transform.FindChild("GUIEmpleado2").GetComponent<BravinexGUI>();
             BravinexGUI guim1 = transform.FindChild("GUIMensajes1").GetComponent<BravinexGUI>();
             BravinexGUI guim2 = transform.FindChild("GUIMensajes2").GetComponent<BravinexGUI>();
-            BravinexGUI guit3 = transform.FindChild("GUITutorial").GetComponent<BravinexGUI>();
+            BravinexGUI guiTutorial = transform.FindChild("GUITutorial").GetComponent<BravinexGUI>();
 
             edificiActiu = edificio;
             // Message positions are 1-based. One index is shared by both employees, so it is reset
@@ -280,19 +280,19 @@ public class GUIControllerEdificio : BravinexGUIController
 
             guiBack.FindElement("text_name_edificio").setText(edificiActiu.nombre);
             App.main.setStars5(edificiActiu.nivel, guiBack.FindElement("stars_full"));
-            string path4 = string.Empty;
+            string imagePath = string.Empty;
             if (edificio.tipo == "campo")
             {
-                path4 = "edificisGUI/" + "estadio";
+                imagePath = "edificisGUI/" + "estadio";
             }
             else
             {
                 // The image number comes from the level with a floor of 1. A level 0 building
                 // under construction shows image "01", and level 3 shows "03".
-                path4 = "edificisGUI/" + edificiActiu.imatge_gui + "0" + Mathf.Max(1, edificiActiu.nivel);
+                imagePath = "edificisGUI/" + edificiActiu.imatge_gui + "0" + Mathf.Max(1, edificiActiu.nivel);
             }
 
-            guiBack.FindElement("imgEdificio").setTexture((Texture2D)Resources.Load(path4));
+            guiBack.FindElement("imgEdificio").setTexture((Texture2D)Resources.Load(imagePath));
             if (edificiActiu.nivel == 0)
             {
                 guiBack.FindElement("btn_upgrade").setText("CONSTRUIR");
@@ -545,7 +545,7 @@ public class GUIControllerEdificio : BravinexGUIController
                     //Primera vez que se pulsa el edificio
                     if (edificiActiu.empleado1 == null || edificiActiu.empleado1.id_empleado < 1)
                     {
-                        guit3.gameObject.SetActive(true);
+                        guiTutorial.gameObject.SetActive(true);
                     }
                     PlayerPrefs.SetInt("hasBeenHere-" + edificiActiu.tipo, 1);
                 }
