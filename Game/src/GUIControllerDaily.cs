@@ -84,8 +84,8 @@ public class GUIControllerDaily : QuimGUIController
             
         }
 
-        string match_sociral_cost = App.formatNumber(Store.productos["DAILY_CAMBIA_RIVAL"].getPrecio());
-    	matchGui.FindElement("btnDetailChangeRival").setFullText(match_sociral_cost);
+        string changeRivalCost = App.formatNumber(Store.productos["DAILY_CAMBIA_RIVAL"].getPrecio());
+    	matchGui.FindElement("btnDetailChangeRival").setFullText(changeRivalCost);
     }
 
     /**
@@ -384,14 +384,14 @@ public class GUIControllerDaily : QuimGUIController
                     matchGui.FindElement("btnPlay").visible = true;
                     
                     // Win chance over 60 shows green, under 40 red, and 40 to 60 inclusive yellow.
-                    Color prob = yellow;
+                    Color probColor = yellow;
                     if(rivalActual.prob > 60){
-                        prob = green;
+                        probColor = green;
                     }else if(rivalActual.prob < 40){
-                        prob = red;
+                        probColor = red;
                     }
-                    prob.a = 1;
-                    matchGui.FindElement("probability").text_color = prob;
+                    probColor.a = 1;
+                    matchGui.FindElement("probability").text_color = probColor;
                     matchGui.FindElement("probability").setFullText(rivalActual.prob + "%");
                     
                     // The raw reply is stored only after it parsed fully, so a reopened screen can

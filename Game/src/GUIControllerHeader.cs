@@ -245,9 +245,9 @@ public class GUIControllerHeader : BravinexGUIController
             return;
         }
         byte[] imageBytes = Convert.FromBase64String(userImage);
-        Texture2D o = new Texture2D(64, 64);
-        o.LoadImage(imageBytes);
-        App.SetUserImage(o, true);
+        Texture2D userTexture = new Texture2D(64, 64);
+        userTexture.LoadImage(imageBytes);
+        App.SetUserImage(userTexture, true);
     }
 
     public void startChangeUserImage()

@@ -115,8 +115,8 @@ public class GUIControllerLogin : BravinexGUIController
             App.sound.playSound("click");
         } else if (element == "Btn_LocalORemoto")
         {
-            BravinexGUI.GUIObject gameobject = App.main.guiLogin.FindElement(element);
-            App.connection.changeLocalToRemote(gameobject, !App.connection.isLocal);
+            BravinexGUI.GUIObject button = App.main.guiLogin.FindElement(element);
+            App.connection.changeLocalToRemote(button, !App.connection.isLocal);
             App.sound.playSound("click");
         } else if (element == "Btn_contacto")
         {
