@@ -172,10 +172,10 @@ public class AnimationController : MonoBehaviour {
 	public void setPlayerPosition(Vector3 endpos, float porcent)
 	{
 		finpos = endpos;
-		Vector3 mag = endpos-initpos;
+		Vector3 delta = endpos-initpos;
 		// This is a squared distance, so 250 equals about 15.8 units; longer moves snap straight
 		// to endpos instead of interpolating.
-		speed = mag.sqrMagnitude;
+		speed = delta.sqrMagnitude;
 
 		if(speed < 250) {
 			transform.position = Vector3.Lerp(initpos, endpos, porcent);

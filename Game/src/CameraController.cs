@@ -52,13 +52,13 @@ public class CameraController : MonoBehaviour {
 	}
 
 	public void swapCameraType() {
-		int newtype = (int) type;
-		newtype++;
-		if (newtype>2) {
-			newtype = 0;
+		int typeIndex = (int) type;
+		typeIndex++;
+		if (typeIndex>2) {
+			typeIndex = 0;
 		}
 		
-		TYPE newType = (TYPE) newtype;
+		TYPE newType = (TYPE) typeIndex;
 		setCameraType(newType);
 	}
 	

@@ -120,19 +120,19 @@ public class Estadio : MonoBehaviour {
 		}
 		
 		nivel_completo = Mathf.Min(MAX_GRADA, nivel_completo);
-		int iterator = nivel_completo == 0 ? 0 : nivel_completo + 1;
+		int primeraGrada = nivel_completo == 0 ? 0 : nivel_completo + 1;
 		
 		for(int i=0; i<= MAX_GRADA; ++i) {
 			string[] partes = isGrada[i].Split(',');
 			for(int j=0; j<partes.Length; ++j) {
-				int myInt = int.Parse (partes[j]);
+				int nivelGrada = int.Parse (partes[j]);
 
-				if(myInt > 0) {
-					if(i >= iterator) {
+				if(nivelGrada > 0) {
+					if(i >= primeraGrada) {
 						gradas[i,j].SetActive(true);
 					}
 					if(construcciones[i,j] >= 0) {
-						construcciones[i,j] = myInt;
+						construcciones[i,j] = nivelGrada;
 					}
 				}
 			}
@@ -161,9 +161,9 @@ public class Estadio : MonoBehaviour {
 			anillo.SetActive(false);
 		}
 
-		foreach(GameObject obras in App.obras) {
-			if(obras != null) {
-				obras.SetActive(true);
+		foreach(GameObject obra in App.obras) {
+			if(obra != null) {
+				obra.SetActive(true);
 			}
 		}
 		enConstruccion = true;
@@ -180,8 +180,8 @@ public class Estadio : MonoBehaviour {
 			}
 		}
 
-		foreach(GameObject obras in App.obras) {
-			obras.SetActive(false);
+		foreach(GameObject obra in App.obras) {
+			obra.SetActive(false);
 		}
 		enConstruccion = false;
 	}
