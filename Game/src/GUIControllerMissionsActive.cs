@@ -116,8 +116,8 @@ public class GUIControllerMissionsActive : BravinexGUIController {
 						
 						// Deadline is one day after the fecha Unix timestamp; for example fecha
 						// 86400 gives 1970-01-03 00:00 UTC.
-						DateTime date_today = SBT.UnixEpoch.AddSeconds(mision.fecha).AddDays(1);
-						TimeSpan tspan = date_today.Subtract(App.sbt.getTimeNow());
+						DateTime deadline = SBT.UnixEpoch.AddSeconds(mision.fecha).AddDays(1);
+						TimeSpan tspan = deadline.Subtract(App.sbt.getTimeNow());
 						
 						if (tspan.Ticks < 0){
 							GUI.FindElement("time_mision_01").setText("FINISHED");
@@ -216,8 +216,8 @@ public class GUIControllerMissionsActive : BravinexGUIController {
 					{
 						if(((Mision)App.sbt.misiones[0]).fecha > 0) {
 							
-							DateTime date_today = SBT.UnixEpoch.AddSeconds(((Mision)App.sbt.misiones[0]).fecha).AddDays(1);
-							TimeSpan tspan = date_today.Subtract(App.sbt.getTimeNow());
+							DateTime deadline = SBT.UnixEpoch.AddSeconds(((Mision)App.sbt.misiones[0]).fecha).AddDays(1);
+							TimeSpan tspan = deadline.Subtract(App.sbt.getTimeNow());
 							
 							if (tspan.Ticks <= 0){
 								GUI.FindElement("time_mision_01").setText("FINISHED");
