@@ -84,8 +84,8 @@ public class GUIControllerDaily : QuimGUIController
             
         }
 
-        string match_sociral_cost = App.formatNumber(Store.productos["DAILY_CAMBIA_RIVAL"].getPrecio());
-    	matchGui.FindElement("btnDetailChangeRival").setFullText(match_sociral_cost);
+        string changeRivalCost = App.formatNumber(Store.productos["DAILY_CAMBIA_RIVAL"].getPrecio());
+    	matchGui.FindElement("btnDetailChangeRival").setFullText(changeRivalCost);
     }
 
     /**
@@ -186,7 +186,7 @@ public class GUIControllerDaily : QuimGUIController
      */
     public override void goBack ()
     {
-        App.screen.showGUI(39);
+        App.screen.showGUI(ScreenManager.guiStadium);
     }
 
 
@@ -384,14 +384,14 @@ public class GUIControllerDaily : QuimGUIController
                     matchGui.FindElement("btnPlay").visible = true;
                     
                     // Win chance over 60 shows green, under 40 red, and 40 to 60 inclusive yellow.
-                    Color prob = yellow;
+                    Color probColor = yellow;
                     if(rivalActual.prob > 60){
-                        prob = green;
+                        probColor = green;
                     }else if(rivalActual.prob < 40){
-                        prob = red;
+                        probColor = red;
                     }
-                    prob.a = 1;
-                    matchGui.FindElement("probability").text_color = prob;
+                    probColor.a = 1;
+                    matchGui.FindElement("probability").text_color = probColor;
                     matchGui.FindElement("probability").setFullText(rivalActual.prob + "%");
                     
                     // The raw reply is stored only after it parsed fully, so a reopened screen can
@@ -400,18 +400,18 @@ public class GUIControllerDaily : QuimGUIController
                     matchGui.FindElement("resultadoRight").setFullText("0");
                     matchGui.FindElement("resultadoLeft").setFullText("0");
                 }else{
-                    App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)json["msg"]), 19);
+                    App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)json["msg"]), ScreenManager.home);
                 }
             }catch(Exception e){
                 Slog.Log(e.Message + " " + e.StackTrace);
                 // A reply that fails to parse is cleared from storage so it is not reloaded, and
                 // the screen is left.
                 PlayerPrefsEncrypted.SetString("daily-match-rival-active", string.Empty);
-                App.screen.showGUI(39);
+                App.screen.showGUI(ScreenManager.guiStadium);
             }
             
         }else{
-            App.screen.showPopup("ALERT", "AHORA_NO_HAY_PARTIDOS", 19);
+            App.screen.showPopup("ALERT", "AHORA_NO_HAY_PARTIDOS", ScreenManager.home);
         }
         App.screen.hideLoading();
     }
@@ -454,10 +454,10 @@ public class GUIControllerDaily : QuimGUIController
         }
         matchGui.FindElement("bgSlide").setFullText(minString);        
         // Progress bar width as a share of 90 minutes, e.g. minute 45 gives 0.5.
-        matchGui.FindElement("slide").percentWidth = (currentMinute / 90f);
+        matchGui.FindElement("slide").percentWidth = (currentMinute / FastMatch.TOTAL_MINUTES);
 
         if(eventA != null){
-            if(eventA.type == 1){//GOL
+            if(eventA.type == FastMatch.TIPO_GOL){//GOL
                 int previusResult = int.Parse(matchGui.FindElement("resultadoLeft").text);
                 matchGui.FindElement("resultadoLeft").setFullText((previusResult + 1) + string.Empty);
                 App.sound.playSound("partido_pito");
@@ -478,7 +478,7 @@ public class GUIControllerDaily : QuimGUIController
         }
 
         if(eventB != null){
-            if(eventB.type == 1){//GOL
+            if(eventB.type == FastMatch.TIPO_GOL){//GOL
                 int previusResult = int.Parse(matchGui.FindElement("resultadoRight").text);
                 matchGui.FindElement("resultadoRight").setFullText((previusResult + 1) + string.Empty);
                 App.sound.playSound("partido_pito");
@@ -564,14 +564,14 @@ public class GUIControllerDaily : QuimGUIController
                     rewardGui.FindElement("btnMoneyReward").setFullText(App.formatMoney(premio2));
                     rewardGui.FindElement("btnEnergyReward").setFullText(premio3 + string.Empty);
                 }else{
-                    App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)json["msg"]), 19);
+                    App.screen.showPopup("ALERT", UserConnection.DecodeHtmlChars((string)json["msg"]), ScreenManager.home);
                 }
             }catch(Exception e){
                 Slog.Log(e.Message + " " + e.StackTrace);
             }
             
         }else{
-            App.screen.showPopup("ALERT", "VUELVE_MAS_TARDE", 19);
+            App.screen.showPopup("ALERT", "VUELVE_MAS_TARDE", ScreenManager.home);
         }
         App.screen.hideLoading();
     }

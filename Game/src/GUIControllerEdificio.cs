@@ -75,7 +75,7 @@ public class GUIControllerEdificio : BravinexGUIController
                 App.sound.playSound("popup_ampliar");
                 // The field does not use createAmpliarEdificio. It opens the expansion screen
                 // through the screen manager.
-                App.screen.showGUI(21);
+                App.screen.showGUI(ScreenManager.guiRemodelar);
             }
         }
         else if (element == "text_title" && gameobj == "GUIEmpleado1")
@@ -174,7 +174,7 @@ public class GUIControllerEdificio : BravinexGUIController
         else if (element == "btn_empleado")
         {
             App.sound.playSound("click");
-            App.web.showScreen(15); // url a la part de contractar empleats
+            App.web.showScreen(WebController.SCREEN_EMPLEADOS); // url a la part de contractar empleats
         }
         else if (element == "avatar_staff" || element == "text_name" || element == "text_rol" || element == "stars_empty")
         {
@@ -183,7 +183,7 @@ public class GUIControllerEdificio : BravinexGUIController
             if (edificiActiu.nivel > 0 || edificiActiu.tipo == "campo")
             {
                 App.sound.playSound("click");
-                App.web.showScreen(15); // Mostramos al empleado (si no está el código de venta de empleados o si lo está el perfil del empleado para despedirlo por ejemplo)
+                App.web.showScreen(WebController.SCREEN_EMPLEADOS); // Mostramos al empleado (si no está el código de venta de empleados o si lo está el perfil del empleado para despedirlo por ejemplo)
             }
         }
         else if (element == "imgEdificio")
@@ -194,7 +194,7 @@ public class GUIControllerEdificio : BravinexGUIController
         else if (element == "bg" && gameobj == "GUITutorial")
         {
             App.sound.playSound("click");
-            GameObject tut = (GameObject)transform.FindChild("GUITutorial").gameObject;
+            GameObject tut = transform.FindChild("GUITutorial").gameObject;
             tut.SetActive(false);
         }
     }
@@ -265,7 +265,7 @@ public class GUIControllerEdificio : BravinexGUIController
             BravinexGUI gui2 = transform.FindChild("GUIEmpleado2").GetComponent<BravinexGUI>();
             BravinexGUI guim1 = transform.FindChild("GUIMensajes1").GetComponent<BravinexGUI>();
             BravinexGUI guim2 = transform.FindChild("GUIMensajes2").GetComponent<BravinexGUI>();
-            BravinexGUI guit3 = transform.FindChild("GUITutorial").GetComponent<BravinexGUI>();
+            BravinexGUI guiTutorial = transform.FindChild("GUITutorial").GetComponent<BravinexGUI>();
 
             edificiActiu = edificio;
             // Message positions are 1-based. One index is shared by both employees, so it is reset
@@ -280,19 +280,19 @@ public class GUIControllerEdificio : BravinexGUIController
 
             guiBack.FindElement("text_name_edificio").setText(edificiActiu.nombre);
             App.main.setStars5(edificiActiu.nivel, guiBack.FindElement("stars_full"));
-            string path4 = string.Empty;
+            string imagePath = string.Empty;
             if (edificio.tipo == "campo")
             {
-                path4 = "edificisGUI/" + "estadio";
+                imagePath = "edificisGUI/" + "estadio";
             }
             else
             {
                 // The image number comes from the level with a floor of 1. A level 0 building
                 // under construction shows image "01", and level 3 shows "03".
-                path4 = "edificisGUI/" + edificiActiu.imatge_gui + "0" + Mathf.Max(1, edificiActiu.nivel);
+                imagePath = "edificisGUI/" + edificiActiu.imatge_gui + "0" + Mathf.Max(1, edificiActiu.nivel);
             }
 
-            guiBack.FindElement("imgEdificio").setTexture((Texture2D)Resources.Load(path4));
+            guiBack.FindElement("imgEdificio").setTexture((Texture2D)Resources.Load(imagePath));
             if (edificiActiu.nivel == 0)
             {
                 guiBack.FindElement("btn_upgrade").setText("CONSTRUIR");
@@ -306,7 +306,7 @@ public class GUIControllerEdificio : BravinexGUIController
             {
                 // Ordinary buildings stop at level 5, which matches the five stars set by
                 // setStars5.
-                if (edificiActiu.nivel >= 5)
+                if (edificiActiu.nivel >= Edifici.MAX_LEVEL)
                 {
                     // MAXIM NIVELL DE L'EDIFICI
                     guiBack.FindElement("btn_upgrade").enabled = false;
@@ -340,7 +340,7 @@ public class GUIControllerEdificio : BravinexGUIController
                 }
             }
 
-            App.screen.showGUI(20); //20 -> GUI edifici
+            App.screen.showGUI(ScreenManager.guiEdificio); //20 -> GUI edifici
             guiBack.gameObject.SetActive(true);
             gui1.gameObject.SetActive(true);
             guim1.gameObject.SetActive(false);
@@ -534,7 +534,7 @@ public class GUIControllerEdificio : BravinexGUIController
                 hideTiempoConstruccion();
             }
             guiBack.Recalculate();
-            App.screen.showGUI(20);
+            App.screen.showGUI(ScreenManager.guiEdificio);
 
             // TUTORIAL
             if (edificiActiu.nivel == 1)
@@ -545,7 +545,7 @@ public class GUIControllerEdificio : BravinexGUIController
                     //Primera vez que se pulsa el edificio
                     if (edificiActiu.empleado1 == null || edificiActiu.empleado1.id_empleado < 1)
                     {
-                        guit3.gameObject.SetActive(true);
+                        guiTutorial.gameObject.SetActive(true);
                     }
                     PlayerPrefs.SetInt("hasBeenHere-" + edificiActiu.tipo, 1);
                 }
@@ -999,7 +999,7 @@ public class GUIControllerEdificio : BravinexGUIController
     {
         // Screen 39 lets buildings be tapped again, and this is the only step that returns control
         // to the city.
-        App.screen.showGUI(39); //Tornem a poder clicar edificis
+        App.screen.showGUI(ScreenManager.guiStadium); //Tornem a poder clicar edificis
         App.sound.playSound("back");
         Tracker.trackCity(edificiActiu.nombre, "Boton cancelar", 1);
     }

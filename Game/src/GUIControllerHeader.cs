@@ -56,26 +56,26 @@ public class GUIControllerHeader : BravinexGUIController
             }
             this.togglePest();
         } else if (element == "button_home") {
-            App.screen.showGUI(19);
+            App.screen.showGUI(ScreenManager.home);
             App.sound.playSound("click");
             Tracker.trackGUI("Menu inicio", "Home", 1L);
             return;
         } else if (element == "button_stadium") {
-            App.screen.showGUI(39);
+            App.screen.showGUI(ScreenManager.guiStadium);
             App.sound.playSound("click");
             Tracker.trackGUI("Menu inicio", "guiStadium", 1L);
             return;
         } else if (element == "btn_text_user") {
             App.sound.playSound("click");
-            App.web.showScreen(26);
+            App.web.showScreen(WebController.SCREEN_USUARI);
             Tracker.trackGUI("Desplegable", "Usuario", 1L);
         } else if (element == "btn_text_equip") {
             App.sound.playSound("click");
-            App.web.showScreen(25);
+            App.web.showScreen(WebController.SCREEN_EQUIP);
             Tracker.trackGUI("Desplegable", "Equipo", 1L);
         } else if (element == "shirt" || element == "btnShirtMore") {
             App.sound.playSound("click");
-            App.web.showScreen(25);
+            App.web.showScreen(WebController.SCREEN_EQUIP);
             Tracker.trackGUI("Desplegable", "Equipo", 1L);
         } else if (element == "btn_next_partido") {
             App.sound.playSound("click");
@@ -93,19 +93,19 @@ public class GUIControllerHeader : BravinexGUIController
             Tracker.trackGUI("Desplegable", "Ultimo Partido", 1L);
         } else if (element == "text_info_pos_liga" || element == "btn_more_liga") {
             App.sound.playSound("click");
-            App.web.showScreen(1);
+            App.web.showScreen(WebController.SCREEN_LIGA);
             Tracker.trackGUI("Desplegable", "Liga", 1L);
         } else if (element == "text_info_copa" || element == "btn_more_copa") {
             App.sound.playSound("click");
-            App.web.showScreen(4);
+            App.web.showScreen(WebController.SCREEN_COPA);
             Tracker.trackGUI("Desplegable", "Copa", 1L);
         } else if (element == "text_info_pos_privada" || element == "btn_more_privada") {
             App.sound.playSound("click");
-            App.web.showScreen(2);
+            App.web.showScreen(WebController.SCREEN_LIGA_PRIVADA);
             Tracker.trackGUI("Desplegable", "Liga privada", 1L);
         } else if (element == "btn_mensajes") {
             App.sound.playSound("click");
-            App.web.showScreen(27);
+            App.web.showScreen(WebController.SCREEN_MENSAJES);
             Tracker.trackGUI("Desplegable", "Mensajes", 1L);
         } else if (element == "btn_chat") {
             App.sound.playSound("click");
@@ -113,15 +113,15 @@ public class GUIControllerHeader : BravinexGUIController
             this.chat.ButtonOpenPestanya();
         } else if (element == "btn_foro") {
             App.sound.playSound("click");
-            App.web.showScreen(23);
+            App.web.showScreen(WebController.SCREEN_FORO);
             Tracker.trackGUI("Desplegable", "Foro", 1L);
         } else if (element == "btn_logros") {
             App.sound.playSound("click");
-            App.web.showScreen(26);
+            App.web.showScreen(WebController.SCREEN_USUARI);
             Tracker.trackGUI("Desplegable", "Logros", 1L);
         } else if (element == "btn_misiones") {
             App.sound.playSound("click");
-            App.screen.showGUI(9);
+            App.screen.showGUI(ScreenManager.guiMissions);
             Tracker.trackGUI("Desplegable", "Misiones", 1L);
         } else if (element == "btn_logout") {
             App.sound.playSound("click");
@@ -135,7 +135,7 @@ public class GUIControllerHeader : BravinexGUIController
             Application.LoadLevel("partido");
         } else if (element == "avatar" || element == "btnAvatarMore") {
             App.sound.playSound("click");
-            App.web.showScreen(26);
+            App.web.showScreen(WebController.SCREEN_USUARI);
             Tracker.trackGUI("Desplegable", "Usuario", 1L);
         } else if (element == "text_balls") {
             App.sound.playSound("click");
@@ -143,22 +143,22 @@ public class GUIControllerHeader : BravinexGUIController
             Tracker.trackGUI("Desplegable", "Store", 1L);
         } else if (element == "btn_missions") {
             App.sound.playSound("click");
-            App.screen.showGUI(9);
+            App.screen.showGUI(ScreenManager.guiMissions);
             Tracker.trackGUI("Desplegable", "Missions", 1L);
         } else if (element == "text_money") {
             App.sound.playSound("click");
-            App.web.showScreen(18);
+            App.web.showScreen(WebController.SCREEN_CAJA);
             Tracker.trackGUI("Desplegable", "Caja", 1L);
         } else if (element == "btn_ranking") {
             App.sound.playSound("click");
-            App.web.showScreen(28);
+            App.web.showScreen(WebController.SCREEN_RANKING);
             Tracker.trackGUI("Desplegable", "Ranking", 1L);
         } else if (element == "vicky") {
             App.sound.playSound("click");
             // Only applies while a web page is showing and the current screen is not 19; it
             // reloads the same page with tutorial=1 added, using "&" when a query string is
             // already present.
-            if (!App.webview.isHidden() && App.screen.actualScreen != 19) {
+            if (!App.webview.isHidden() && App.screen.actualScreen != ScreenManager.home) {
                 string url = App.webview.currentUrl;
                 if (App.webview.currentUrl.Contains("?")) {
                     url = url + "&tutorial=1";
@@ -245,9 +245,9 @@ public class GUIControllerHeader : BravinexGUIController
             return;
         }
         byte[] imageBytes = Convert.FromBase64String(userImage);
-        Texture2D o = new Texture2D(64, 64);
-        o.LoadImage(imageBytes);
-        App.SetUserImage(o, true);
+        Texture2D userTexture = new Texture2D(64, 64);
+        userTexture.LoadImage(imageBytes);
+        App.SetUserImage(userTexture, true);
     }
 
     public void startChangeUserImage()
@@ -364,6 +364,6 @@ public class GUIControllerHeader : BravinexGUIController
 
     public override void goBack()
     {
-        App.screen.showGUI(19);
+        App.screen.showGUI(ScreenManager.home);
     }
 }

@@ -124,7 +124,7 @@ public class GUIControllerMenu : BravinexGUIController
 			// same toggle through menuActual.
 			hideAllMenus();
 			if (menuActual != element){
-				App.screen.showGUI(22);
+				App.screen.showGUI(ScreenManager.guiStore);
 				menuActual = element;
 				hideBackScreen();
 			}
@@ -136,7 +136,7 @@ public class GUIControllerMenu : BravinexGUIController
 			AdsManager.hideBanner();
 			Tracker.trackGUI("Footer","Store",1);
 		}else if (element == "button_home" && gameobj == "GUIMenu") {
-			App.screen.showGUI (19);
+			App.screen.showGUI (ScreenManager.home);
 			App.sound.playSound ("click");
 		}
 
@@ -152,31 +152,31 @@ public class GUIControllerMenu : BravinexGUIController
 		else if (element == "link_01" && gameobj == "GUIMenuCompeticion") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(5);
+			App.web.showScreen(WebController.SCREEN_CALENDARIO);
 			App.sound.playSound("click");
 			Tracker.trackGUI("Competicion","Calendario",1);
 		} else if (element == "link_02" && gameobj == "GUIMenuCompeticion") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(1);
+			App.web.showScreen(WebController.SCREEN_LIGA);
 			App.sound.playSound("click");
 			Tracker.trackGUI("Competicion","Liga",1);
 		} else if (element == "link_03" && gameobj == "GUIMenuCompeticion") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(2);
+			App.web.showScreen(WebController.SCREEN_LIGA_PRIVADA);
 			App.sound.playSound("click");
 			Tracker.trackGUI("Competicion","Liga Privada",1);
 		} else if (element == "link_04" && gameobj == "GUIMenuCompeticion") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(4);
+			App.web.showScreen(WebController.SCREEN_COPA);
 			App.sound.playSound("click");
 			Tracker.trackGUI("Competicion","Copa",1);
 		} else if (element == "link_05" && gameobj == "GUIMenuCompeticion") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(24);
+			App.web.showScreen(WebController.SCREEN_AMISTOSOS);
 			App.sound.playSound("click");
 			Tracker.trackGUI("Competicion","Amistosos",1);
 		}
@@ -188,9 +188,9 @@ public class GUIControllerMenu : BravinexGUIController
 			// The office needs level 1 or more and a hired first employee; otherwise an info popup
 			// explains that it must be built.
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
-					App.web.showScreen(6);
+					App.web.showScreen(WebController.SCREEN_FICHAJES);
 			} else {
-					App.main.createInfoPopup ("ALERT","aviso_construir_oficina",39);
+					App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","Fichajes",1);
@@ -199,9 +199,9 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 			
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
-				App.web.showScreen(7);
+				App.web.showScreen(WebController.SCREEN_MERCADO);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","Mercado",1);
@@ -210,9 +210,9 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
-				App.web.showScreen(8);
+				App.web.showScreen(WebController.SCREEN_CARTERA);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","Cartera",1);
@@ -221,9 +221,9 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.oficina.nivel >= 1 && App.oficina.empleado1.id_empleado != 0) {
-				App.web.showScreen(9);
+				App.web.showScreen(WebController.SCREEN_OJEADOR);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_oficina",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","secretario tecnico",1);
@@ -233,9 +233,9 @@ public class GUIControllerMenu : BravinexGUIController
 
 			// The stadium check looks only at the first employee, not at the level.
 			if (App.estadi.empleado1.id_empleado != 0) {
-				App.web.showScreen(32);
+				App.web.showScreen(WebController.SCREEN_ACCESORIOS);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_estadio",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_estadio",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","Accesorios",1);
@@ -244,9 +244,9 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.estadi.empleado1.id_empleado != 0) {
-				App.web.showScreen(31);
+				App.web.showScreen(WebController.SCREEN_VALLAS);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_estadio",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_estadio",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Negcociacion","Vallas",1);
@@ -255,19 +255,19 @@ public class GUIControllerMenu : BravinexGUIController
 		else if (element == "link_01" && gameobj == "GUIMenuEntrenador") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(11);	
+			App.web.showScreen(WebController.SCREEN_ALINEACION);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Alineacion",1);
 		} else if (element == "link_02" && gameobj == "GUIMenuEntrenador") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(10);	
+			App.web.showScreen(WebController.SCREEN_PLANTILLA);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Plantilla",1);
 		} else if (element == "link_03" && gameobj == "GUIMenuEntrenador") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(12);	
+			App.web.showScreen(WebController.SCREEN_JUVENILES);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Juveniles",1);
 		} else if (element == "link_04" && gameobj == "GUIMenuEntrenador") {
@@ -275,9 +275,9 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.entreno.nivel >= 1 && App.entreno.empleado1.id_empleado != 0) {
-					App.web.showScreen(13);
+					App.web.showScreen(WebController.SCREEN_ENTRENO);
 			} else {
-					App.main.createInfoPopup ("ALERT","aviso_construir_entreno",39);
+					App.main.createInfoPopup ("ALERT","aviso_construir_entreno",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Entreno seniors",1);
@@ -286,9 +286,9 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.masia.nivel >= 1 && App.masia.empleado1.id_empleado != 0) {
-				App.web.showScreen(14);
+				App.web.showScreen(WebController.SCREEN_ENTRENO_JUVES);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_masia",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_masia",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Entreno Senior",1);
@@ -299,16 +299,16 @@ public class GUIControllerMenu : BravinexGUIController
 			// The gym checks empleado2, not empleado1; the Club "link_06" entry below uses the
 			// same rule.
 			if (App.gimnas.nivel >= 1 && App.gimnas.empleado2.id_empleado != 0) {
-				App.web.showScreen(29);
+				App.web.showScreen(WebController.SCREEN_CAR);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_gimnas",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_gimnas",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","CAR",1);
 		} else if (element == "link_07" && gameobj == "GUIMenuEntrenador") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(33);	
+			App.web.showScreen(WebController.SCREEN_TACTICA);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Entrenador","Tactica",1);
 		} 
@@ -316,7 +316,7 @@ public class GUIControllerMenu : BravinexGUIController
 		else if (element == "link_01" && gameobj == "GUIMenuClub") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(15);	
+			App.web.showScreen(WebController.SCREEN_EMPLEADOS);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Club","Empleados",1);
 		} else if (element == "link_02" && gameobj == "GUIMenuClub") {
@@ -324,10 +324,10 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.tenda.nivel >= 1 && App.tenda.empleado1.id_empleado != 0) {
-					App.web.showScreen(16);
+					App.web.showScreen(WebController.SCREEN_TIENDA);
 			}
 			else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_tenda",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_tenda",ScreenManager.guiStadium);
 			}
 
 			App.sound.playSound("click");
@@ -337,9 +337,9 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.restaurant.nivel >= 1 && App.restaurant.empleado1.id_empleado != 0) {
-					App.web.showScreen(17);
+					App.web.showScreen(WebController.SCREEN_CATERING);
 			} else {
-					App.main.createInfoPopup ("ALERT","aviso_construir_restaurant",39);
+					App.main.createInfoPopup ("ALERT","aviso_construir_restaurant",ScreenManager.guiStadium);
 			}
 			
 			App.sound.playSound("click");
@@ -347,13 +347,13 @@ public class GUIControllerMenu : BravinexGUIController
 		} else if (element == "link_04" && gameobj == "GUIMenuClub") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(18);	
+			App.web.showScreen(WebController.SCREEN_CAJA);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Club","Caja",1);
 		} else if (element == "link_05" && gameobj == "GUIMenuClub") {
 			hideAllMenus();
 			menuActual = string.Empty;
-			App.web.showScreen(19);	
+			App.web.showScreen(WebController.SCREEN_ESTADIO);	
 			App.sound.playSound("click");
 			Tracker.trackGUI("Club","Taquilla",1);
 		} else if (element == "link_06" && gameobj == "GUIMenuClub") {
@@ -361,9 +361,9 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.gimnas.nivel >= 1 && App.gimnas.empleado2.id_empleado != 0) {
-					App.web.showScreen(20);
+					App.web.showScreen(WebController.SCREEN_ESCUELAS);
 			} else {
-					App.main.createInfoPopup ("ALERT","aviso_construir_gimnas",39);
+					App.main.createInfoPopup ("ALERT","aviso_construir_gimnas",ScreenManager.guiStadium);
 			}
 			App.sound.playSound("click");
 			Tracker.trackGUI("Club","Escuelas",1);
@@ -372,9 +372,9 @@ public class GUIControllerMenu : BravinexGUIController
 			menuActual = string.Empty;
 
 			if (App.hospital.nivel >= 1 && App.hospital.empleado1.id_empleado != 0) {
-				App.web.showScreen(30);
+				App.web.showScreen(WebController.SCREEN_HOSPITAL);
 			} else {
-				App.main.createInfoPopup ("ALERT","aviso_construir_hospital",39);
+				App.main.createInfoPopup ("ALERT","aviso_construir_hospital",ScreenManager.guiStadium);
 			}
 
 			App.sound.playSound("click");
