@@ -66,7 +66,7 @@ public class Main : MonoBehaviour {
 
 	public void createInfoPopup(string title,string text){
 		// Without an explicit next screen the popup is passed 19 as its follow-up screen.
-		createInfoPopup(title,text,19);
+		createInfoPopup(title,text,ScreenManager.home);
 	}
 
 	public void createInfoPopup(string title,string text,int next){

@@ -64,7 +64,7 @@ public class ScreenManager : MonoBehaviour{
 
 		//se debe enviar la mision aparte de la normal
 		if(PlayerPrefs.HasKey("MISION_SIM_PARTIDO") && PlayerPrefs.GetInt("MISION_SIM_PARTIDO") ==1){
-			Mision.sendCompleteMision("1145");
+			Mision.sendCompleteMision(Mision.MISION_SIM_PARTIDO);
 		}
 
 		// Loading is drawn over the current screen, so it returns before any popup is closed or

@@ -227,11 +227,11 @@ public class WebController : MonoBehaviour {
 		App.myCamera.setReadyClick(false);
 		if (string.Equals(message.path, "estadio")) {
 			webView.autoShowWhenLoadComplete = false;
-			App.screen.showGUI(21);
+			App.screen.showGUI(ScreenManager.guiRemodelar);
 			webView.Hide();
 		} else if(string.Equals(message.path, "editarEquipo")) {
 			App.sound.playSound("click");
-			App.screen.showGUI(11);
+			App.screen.showGUI(ScreenManager.guiEquipo);
 		} else if(string.Equals(message.path, "cambiarFoto")) {
 			App.sound.playSound("click");
 			App.main.guiHeader.GetComponent<GUIControllerHeader>().startChangeUserImage();
@@ -265,7 +265,7 @@ public class WebController : MonoBehaviour {
 			
 			webView.Hide();
 			
-			App.screen.showGUI(22);
+			App.screen.showGUI(ScreenManager.guiStore);
 			
 		} else if (string.Equals(message.path, "comprarOros")) {
 			string ti = message.args["id"];
@@ -304,7 +304,7 @@ public class WebController : MonoBehaviour {
 		} else if (string.Equals(message.path, "asociarPopup")) {
 			webView.Hide();
 
-			App.screen.showGUI(38);
+			App.screen.showGUI(ScreenManager.guiPopupAsociarFG);
 		} else if (string.Equals(message.path, "cambio")) {
 			string ti = message.args["ti"];
 			string val = message.args["val"];
@@ -345,7 +345,7 @@ public class WebController : MonoBehaviour {
 		} else if (string.Equals(message.path,"mantenimiento")) {
 			webView.Hide();
 			
-			App.screen.showGUI(30);
+			App.screen.showGUI(ScreenManager.guiMantenimiento);
 			Slog.Log("Mantenimientooo!");
 		} else {
 			Slog.Log("mensaje web-unity no controlado:");
@@ -383,7 +383,7 @@ public class WebController : MonoBehaviour {
 			webView.Hide();
 		}
 		else if (webView.currentUrl.Contains("data:text/html,chromewebdata")) {
-				App.screen.showGUI(19);
+				App.screen.showGUI(ScreenManager.home);
 		}
 		else if (webView.currentUrl.Contains("sessionLogin.php")==false && webView.currentUrl.Contains("inicio2.php")==false && webView.currentUrl.Contains("error.php")==false)
 		{
@@ -391,7 +391,7 @@ public class WebController : MonoBehaviour {
 			if (string.IsNullOrEmpty(errorMessage)) {
 
 				
-				App.screen.showGUI(18);
+				App.screen.showGUI(ScreenManager.webview);
 
 
 				if(webView.currentUrl.Contains(".php")) {
@@ -406,7 +406,7 @@ public class WebController : MonoBehaviour {
 				App.myCamera.setReadyClick(true);
 			} else {
 				Slog.Log("webView ERROR: "+errorMessage);
-				App.screen.showGUI(19);
+				App.screen.showGUI(ScreenManager.home);
 			}
 		}
 		else
@@ -418,7 +418,7 @@ public class WebController : MonoBehaviour {
 	
 	public bool OnWebViewShouldClose(UniWebView webView)
 	{
-		App.screen.showGUI(19);
+		App.screen.showGUI(ScreenManager.home);
 		App.myCamera.setReadyClick(true);
 		return true;
 	}
