@@ -521,7 +521,7 @@ public class webVisualizer : MonoBehaviour {
 			
 				// Ball height gets a fixed +4 lift here and again for the next turn, so both ends
 				// of the lerp share the same offset.
-				ballPos = new Vector3((float) datos.getBallXPlayer(), (float) (datos.getBallYPlayer() + 4), (float) datos.getBallZPlayer());
+				ballPos = new Vector3(datos.getBallXPlayer(), datos.getBallYPlayer() + 4, datos.getBallZPlayer());
 			
 				// Start positions must be read while datos is at the current turn, before irTurno
 				// moves it to the end of the window.
@@ -553,7 +553,7 @@ public class webVisualizer : MonoBehaviour {
 				}
 			
 				datos.irTurno (turno + 1);
-				Vector3 ballPos2 = new Vector3 ((float)datos.getBallXPlayer (), (float)(datos.getBallYPlayer () + 4), (float)datos.getBallZPlayer ());
+				Vector3 ballPos2 = new Vector3 (datos.getBallXPlayer (), datos.getBallYPlayer () + 4, datos.getBallZPlayer ());
 
 				auxiliar = Vector3.Lerp(ballPos, ballPos2, interpolatedPairNonePair);
 				
@@ -599,13 +599,13 @@ public class webVisualizer : MonoBehaviour {
 				datos.irTurno (turnoPositionDecodeEnd + 5);
 				
 				for (int i = 0; i < 22; ++i) {
-					if (datos.getAnim (i) == 3) {
+					if (datos.getAnim (i) == AnimationController.SHOOTING) {
 						animations [i].setState (datos.getAnim (i));
 						animations [i].setLookat (new Vector3 (datos.getBallXPlayer (), 0, datos.getBallZPlayer ()), interpolatedBetweenPairTurns, 0);
 					}
 					else if(animations[i].actualAnimation == AnimationController.BAND)
 					{
-						if(datos.getAnim(i) != 8)
+						if(datos.getAnim(i) != AnimationController.BAND)
 						{
 							animations[i].setLookatBand(new Vector3 (datos.getBallXPlayer (), 0, datos.getBallZPlayer ()), interpolatedBetweenPairTurns, 0);
 						}
