@@ -20,7 +20,7 @@ public class webVisualizer : MonoBehaviour {
 	private personalizer[] personalizer;
 	private AnimationController[] animations;
 	
-	private Vector3 auxiliar = Vector3.zero;
+	private Vector3 interpolatedBallPos = Vector3.zero;
 	private Vector3 offsetDir = Vector3.zero;
 	private Vector3 v_lastBallPos;
 	
@@ -146,7 +146,7 @@ public class webVisualizer : MonoBehaviour {
 	
 	private void rotateBall()
 	{
-		diffV3 = ball.transform.position - auxiliar;
+		diffV3 = ball.transform.position - interpolatedBallPos;
 		// Squared distance per frame is used as a speed measure, so spin grows with the square of
 		// the ball's movement.
 		float multVel = diffV3.sqrMagnitude;
@@ -169,7 +169,7 @@ public class webVisualizer : MonoBehaviour {
 		// Small moves skip LookAt so a near-still ball does not swing to odd facings.
 		if(multVel < 10) return;
 
-		ball.transform.LookAt(auxiliar);
+		ball.transform.LookAt(interpolatedBallPos);
 	}
 	
 	/**
@@ -507,12 +507,12 @@ public class webVisualizer : MonoBehaviour {
 				datos.irTurno (turno);
 				// Positions are keyed on even turns: turn 315 reads from 314 and moves toward 316,
 				// so interpolation spans two turns.
-				int turnoParxTiny = turno - (turno % 2);
-				int turnoPositionDecodeEnd = turnoParxTiny + 2;
+				int turnoPositionDecodeStart = turno - (turno % 2);
+				int turnoPositionDecodeEnd = turnoPositionDecodeStart + 2;
 			
 				// Fraction through the two-turn window, 0 to 1; at 10.5 s and 30 turns per second
 				// this is (315 - 314) / 2 = 0.5.
-				float interpolatedBetweenPairTurns = (currentTime * f_turnoSpeed - turnoParxTiny) / (turnoPositionDecodeEnd - turnoParxTiny);
+				float interpolatedBetweenPairTurns = (currentTime * f_turnoSpeed - turnoPositionDecodeStart) / (turnoPositionDecodeEnd - turnoPositionDecodeStart);
 				// Fraction through the current single turn, used only for the ball, which is read
 				// on consecutive turns rather than even ones.
 				float interpolatedPairNonePair = (currentTime * f_turnoSpeed - turno) / 1.0f;
@@ -555,10 +555,10 @@ public class webVisualizer : MonoBehaviour {
 				datos.irTurno (turno + 1);
 				Vector3 ballPos2 = new Vector3 (datos.getBallXPlayer (), datos.getBallYPlayer () + 4, datos.getBallZPlayer ());
 
-				auxiliar = Vector3.Lerp(ballPos, ballPos2, interpolatedPairNonePair);
+				interpolatedBallPos = Vector3.Lerp(ballPos, ballPos2, interpolatedPairNonePair);
 				
 				
-				if(ball.transform.position != auxiliar)
+				if(ball.transform.position != interpolatedBallPos)
 				{
 					rotateBall();
 				}
@@ -567,7 +567,7 @@ public class webVisualizer : MonoBehaviour {
 				{
 				   	// Shadow shrinks as the ball rises: height 0 gives scale 0.2, height 200 or
 				   	// more gives 0.03.
-				   	float ballPlayerEffectScaleY = auxiliar.y / 200.0f;
+				   	float ballPlayerEffectScaleY = interpolatedBallPos.y / 200.0f;
 					if(ballPlayerEffectScaleY> 1.0f) ballPlayerEffectScaleY = 1.0f;
 					ballPlayerEffectScaleY = Mathf.Lerp(0.2f,0.03f,ballPlayerEffectScaleY);
 					diffV3.x = ballPlayerEffectScaleY;
@@ -579,15 +579,15 @@ public class webVisualizer : MonoBehaviour {
 				// The old ball position is saved before the move; rotateBall measures against the
 				// new target, which is why it runs before this.
 				v_lastBallPos = ball.transform.position;
-				ball.transform.position = auxiliar;
+				ball.transform.position = interpolatedBallPos;
 				
 				
 				if(GlobalData.fakeShadowEnabled)
 				{
 					// Shadow reuses the interpolated ball position, pinned just above the ground.
-					auxiliar.y = 0.5f;
+					interpolatedBallPos.y = 0.5f;
 					
-					shadowBall.transform.position = auxiliar;
+					shadowBall.transform.position = interpolatedBallPos;
 				}
 				
 				
