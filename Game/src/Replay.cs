@@ -3,12 +3,12 @@ using UnityEngine;
 public class Replay {
 
 	//the size of the replay...
-	static int magicNum=6*30; // we need to save 6s of replay at 30 frames per second
+	static int replaySize=secondsReply*framesPerSecond; // we need to save 6s of replay at 30 frames per second
 
-	float[][] frames=new float[magicNum][];
+	float[][] frames=new float[replaySize][];
 
 	//there are 25 players and every player has 1 animatino state...
-	int[][] animatinStates=new int[magicNum][];
+	int[][] animatinStates=new int[replaySize][];
 	int count;
 
 	const int framesPerSecond=30;
@@ -20,7 +20,7 @@ public class Replay {
 	/// Array.Copy throw.
 	/// </summary>
 	public Replay(float[] initFrame,int[] initAnimState){
-		for(int i=0;i<magicNum;i++){
+		for(int i=0;i<replaySize;i++){
 			frames[i]=new float[111];
 			animatinStates[i]=new int[25];
 			System.Array.Copy(initFrame,frames[i],111);
@@ -33,22 +33,22 @@ public class Replay {
 	/// num is expected to be in 0..179, since a negative num can give a negative index.
 	/// </summary>
 	public float[] getFrame(int num){
-		num=(count+num)%magicNum;
+		num=(count+num)%replaySize;
 		return frames[num];
 	}
 	public int[] getAnimState(int num){
-		num=(count+num)%magicNum;
+		num=(count+num)%replaySize;
 		return animatinStates[num];
 	}
 	public int size(){
-		return magicNum;
+		return replaySize;
 	}
 
 	public void setFrame(float[] frame,int[] animState){
-		System.Array.Copy(frame,frames[count%magicNum],111);
-		System.Array.Copy(animState,animatinStates[count%magicNum],25);
+		System.Array.Copy(frame,frames[count%replaySize],111);
+		System.Array.Copy(animState,animatinStates[count%replaySize],25);
 		// count wraps at 180, so the modulo applied on write is redundant but harmless.
-		count=(count+1)%magicNum;
+		count=(count+1)%replaySize;
 	}
 
 }
