@@ -73,12 +73,12 @@ public class LocaleManager {
             return;
         }
 
-        Dictionary<string, System.Object> dictJson_aux = (Dictionary<string, System.Object>)JsonParser.JsonDecode( txt.text, ref success);
+        Dictionary<string, System.Object> decodedTable = (Dictionary<string, System.Object>)JsonParser.JsonDecode( txt.text, ref success);
 
         if (success) {
             locale_loaded = true;
             current_locale = locale_name;
-            locale = dictJson_aux;
+            locale = decodedTable;
             loadLanguageMissing(locale_name);
         } else if (locale_name != "en") {
             loadLocale("en");
@@ -88,29 +88,26 @@ public class LocaleManager {
 
     public static string getLiteral(string key, string lab1, string val1)
     {
-        string key_local = key;
         Dictionary<string, string> labels = new Dictionary<string, string>();
         labels.Add(lab1, val1);
-        return getLiteral(key_local, labels);
+        return getLiteral(key, labels);
     }
 
     public static string getLiteral(string key, string lab1, string val1, string lab2, string val2)
     {
-        string key_local = key;
         Dictionary<string, string> labels = new Dictionary<string, string>();
         labels.Add(lab1, val1);
         labels.Add(lab2, val2);
-        return getLiteral(key_local, labels);
+        return getLiteral(key, labels);
     }
 
     public static string getLiteral(string key, string lab1, string val1, string lab2, string val2, string lab3, string val3)
     {
-        string key_local = key;
         Dictionary<string, string> labels = new Dictionary<string, string>();
         labels.Add(lab1, val1);
         labels.Add(lab2, val2);
         labels.Add(lab3, val3);
-        return getLiteral(key_local, labels);
+        return getLiteral(key, labels);
     }
 
     public static string getLiteral(string key)
@@ -175,7 +172,6 @@ public class LocaleManager {
     }
 
     public static void loadLanguageMissing(string lang) {
-        bool success = false;
         localeMissing = new Dictionary<string, string>();
     }
 
