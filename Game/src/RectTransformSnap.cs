@@ -78,7 +78,7 @@ public class RectTransformSnap : MonoBehaviour {
             Screens++;
         }
 
-        int aux = 0;
+        int index = 0;
         float firstPoint = 0f;
 
         if (ScreensContainer.childCount > 0)
@@ -100,7 +100,7 @@ public class RectTransformSnap : MonoBehaviour {
             // and 1600 give 0, -800 and -1600.
             _positions.Add(-(screen.localPosition.x - firstPoint));
 
-            aux++;
+            index++;
         }
         UpdateContent();
 
@@ -120,10 +120,10 @@ public class RectTransformSnap : MonoBehaviour {
         {
             if (child.gameObject.activeInHierarchy == false)
                 continue;
-            RectTransform aux = child.GetComponent<RectTransform>();
-            if (aux != null)
+            RectTransform rect = child.GetComponent<RectTransform>();
+            if (rect != null)
             {
-                lElements.Add(aux);
+                lElements.Add(rect);
             }
         }
 
@@ -174,20 +174,20 @@ public class RectTransformSnap : MonoBehaviour {
         {
             // The current page is read before FindClosestFrom and the arrow calls run, because
             // both can move lastTargetIndex.
-            float aux = _positions[lastTargetIndex];
+            float currentPosition = _positions[lastTargetIndex];
             _lerp_target = FindClosestFrom(ScreensContainer.localPosition.x);
 
             if (OneByOne == true)
             {
                 //Estamos pasando el treshold para cambiar de pelicula
-                float aux2 = ScreensContainer.localPosition.x - firstDragPosition;
+                float dragOffset = ScreensContainer.localPosition.x - firstDragPosition;
 
                 // With OneByOne, FindClosestFrom leaves lastTargetIndex alone. A drag changes the
                 // page only through the arrow methods, and only by one step, whatever the drag
                 // distance.
-                if (Mathf.Abs(aux2) > OneByOne_TresholdOffset)
+                if (Mathf.Abs(dragOffset) > OneByOne_TresholdOffset)
                 {
-                    if (aux2 < 0)
+                    if (dragOffset < 0)
                     {
                         ButtonArrowNext();
                     }
@@ -205,7 +205,7 @@ public class RectTransformSnap : MonoBehaviour {
             // If the release lands within 2 units of the current page, it is treated as a tap.
             // OnPointerDown is called again with IsPointerDown cleared, so it snaps to the tapped
             // page, which becomes the current page.
-            if (Mathf.Abs(ScreensContainer.localPosition.x - aux) < 2f)
+            if (Mathf.Abs(ScreensContainer.localPosition.x - currentPosition) < 2f)
             {
                 IsPointerDown = false;
                 OnPointerDown(pData);
@@ -263,19 +263,19 @@ public class RectTransformSnap : MonoBehaviour {
 
         if (_positions.Count > 0 && IsPointerDown == false)
         {
-            float aux = pData.position.x;
+            float clickPoint = pData.position.x;
 
-            //(Screen.width/2) aux corresponde al centro de la pantalla
+            //(Screen.width/2) clickPoint corresponde al centro de la pantalla
 
             //Este es el punto de click relativo al panel completo
-            aux = aux - Screen.width / 2;
+            clickPoint = clickPoint - Screen.width / 2;
 
             //Este es el punto que corresponde hacer snap
-            aux = _positions[lastTargetIndex] - aux;
-            float b = FindClosestFrom(aux);
+            clickPoint = _positions[lastTargetIndex] - clickPoint;
+            float closest = FindClosestFrom(clickPoint);
 
             _lerp = true;
-            _lerp_target = b;
+            _lerp_target = closest;
             firstDragPosition = ScreensContainer.localPosition.x;
 
 

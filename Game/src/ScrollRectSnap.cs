@@ -69,7 +69,7 @@ public class ScrollRectSnap : MonoBehaviour {
 			Screens = Screens+1;
 		}
 
-		int aux = 0;
+		int index = 0;
 		foreach (Transform screen in ScreensContainer) {
 			
 			if(screen.gameObject.activeInHierarchy == false) 
@@ -78,12 +78,12 @@ public class ScrollRectSnap : MonoBehaviour {
 
 			// Each position is found by setting the ScrollRect's normalized position and reading
 			// back where that leaves the container. A single active screen sits at 0.
-			_scroll_rect.horizontalNormalizedPosition = Screens > 1 ? aux / ( (float)(Screens-1) ) : 0;
+			_scroll_rect.horizontalNormalizedPosition = Screens > 1 ? index / ( (float)(Screens-1) ) : 0;
 
 			//Ofc the add position is the position of the content container, and not the horizontalNormalizedPosition, which I thought it should be
 			_positions.Add(ScreensContainer.localPosition.x);
 
-			aux++;
+			index++;
 		}
 			UpdateContent ();
 
@@ -105,10 +105,10 @@ public class ScrollRectSnap : MonoBehaviour {
 			
 			if (child.gameObject.activeInHierarchy == false)
 				continue;
-			RectTransform aux = child.GetComponent<RectTransform> ();
-			if(aux!=null)
+			RectTransform rect = child.GetComponent<RectTransform> ();
+			if(rect!=null)
 			{
-				lElements.Add (aux);
+				lElements.Add (rect);
 				}
 		}
 
@@ -147,12 +147,12 @@ public class ScrollRectSnap : MonoBehaviour {
 				
 			if (OneByOne == true) {
 				//Estamos pasando el treshold para cambiar de pelicula
-				float aux = ScreensContainer.localPosition.x - firstDragPosition;
+				float dragOffset = ScreensContainer.localPosition.x - firstDragPosition;
 
 				// Page-by-page mode changes at most one page per drag, and only when the drag goes
 				// past the threshold. A negative displacement moves to the next page.
-				if (Mathf.Abs (aux) > OneByOne_TresholdOffset) {
-					if (aux < 0) {
+				if (Mathf.Abs (dragOffset) > OneByOne_TresholdOffset) {
+					if (dragOffset < 0) {
 						ButtonArrowNext ();
 					} else {
 						ButtonArrowPrevious ();
@@ -180,19 +180,19 @@ public class ScrollRectSnap : MonoBehaviour {
 		//This is the event trigger for the scroll rect to see when you are draggin
 	public void Onclick( BaseEventData basedata ){
 			//Usamos esta clase para facilitar la lectura
-			PointerEventData aux = (PointerEventData)basedata;
+			PointerEventData pointerData = (PointerEventData)basedata;
 
 			//Posición del dedo relativa al centro de la pantalla
-			float aux2 = aux.position.x - Screen.width / 2;
+			float clickPoint = pointerData.position.x - Screen.width / 2;
 
             // This works out the container position that would centre the tapped point, measured
             // from the current page.
-            aux2 = _positions [lastTargetIndex] - aux2;
+            clickPoint = _positions [lastTargetIndex] - clickPoint;
             
-            float b = FindClosestFrom (aux2);
+            float closest = FindClosestFrom (clickPoint);
 
 			_lerp = true;
-			_lerp_target = b;
+			_lerp_target = closest;
 			// This records where the drag starts, so DragEnd can measure the displacement against
 			// the threshold.
 			firstDragPosition = ScreensContainer.localPosition.x;
