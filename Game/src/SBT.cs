@@ -307,11 +307,11 @@ public class SBT : MonoBehaviour {
 		// Currency formatting is optional. If it fails to parse, the error is only logged and the
 		// defaults or earlier values are kept.
 		try{
-			Hashtable divisa4decoding = (Hashtable) parseShitData(ses["divisa"],"Hashtable");
-			divisa_sufijo = UserConnection.DecodeHtmlChars((string) parseShitData(divisa4decoding["suf"],"string"));
-			divisa_prefijo = UserConnection.DecodeHtmlChars((string) parseShitData(divisa4decoding["pre"],"string"));
-			divisa_sep_miles = (string) parseShitData(divisa4decoding["s_m"],"string");
-			divisa_sep_decimales = (string) parseShitData(divisa4decoding["s_d"],"string");
+			Hashtable divisaData = (Hashtable) parseShitData(ses["divisa"],"Hashtable");
+			divisa_sufijo = UserConnection.DecodeHtmlChars((string) parseShitData(divisaData["suf"],"string"));
+			divisa_prefijo = UserConnection.DecodeHtmlChars((string) parseShitData(divisaData["pre"],"string"));
+			divisa_sep_miles = (string) parseShitData(divisaData["s_m"],"string");
+			divisa_sep_decimales = (string) parseShitData(divisaData["s_d"],"string");
 		} catch(Exception e) {
 			Slog.Log ("loadAllFromText: Parse error: divisa");
 			Slog.Log ( e.Message + " " + e.StackTrace);
@@ -355,15 +355,15 @@ public class SBT : MonoBehaviour {
 			constructores[1] = new Constructor ((Hashtable) parseShitData(ses["constructor2"],"hashtable"),2);
 			constructores[2] = new Constructor ((Hashtable) parseShitData(ses["constructor3"],"hashtable"),3);
 			loadRequisitosEdificios((Hashtable) parseShitData(ses["requisitos"],"hashtable"));
-			Hashtable tierBData_temp = (Hashtable) parseShitData(ses["tb"],"hashtable");
+			Hashtable tierBuildingsData = (Hashtable) parseShitData(ses["tb"],"hashtable");
 			tier_buildings = new Dictionary<string, int[]>();
 			// Each "tb" entry must be a JSON array of numbers. ObjectToInt narrows them through
 			// Int16, so values outside -32768 to 32767 throw and stop the load.
-			foreach( string key in tierBData_temp.Keys ){
-				object[] aaa=new object[5];
+			foreach( string key in tierBuildingsData.Keys ){
+				object[] values;
 				tier_buildings[key]=new int[5];
-				aaa = ((ArrayList) tierBData_temp [key]).ToArray ();
-				tier_buildings[key]=System.Array.ConvertAll<object,int>(aaa, new Converter<object,int>(ObjectToInt));;
+				values = ((ArrayList) tierBuildingsData [key]).ToArray ();
+				tier_buildings[key]=System.Array.ConvertAll<object,int>(values, new Converter<object,int>(ObjectToInt));
 			}
 		} catch (Exception e) {
 			Slog.Log ("loadAllFromText: Parse error: construcction");
