@@ -69,8 +69,8 @@ public class SoundManager : MonoBehaviour{
 		saveState ();
 	}
 	
-	public void setSoundState (bool news) {
-		soundEnabled = news;
+	public void setSoundState (bool state) {
+		soundEnabled = state;
 		saveState ();
 	}
 
@@ -80,17 +80,17 @@ public class SoundManager : MonoBehaviour{
 	/// </summary>
 	public void playSound (string name) {
 		if (soundEnabled && sounds.ContainsKey(name)) {
-			AudioClip aux;
+			AudioClip clip;
 			
 			// Recuperación o carga del sonido
 			if (soundPool.ContainsKey(name)) {
-				aux = soundPool[name];
+				clip = soundPool[name];
 			} else {
-				aux = Resources.Load(sounds[name]) as AudioClip;
-				soundPool[name] = aux;
+				clip = Resources.Load(sounds[name]) as AudioClip;
+				soundPool[name] = clip;
 			}
 			
-			if (aux != null) AudioSource.PlayClipAtPoint(aux, pos, soundVolume);
+			if (clip != null) AudioSource.PlayClipAtPoint(clip, pos, soundVolume);
 		}
 	}
 	
