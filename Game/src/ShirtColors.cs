@@ -50,7 +50,6 @@ public class ShirtColors : MonoBehaviour {
 				// The effect texture is read for every pixel but never applied, and it is indexed
 				// with the shirt's coordinates.
 				Color32 effectColor	= effect.GetPixel(j, i);
-				//FASE 1
 				if(oldColor.r>oldColor.g&&oldColor.r>oldColor.b){
 					colorToDraw=baseMainColor;
 					colorToDraw.a=oldColor.a;
