@@ -71,8 +71,8 @@ public class InfoPlayer : MonoBehaviour {
 				{
 					// "player 3" gives lineup "4". int.Parse throws if the second word is missing
 					// or not a number.
-					string[] myArray = this.gameObject.name.Split(' ');
-					int i = int.Parse(myArray[1]) + 1;
+					string[] nameParts = this.gameObject.name.Split(' ');
+					int i = int.Parse(nameParts[1]) + 1;
 					fillInformation(local.players, i.ToString());
 				}
 				else
@@ -85,8 +85,8 @@ public class InfoPlayer : MonoBehaviour {
 				myTeam = away;
 				if (this.gameObject.name.Contains("player")) 
 				{
-					string[] myArray = this.gameObject.name.Split(' ');
-					int i = int.Parse(myArray[1])+1;
+					string[] nameParts = this.gameObject.name.Split(' ');
+					int i = int.Parse(nameParts[1])+1;
 					fillInformation(away.players, i.ToString());
 				}
 				else

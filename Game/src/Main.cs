@@ -256,9 +256,9 @@ public class Main : MonoBehaviour {
 	/// for GetPixels. Returns null for unknown names.
 	/// </summary>
 	public Texture2D getIcon(string name){
-		int num=System.Array.IndexOf(spriteIconsNames,name);
-		if(num>=0){
-			Sprite spriteIcon=spriteIcons[num];
+		int index=System.Array.IndexOf(spriteIconsNames,name);
+		if(index>=0){
+			Sprite spriteIcon=spriteIcons[index];
 
 			Texture2D iconToReturn=new Texture2D((int)spriteIcon.rect.width,(int)spriteIcon.rect.height);
 			Color[] spritePixels=spriteIcon.texture.GetPixels(

@@ -80,8 +80,8 @@ public class Mision {
 			return;
 		}
 		
-		int ok = PlayerPrefs.GetInt("mission-"+idm+"-acomplished", 0);
-		if(ok == 0) {
+		int accomplished = PlayerPrefs.GetInt("mission-"+idm+"-acomplished", 0);
+		if(accomplished == 0) {
 			Mision m1 = null, m2 = null, m3 = null;
 			if(App.sbt.misiones.Count > 0) {
 				m1 = (Mision)App.sbt.misiones[0];
