@@ -176,7 +176,7 @@ public class GUIControllerDaily : QuimGUIController
     /// </summary>
     void cambiarConOrosCallback(string data, bool success){
         if(!success) return;
-        App.screen.showGUI(29);
+        App.screen.showGUI(ScreenManager.guiDaily);
         App.screen.showLoading();
         startFetchingMatch(false);
     }

@@ -61,19 +61,19 @@ public class GUIControllerStore : BravinexGUIController
         //Call this when a button is clicked
         if(element == "btn_cancel")
         {
-            App.screen.showGUI(19);
+            App.screen.showGUI(ScreenManager.home);
             App.sound.playSound("back");
 
         }
         else if(element == "pestanya_disabled" && gameobj == "GUIStore")
         {
             UpdatePrices();
-            App.screen.showGUI(27);
+            App.screen.showGUI(ScreenManager.guiPack);
         }
         else if(element == "pestanya_disabled" && gameobj == "GUIPack")
         {
             UpdatePrices();
-            App.screen.showGUI(22);
+            App.screen.showGUI(ScreenManager.guiStore);
         }
 
         //Ball Shop
@@ -304,7 +304,7 @@ public class GUIControllerStore : BravinexGUIController
     //cuidadin, si les GUI especials s'han de sobreescriure la de BravinexGUIController.cs aquesta no s'executará!
     public override void goBack()
     {                
-        App.screen.showGUI(19);
+        App.screen.showGUI(ScreenManager.home);
     }
 
     static AdVideoManager.OnVideoViewed di;
